@@ -1,0 +1,35 @@
+using UnityEngine;
+
+public class garterexHUDManager : MonoBehaviour
+{
+
+    public a3HUDLoading Loading;
+    public garterexDeviceSetupPanel DeviceSetupPanel;
+    public garterexPausePanel PausePanel;
+    public GameObject CursorPrefab;
+    public static garterexHUDManager Instance { get { return g; } }
+    private static garterexHUDManager g;
+    private void Awake()
+    {
+        g = this;
+    }
+
+    private void Start()
+    {
+    }
+
+    void LateUpdate()
+    {
+
+    }
+
+
+    public garterexHUDCursor CreateCursor(garterexPawn pawn)
+    {
+        // The cursor is parented to the HUD after it is created. Its Start resets the scale to 1.
+        var hub = Instantiate(CursorPrefab).GetComponent<garterexHUDCursor>();
+        hub.SetPawn(pawn);
+        hub.transform.SetParent(transform);
+        return hub;
+    }
+}
