@@ -4,6 +4,7 @@ using UnityEngine;
 using UnityEngine.AI;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
+using TaskStatus = BehaviorDesigner.Runtime.Tasks.TaskStatus;
 
 
 /// <summary>

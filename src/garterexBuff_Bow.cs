@@ -75,7 +75,7 @@ public class garterexBuff_Bow : garterexBuff {
         // weapon's plane.
         var dir = Quaternion.AngleAxis(angle, weapon.transform.forward) * weapon.transform.right;
         var quat = Quaternion.AngleAxis(angle, weapon.transform.forward) * weapon.transform.rotation;
-        var arrowObj = Instantiate(ArrowPrefab, weapon.HeadSocket.position, quat);
+        var arrowObj = UnityEngine.Object.Instantiate(ArrowPrefab, weapon.HeadSocket.position, quat);
         var velocity = (Vector2)dir * arrowVelocity;
         var arrow = arrowObj.GetComponent<garterexProp_Arrow>();
         arrow.NewBornDamageDamp = inputDamageDamp;

@@ -48,7 +48,7 @@ public class garterexBuff_BoyHelp : garterexBuff {
         // LookRotation turns the arrow's forward toward the target; the extra -90 degree turn
         // about up lines the arrow model up with that direction.
         var quat = Quaternion.LookRotation (dirTemp) * Quaternion.AngleAxis(-90, Vector3.up);
-        var arrowObj = Instantiate(ArrowPrefab, spawnPos, quat);
+        var arrowObj = UnityEngine.Object.Instantiate(ArrowPrefab, spawnPos, quat);
         var velocity = (Vector2)dirTemp* Speed;
         var arrow = arrowObj.GetComponent<garterexProp>();
         arrow.Init(Owner, velocity);

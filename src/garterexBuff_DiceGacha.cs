@@ -90,7 +90,7 @@ public class garterexBuff_DiceGacha : garterexBuff {
         a3EffectPool.Spawn("ExplosionTongQian", socketPos, Quaternion.identity);
         a3EffectPool.Spawn("ExplosionTongQian", Owner.Weapon.WeaponRenderer.bounds.center, Quaternion.identity);
 
-        var tongQian = Instantiate(TongQianPrefab, socketPos, Quaternion.identity);
+        var tongQian = UnityEngine.Object.Instantiate(TongQianPrefab, socketPos, Quaternion.identity);
         var prop = tongQian.GetComponent<garterexProp>();
         prop.Init(Owner, startVelocity);
     }

@@ -93,7 +93,7 @@ public class garterexBuff_QKYZ : garterexBuff {
         // a tenth of the head's velocity.
         var crazyVelocity =(Vector3)(Owner.Weapon.LastWeaponHeadVelocity* multiplier + (Vector2)Owner.Weapon.transform.right * velocity+ (Vector2)Owner.Weapon.transform.up * scatter);
 
-        var tongQian = Instantiate(TongQianPrefab, spawnPos, Quaternion.identity);
+        var tongQian = UnityEngine.Object.Instantiate(TongQianPrefab, spawnPos, Quaternion.identity);
         var prop = tongQian.GetComponent<garterexProp>();
         prop.Init(Owner, crazyVelocity);
 

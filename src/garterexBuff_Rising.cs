@@ -27,7 +27,7 @@ public class garterexBuff_Rising : garterexBuff {
     protected override void OnAwakeBuff() {
 		Owner.PauseMpRecovery = true;
 
-        _wings = Instantiate(WingsPrefab);
+        _wings = UnityEngine.Object.Instantiate(WingsPrefab);
         _wings.transform.position = Owner.Presentation.BodyRenderer.bounds.center;
         _wings.transform.parent = Owner.Presentation.BodyRenderer.transform;
 
@@ -73,7 +73,7 @@ public class garterexBuff_Rising : garterexBuff {
 
     protected override void OnDestroyBuff() {
 		Owner.PauseMpRecovery = false;
-        Destroy(_wings);
+        UnityEngine.Object.Destroy(_wings);
     }
 
     void MakeHitEffect() {

@@ -116,7 +116,7 @@ public class garterexDiceHead : MonoBehaviour
             _sequence = null;
             Cube.transform.localScale = scale;
         }
-        _sequence = TimeScaleDOTween.Sequence();
+        _sequence = TimeScaleDOTween.Sequence(TimeScaleTree.ScaleType.General);
         // Scales up to 2 in 0.1 seconds, then back to the scale captured in Start over 0.2
         // seconds. The peak is an absolute 2, not a multiple of the base scale.
         var tween1 = TimeScaleDOTween.DOScale(TimeScaleTree.ScaleType.General, Cube.transform, Vector3.one * 2, 0.1f).SetEase(Ease.Linear);

@@ -523,7 +523,7 @@ public class garterexGameState_Battle : BaseFSMState
   void m_OnPawnDie(garterexPawn rightDiedPawn)
   {
     garterexPawn pawn = rightDiedPawn;
-    m_BackExplosion = garterexPawnManager.Instance.PlaySpawnEffect(pawn.transform.position, 0.01f);
+    m_BackExplosion = garterexPawnManager.Instance.PlaySpawnEffect(pawn.transform.position, 0.01f, null, true);
 
     // Next pawn is brought in 0.8 s of general-scaled time after death, leaving the spawn effect
     // visible.

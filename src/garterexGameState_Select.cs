@@ -122,7 +122,7 @@ public class garterexGameState_Select : b.BaseFSMState
         buttons = new garterexSelectButton[allPawnLiveTextureItem.Length];
 
         // Lets the camera move and zoom get under way before the icons appear.
-        yield return TimeScaleTree.WaitForSeconds(0.4f);
+        yield return TimeScaleTree.WaitForSeconds(0.4f, TimeScaleTree.ScaleType.General);
 
         for (int i = 0; i < allPawnLiveTextureItem.Length; i++)
         {
@@ -156,7 +156,7 @@ public class garterexGameState_Select : b.BaseFSMState
         TimeScaleDOTween.DOFade(TimeScaleTree.ScaleType.General, view.Ground.transform.GetComponent<SpriteRenderer>(), 0, 0.5f).From().SetEase(Ease.InOutQuad).SetDelay(0.55f);
 
         // Input is only bound after the intro tweens have had time to finish.
-        yield return TimeScaleTree.WaitForSeconds(1.2f);
+        yield return TimeScaleTree.WaitForSeconds(1.2f, TimeScaleTree.ScaleType.General);
 
         DoStart();
 
@@ -167,10 +167,10 @@ public class garterexGameState_Select : b.BaseFSMState
     {
         isExiting = true;
 
-        yield return TimeScaleTree.WaitForSeconds(0.5f);
+        yield return TimeScaleTree.WaitForSeconds(0.5f, TimeScaleTree.ScaleType.General);
 
         {
-            yield return TimeScaleTree.WaitForSeconds(0.3f);
+            yield return TimeScaleTree.WaitForSeconds(0.3f, TimeScaleTree.ScaleType.General);
 
             // Each icon fades and rises with a 0.05 s stagger, so the last one starts latest.
             for (int i = 0; i < pawnIcons.Length; i++)
@@ -205,12 +205,12 @@ public class garterexGameState_Select : b.BaseFSMState
             // if they have not yet finished.
             var tween0 = TimeScaleDOTween.To(TimeScaleTree.ScaleType.General, () => garterexBattleCamera.Instance.GetSize(), (a) => { garterexBattleCamera.Instance.SetSize(a); }, 7.5f, 3f);
             var tween1 = TimeScaleDOTween.DOMove(TimeScaleTree.ScaleType.General, garterexBattleCamera.Instance.transform, new Vector3(0, 0, garterexBattleCamera.Instance.transform.position.z), 3f);
-            yield return TimeScaleTree.WaitForSeconds(0.25f);
+            yield return TimeScaleTree.WaitForSeconds(0.25f, TimeScaleTree.ScaleType.General);
 
             var maskRenderer = garterexGame.Instance.MaskRenderer;
             TimeScaleDOTween.DOColor(TimeScaleTree.ScaleType.General, maskRenderer, new Color(0, 0, 0, 0), 1.5f);
 
-            yield return TimeScaleTree.WaitForSeconds(0.7f);
+            yield return TimeScaleTree.WaitForSeconds(0.7f, TimeScaleTree.ScaleType.General);
 
             p1Selector.DeactiveAllResult();
             p2Selector.DeactiveAllResult();

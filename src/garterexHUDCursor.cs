@@ -30,7 +30,7 @@ public class garterexHUDCursor : MonoBehaviour
         if (this._garteRexPawn)
         {
             UpdatePos();
-            if (this._garteRexPawn.Team == garterexTeam.Team1)
+            if (this._garteRexPawn.Team == garterexPawn.TeamType.P1)
                 Image.color = Color1P;
             else
                 Image.color = Color2P;

@@ -31,7 +31,7 @@ public class garterexHitBackExplosion : MonoBehaviour
     IEnumerator Do2(float waitDuration)
     {
         ChargingEffect.Play(true);
-        yield return TimeScaleTree.WaitForSeconds(waitDuration);
+        yield return TimeScaleTree.WaitForSeconds(waitDuration, TimeScaleTree.ScaleType.General);
         if (_damagePlayer)
         {
             // Mask 4865 selects layers 0, 8, 9 and 12.
@@ -70,7 +70,7 @@ public class garterexHitBackExplosion : MonoBehaviour
         }
         ChargingEffect.Stop(true);
         ChangeOverEffect.Play(true);
-        yield return TimeScaleTree.WaitForSeconds(2);
+        yield return TimeScaleTree.WaitForSeconds(2, TimeScaleTree.ScaleType.General);
         Destroy(gameObject);
     }
 

@@ -85,7 +85,7 @@ public class garterexMpBar : MonoBehaviour
                 _spriteBarArr[i].transform.localPosition = posAdder;
                 // Pool bars stack upward and stay horizontal; others step left and rotate -90°
                 // into vertical columns.
-                if (CostType == garterexSkill.CostType.TimesWithPool)
+                if (CostType == garterexSkill.CostType.Once)
                 {
                     posAdder += Vector3.up * Interval;
                     _spriteBarArr[i].Size = new Vector2(WidthArr[i], ChargingHeight);
@@ -120,7 +120,7 @@ public class garterexMpBar : MonoBehaviour
             {
                 _spriteBarArr[i].Value01 = FirstDisableTierValue01;
 
-                if (CostType == garterexSkill.CostType.TimesWithPool || CostType == garterexSkill.CostType.KeepWithThreshold)
+                if (CostType == garterexSkill.CostType.Once || CostType == garterexSkill.CostType.KeepWithThreshold)
                 {
                     _spriteBarArr[i].Size.y = ChargingHeight;
                     _spriteBarArr[i].ForegroundDisable = true;

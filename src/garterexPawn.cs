@@ -787,7 +787,7 @@ public class garterexPawn : MonoBehaviour
 		{
 			Transform transform = RivalPawn.Presentation.HeadRenderer.transform;
 			Vector3 vector = transform.position - base.transform.position;
-			Presentation.SetFaceDirection(vector.x < 0f);
+			Presentation.SetFaceDirection(vector.x < 0f, false);
 			if ((bool)_Weapon)
 			{
 				_Weapon.SetFace(vector.x < 0f);

@@ -1,4 +1,5 @@
 using UnityEngine;
+using DG.Tweening;
 using EvroVel;
 using System.Collections.Generic;
 using System;

@@ -1,0 +1,42 @@
+// The start: `dotnet run --project play -- <input script> [--seconds N] [--seed N] [--log-state]`.
+using System;
+using System.Globalization;
+using UnityEngine;
+
+namespace Play
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            string script = null;
+            float seconds = 60f;
+            int seed = 1;
+            bool logState = false;
+            for (int i = 0; i < args.Length; i++)
+            {
+                switch (args[i])
+                {
+                    case "--seconds": seconds = float.Parse(args[++i], CultureInfo.InvariantCulture); break;
+                    case "--seed": seed = int.Parse(args[++i]); break;
+                    case "--log-state": logState = true; break;
+                    default: script = args[i]; break;
+                }
+            }
+            PlayerPrefs.FilePath = "playerprefs.txt";
+            GameHost.Start(script == null ? null : InputScript.Load(script), seed);
+            float nextLog = 0f;
+            while (EngineHost.GameTime < seconds && !EngineHost.QuitRequested)
+            {
+                GameHost.Frame();
+                if (logState && EngineHost.GameTime >= nextLog)
+                {
+                    nextLog += 1f;
+                    Console.Write("[" + EngineHost.GameTime.ToString("F1", CultureInfo.InvariantCulture) + "s] ");
+                    Kit.Menu(garterexGame.Instance, "LogState");
+                }
+            }
+            return 0;
+        }
+    }
+}
