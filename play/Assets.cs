@@ -16,8 +16,16 @@ namespace Play
             {
                 Texture = EngineHost.NewTexture("Blank", 4, 4);
                 Cursor = BuildCursor();
+                BuildEffects();
+                BuildRoster();
+                BuildBattlePrefabs();
             });
         }
+
+        // Each area's assets, in its own file.
+        static partial void BuildEffects();
+        static partial void BuildRoster();
+        static partial void BuildBattlePrefabs();
 
         static GameObject BuildCursor()
         {

@@ -1,4 +1,4 @@
-// The pause panel of the HUD.
+// The pause panel of the HUD and the localization items.
 using UnityEngine;
 using static Play.Kit;
 
@@ -9,6 +9,11 @@ namespace Play
         static garterexPausePanel BuildPausePanel(Transform hud)
         {
             return Go("PausePanel", hud, active: false).Add<garterexPausePanel>();
+        }
+
+        static garterexLocalizationCenter.Item[] Localization()
+        {
+            return new garterexLocalizationCenter.Item[0];
         }
     }
 }

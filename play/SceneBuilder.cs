@@ -26,8 +26,18 @@ namespace Play
             BuildArenas();
             BuildCamera();
             BuildHud();
+            BuildScreen();
+            BuildSelectManagers();
+            BuildBattleManagers();
             BuildGame();
         }
+
+        // Each area's part of the scene, in its own file.
+        static partial void BuildScreen();
+        static partial void BuildSelectManagers();
+        static partial void BuildBattleManagers();
+        static partial void BuildSelectView(GameObject select);
+        static partial void BuildBattleView(GameObject battle);
 
         static void BuildTime()
         {
@@ -104,6 +114,8 @@ namespace Play
             game.Battle = Go("Battle", game.transform).transform;
             game.MaskRenderer = Go("Mask", game.transform).Sprite(40, 30, new Color(1, 1, 1, 0));
             BuildMenuView(game.Menu.gameObject);
+            game.Select.gameObject.Add<garterexGame_SelectView>();
+            game.Battle.gameObject.Add<garterexGame_BattleView>();
             BuildSelectView(game.Select.gameObject);
             BuildBattleView(game.Battle.gameObject);
         }
