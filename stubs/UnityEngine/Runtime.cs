@@ -85,7 +85,11 @@ namespace UnityEngine
 
         public static void LoadLevel(string name)
         {
-            SceneManagement.SceneManager.LoadScene(EngineHost.SceneIndex(name));
+            int index = EngineHost.SceneIndex(name);
+            if (index < 0)
+                Debug.LogError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings.");
+            else
+                SceneManagement.SceneManager.LoadScene(index);
         }
     }
 
