@@ -33,7 +33,14 @@ namespace Play
                 {
                     nextLog += 1f;
                     Console.Write("[" + EngineHost.GameTime.ToString("F1", CultureInfo.InvariantCulture) + "s] ");
-                    Kit.Menu(garterexGame.Instance, "LogState");
+                    try
+                    {
+                        Kit.Menu(garterexGame.Instance, "LogState");
+                    }
+                    catch (Exception e)
+                    {
+                        EngineHost.LogException(e);
+                    }
                 }
             }
             return 0;

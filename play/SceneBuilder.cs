@@ -132,7 +132,7 @@ namespace Play
             InkChild(view.Logo, "Title", 0, 0, 10, 3);
             view.Items = Go("Items", menu.transform, 0, -2).transform;
             foreach (var item in new[] { "Single", "Two", "Watch" })
-                InkChild(view.Items, item, 0, 0, 4, 1);
+                InkChild(view.Items, item, 0, 0, 4, 1).gameObject.Add<garterexLocalizationRenderer>(r => r.Key = "Menu_" + item);
             view.RecommendTutorial = Tutorial(menu.transform, "RecommendTutorial", -6);
             view.JoystickControlTutorial = Tutorial(menu.transform, "JoystickControlTutorial", 6);
             view.KeyboardControlTutorial = Tutorial(menu.transform, "KeyboardControlTutorial", 6);

@@ -19,8 +19,9 @@ namespace UnityEngine
 
         static int s_NextId;
         static readonly List<GameObject> s_Objects = new List<GameObject>();
+        // Enabled scripts by execution order, then in the order they were enabled (one enabled later runs later).
         static readonly SortedSet<MonoBehaviour> s_Live = new SortedSet<MonoBehaviour>(Comparer<MonoBehaviour>.Create(
-            (a, b) => Order(a.GetType()) != Order(b.GetType()) ? Order(a.GetType()).CompareTo(Order(b.GetType())) : a.m_Id.CompareTo(b.m_Id)));
+            (a, b) => Order(a.GetType()) != Order(b.GetType()) ? Order(a.GetType()).CompareTo(Order(b.GetType())) : a.m_LiveOrder.CompareTo(b.m_LiveOrder)));
         static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
         static readonly List<KeyValuePair<Object, float>> s_DestroyQueue = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<Type, int> s_Order = new Dictionary<Type, int>();
@@ -304,7 +305,7 @@ namespace UnityEngine
             }
         }
 
-        internal static void LogException(Exception e)
+        public static void LogException(Exception e)
         {
             while (e is TargetInvocationException && e.InnerException != null)
                 e = e.InnerException;
@@ -376,6 +377,7 @@ namespace UnityEngine
             if (mb.m_Enabled && !mb.m_EnableSent && !mb.m_Destroyed && mb.m_GameObject.m_ActiveCached)
             {
                 mb.m_EnableSent = true;
+                mb.m_LiveOrder = NextId();
                 s_Live.Add(mb);
                 Call(M(mb).OnEnable);
             }

@@ -222,6 +222,7 @@ namespace UnityEngine
         [NonSerialized] internal bool m_Awoken;
         [NonSerialized] internal bool m_EnableSent;
         [NonSerialized] internal bool m_Started;
+        [NonSerialized] internal int m_LiveOrder;
         [NonSerialized] internal EngineHost.Messages m_Messages;
 
         public Coroutine StartCoroutine(IEnumerator routine)

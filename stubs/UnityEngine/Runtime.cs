@@ -121,6 +121,12 @@ namespace UnityEngine
             get { return s_Height; }
         }
 
+        /// <summary>The host's part: the mode last set, read by the tests.</summary>
+        public static FullScreenMode fullScreenMode
+        {
+            get { return s_Mode; }
+        }
+
         public static Resolution currentResolution
         {
             get { return new Resolution { width = 1920, height = 1080, refreshRate = 60 }; }
