@@ -379,8 +379,7 @@ public class garterexGameState_Select : b.BaseFSMState
                 if (p2Selector.IsSelectComplete() && !p1Selector.Inited)
                 {
                     var p1StartButton = buttons[0];
-                    // Unlike the other Init calls for P1, this one passes false.
-                    p1Selector.Init(p1StartButton, false, buttons);
+                    p1Selector.Init(p1StartButton, true, buttons);
                     ai1SelectorInputer = garterexSelectorInputer_Ai.Create();
                     ai1SelectorInputer.SetSelector(p1Selector);
                 }
