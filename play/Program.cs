@@ -1,4 +1,4 @@
-// The start: `dotnet run --project play -- <input script> [--seconds N] [--seed N] [--log-state]`.
+// The start: `dotnet run --project play -- <input script> [--seconds N] [--seed N] [--log-state] [--server|--client <port>]`.
 using System;
 using System.Globalization;
 using UnityEngine;
@@ -13,6 +13,8 @@ namespace Play
             float seconds = 60f;
             int seed = 1;
             bool logState = false;
+            bool? server = null;
+            int port = 0;
             for (int i = 0; i < args.Length; i++)
             {
                 switch (args[i])
@@ -20,11 +22,15 @@ namespace Play
                     case "--seconds": seconds = float.Parse(args[++i], CultureInfo.InvariantCulture); break;
                     case "--seed": seed = int.Parse(args[++i]); break;
                     case "--log-state": logState = true; break;
+                    case "--server":
+                    case "--client": server = args[i] == "--server"; port = int.Parse(args[++i]); break;
                     default: script = args[i]; break;
                 }
             }
             PlayerPrefs.FilePath = "playerprefs.txt";
             GameHost.Start(script == null ? null : InputScript.Load(script), seed);
+            if (server.HasValue)
+                NetSession.Start(server.Value, port);
             float nextLog = 0f;
             while (EngineHost.GameTime < seconds && !EngineHost.QuitRequested)
             {

@@ -304,8 +304,8 @@ public class garterexGameState_Battle : BaseFSMState
         m_Ai2Inputer = garterexPawnInputer_BtAi.Create();
         break;
       
-      // Networked modes create only the local player's inputer; the other side gets no inputer
-      // here.
+      // Networked modes create only the local player's inputer; each side's pawn net inputer is
+      // handed its pawn too (m_SetPawnBrainBehavior).
       case garterexGame.ModeType.Server:
         m_Player1Inputer = garterexPawnInputer_Player.Create(garterexInputDeviceManager.Device0);
         break;
@@ -678,11 +678,25 @@ public class garterexGameState_Battle : BaseFSMState
 
         break;
 
-      // Networked modes leave the pawn without an inputer here.
+      // Networked modes hand the pawn to the local player's inputer of its side, if any, and to
+      // that side's pawn net inputer.
       case garterexGame.ModeType.Server:
-        break;
-
       case garterexGame.ModeType.Client:
+        garterexPawnInputer_Player localInputer = p1OrP2 ? m_Player1Inputer : m_Player2Inputer;
+        if (localInputer)
+        {
+          localInputer.SetPawn(pawn);
+        }
+
+        if (p1OrP2)
+        {
+          a3boltNetInputerManager.GetServerPawnInputer().SetPawn(pawn);
+        }
+        else
+        {
+          a3boltNetInputerManager.GetClientPawnInputer().SetPawn(pawn);
+        }
+
         break;
 
       default:

@@ -16,14 +16,17 @@ namespace Bolt
         }
     }
 
+    // An input for the owner; the session numbers the ones it carries so that their results find them again.
     public abstract class Command
     {
+        internal int m_Seq;
     }
 
     // A replicated transform; IState.SetTransforms binds the local transform it follows.
     public sealed class NetworkTransform
     {
         internal Transform m_Simulate;
+        internal Vector3? m_Sent;
     }
 
     public interface IState
@@ -32,10 +35,12 @@ namespace Bolt
         void SetTransforms(NetworkTransform transform, Transform simulate);
     }
 
-    // The values of an entity's state: setting a property to a new value calls the callbacks added for its path.
+    // The values of an entity's state: a new value calls the callbacks added for its path, and the owner's reach the peer.
     internal abstract class State : IState
     {
         readonly Dictionary<string, PropertyCallbackSimple> m_Callbacks = new Dictionary<string, PropertyCallbackSimple>();
+        internal readonly List<NetworkTransform> m_Transforms = new List<NetworkTransform>();
+        internal BoltEntity m_Entity;
 
         public void AddCallback(string path, PropertyCallbackSimple callback)
         {
@@ -46,6 +51,8 @@ namespace Bolt
         public void SetTransforms(NetworkTransform transform, Transform simulate)
         {
             transform.m_Simulate = simulate;
+            if (!m_Transforms.Contains(transform))
+                m_Transforms.Add(transform);
         }
 
         protected void Set<T>(ref T field, T value, string path)
@@ -53,8 +60,10 @@ namespace Bolt
             if (EqualityComparer<T>.Default.Equals(field, value))
                 return;
             field = value;
+            if (m_Entity.m_IsOwner)
+                BoltSession.Send("state " + m_Entity.m_Id + " " + path + " " + BoltSession.Format(value));
             if (m_Callbacks.TryGetValue(path, out var callbacks))
-                callbacks();
+                BoltSession.Call(() => callbacks());
         }
     }
 
@@ -95,7 +104,7 @@ namespace Bolt
         }
     }
 
-    // Receives the session's callbacks; a session creates the [BoltGlobalBehaviour] ones, so none exist without one.
+    // Receives the session's callbacks; the session creates the [BoltGlobalBehaviour] ones for its mode and scene.
     public abstract class GlobalEventListener : MonoBehaviour
     {
         public virtual void Connected(BoltConnection connection)

@@ -36,7 +36,7 @@ public sealed class BoltConnection
     }
 }
 
-// The session. None runs yet (no launcher here), so both modes read false, frames stay 0 and nothing is instantiated.
+// The session: a server or a client of one peer over TCP, both stepping in lock-step at each fixed step (BoltSession).
 public static class BoltNetwork
 {
     internal static bool s_IsServer, s_IsClient;
@@ -62,17 +62,54 @@ public static class BoltNetwork
         get { return s_ServerFrame; }
     }
 
+    // On the server: the entity of the registered prefab, owned here, attached at once and created on the client.
     public static BoltEntity Instantiate(PrefabId prefabId)
     {
-        throw new InvalidOperationException("BoltNetwork.Instantiate(prefab " + prefabId.m_Value + "): no Bolt session is running");
+        if (!s_IsServer)
+            throw new InvalidOperationException("BoltNetwork.Instantiate(prefab " + prefabId.m_Value + "): no Bolt server is running");
+        return BoltSession.Create(prefabId.m_Value, 0, true, false);
+    }
+
+    // ---- The host's part (play/, tests): what the engine's launcher and scene loading did.
+
+    /// <summary>Starts a server listening at address:port (0 picks a free one) and returns the port; its first step waits for the client.</summary>
+    public static int StartServer(string address, int port)
+    {
+        return BoltSession.Start(true, address, port);
+    }
+
+    /// <summary>Starts a client of the server at address:port; its first step connects.</summary>
+    public static void StartClient(string address, int port)
+    {
+        BoltSession.Start(false, address, port);
+    }
+
+    /// <summary>The entity prefab that Instantiate(id) creates on both peers.</summary>
+    public static void RegisterPrefab(PrefabId id, GameObject prefab)
+    {
+        BoltSession.s_Prefabs[id.m_Value] = prefab;
+    }
+
+    /// <summary>Tells the session the engine has (re)built scene map: creates its global listeners and reports the load.</summary>
+    public static void SceneLoaded(string map)
+    {
+        BoltSession.SceneLoaded(map);
+    }
+
+    /// <summary>Closes the connection and ends the session (an engine reset does too).</summary>
+    public static void Shutdown()
+    {
+        BoltSession.Shutdown();
     }
 }
 
 // A networked object: the session attaches it and sets who owns and who controls it.
 public class BoltEntity : MonoBehaviour
 {
+    [NonSerialized] internal int m_Id;
     [NonSerialized] internal bool m_IsOwner;
     [NonSerialized] internal bool m_HasControl;
+    [NonSerialized] internal bool m_Announced;
     [NonSerialized] internal BoltConnection m_Controller;
     [NonSerialized] internal IState m_State;
     [NonSerialized] internal readonly List<Command> m_Commands = new List<Command>();
@@ -94,10 +131,14 @@ public class BoltEntity : MonoBehaviour
             Debug.LogError("Only the owner can take control of " + name);
             return;
         }
+        if (m_Controller != null && m_Announced)
+            BoltSession.Send("control " + m_Id + " 0");
         m_HasControl = true;
         m_Controller = null;
+        BoltSession.ToListeners(l => l.ControlOfEntityGained(this));
     }
 
+    // The client learns it with the entity, or at the next step when the entity is already there.
     public void AssignControl(BoltConnection connection)
     {
         if (!m_IsOwner)
@@ -107,6 +148,8 @@ public class BoltEntity : MonoBehaviour
         }
         m_HasControl = false;
         m_Controller = connection;
+        if (m_Announced)
+            BoltSession.Send("control " + m_Id + " 1");
     }
 
     // Queued commands wait for the session to execute them; only the controller queues.
