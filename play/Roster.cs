@@ -209,9 +209,8 @@ namespace Play
             Menu(weapon, "Create Grip Root");
             root.transform.Find("ColliderPart/WeaponCollider").gameObject.layer = (int)SRLayers.WeaponCollider;
             root.transform.Find("ColliderPart/GripCollider").gameObject.layer = (int)SRLayers.WeaponGrip;
-            // Where "Apply HeadSocket" puts it (0.2 past the blade collider's centre); that helper looks for the
-            // collider directly under the root, where "Apply Collider" no longer leaves it.
-            Go("HeadSocket", root.transform, 0.8f + length / 2, 0);
+            Go("HeadSocket", root.transform);
+            Menu(weapon, "Apply HeadSocket");
             return root;
         }
 

@@ -383,7 +383,7 @@ public class garterexWeapon:MonoBehaviour
 
         mAnimatedPart = transform.Find("AnimatedPart");
 
-        mWeaponCollider = transform.Find("WeaponCollider").GetComponent<Collider2D>();
+        mWeaponCollider = transform.Find("ColliderPart/WeaponCollider").GetComponent<Collider2D>();
 
         // Places the socket 0.2 units past the blade collider's centre along the weapon axis.
         mHeadSocket.position = mWeaponCollider.bounds.center + transform.right * .2f;
