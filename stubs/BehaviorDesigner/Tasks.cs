@@ -1,4 +1,5 @@
-// Stands in for Behavior Designer's tasks (BehaviorDesigner.Runtime.Tasks): task, conditional, action, Sequence, Selector.
+// Stands in for Behavior Designer's tasks (BehaviorDesigner.Runtime.Tasks): task, conditional, action, Sequence, Selector,
+// Parallel.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -107,7 +108,7 @@ namespace BehaviorDesigner.Runtime.Tasks
     {
     }
 
-    // Host's part: the base of Sequence and Selector, whose children the host adds as it builds a tree.
+    // Host's part: the base of Sequence, Selector and Parallel, whose children the host adds as it builds a tree.
     public abstract class Composite : Task
     {
         internal List<Task> m_Children = new List<Task>();
@@ -171,6 +172,60 @@ namespace BehaviorDesigner.Runtime.Tasks
         internal override TaskStatus StopOn
         {
             get { return TaskStatus.Success; }
+        }
+    }
+
+    // Runs all its children in the same pass: fails as soon as one fails (ending the others), succeeds once all have.
+    public class Parallel : Composite
+    {
+        internal bool[] m_Done;
+
+        internal override TaskStatus StopOn
+        {
+            get { return TaskStatus.Failure; }
+        }
+
+        internal override TaskStatus Run()
+        {
+            var result = TaskStatus.Success;
+            for (int i = 0; i < m_Children.Count; i++)
+            {
+                if (m_Done[i])
+                    continue;
+                var status = m_Children[i].Tick();
+                if (status == TaskStatus.Failure)
+                {
+                    StopChildren();
+                    return status;
+                }
+                if (status == TaskStatus.Running)
+                    result = status;
+                else
+                    m_Done[i] = true;
+            }
+            if (result != TaskStatus.Running)
+                Array.Clear(m_Done, 0, m_Done.Length);
+            return result;
+        }
+
+        internal override void Abort()
+        {
+            StopChildren();
+            base.Abort();
+        }
+
+        void StopChildren()
+        {
+            foreach (var child in m_Children)
+                child.Abort();
+            Array.Clear(m_Done, 0, m_Done.Length);
+        }
+
+        internal override Task Copy(GameObject go, List<Task> all)
+        {
+            var copy = (Parallel)base.Copy(go, all);
+            copy.m_Done = new bool[m_Children.Count];
+            return copy;
         }
     }
 }
