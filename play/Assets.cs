@@ -26,11 +26,5 @@ namespace Play
         static partial void BuildEffects();
         static partial void BuildRoster();
         static partial void BuildBattlePrefabs();
-
-        static GameObject BuildCursor()
-        {
-            var go = Go("HUDCursor");
-            return go;
-        }
     }
 }

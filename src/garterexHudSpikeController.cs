@@ -73,7 +73,7 @@ public class garterexHudSpikeController : MonoBehaviour
             GameObject go = new GameObject("SpikeGroup");
             Rigidbody2D rg = go.AddComponent<Rigidbody2D>();
             rg.isKinematic = true;
-            gameObject.layer = (int)SRLayers.Spike;
+            go.layer = (int)SRLayers.Spike;
             var spikeGroup = go.AddComponent<garterexHudSpikeGroup>();
             // The flag order Up, Right, Down, Left must match the edge order
             // garterexHudSpikeGroup.Refresh walks.

@@ -24,6 +24,19 @@ namespace Tests
             GameHost.Frame();
         }
 
+        // ToBattle() picks in Two mode (P1 fighters 0 and 1, P2 fighters 2 and 1) and runs into Battle until the
+        // fighters have come in; Script takes more presses.
+        public static InputScript Script => s_Input;
+
+        public static void ToBattle()
+        {
+            ToSelect(1);
+            Press(0, "Confirm", "Confirm");
+            Press(1, "Left", "Confirm", "Left", "Confirm");
+            GameHost.Run(5f, () => garterexGame.Instance.IsInBattleState());
+            GameHost.Run(1f);
+        }
+
         // Each press lasts 0.1 s and the next follows 0.2 s later; Up, Down, Left and Right are the axes.
         public static void Press(int player, params string[] actions)
         {
