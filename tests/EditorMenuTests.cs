@@ -75,7 +75,7 @@ namespace Tests
         }
 
         [Fact]
-        public void ApplyColliderAndCreateGripRootLaidOutTheWeapon()
+        public void ApplyColliderGripRootAndHeadSocketLaidOutTheWeapon()
         {
             Started();
             var weapon = Assets.PlayerPawns[4].Config.WeaponPrefab.transform;
@@ -87,6 +87,8 @@ namespace Tests
             Assert.Null(weapon.Find("AnimatedPart/Weapon").GetComponent<Collider2D>());
             Assert.Null(weapon.Find("AnimatedPart/Grip").GetComponent<Collider2D>());
             Assert.NotNull(weapon.Find("AnimatedPart/Grip/GripRoot").GetComponent<SpriteRenderer>());
+            var blade = part.Find("WeaponCollider").GetComponent<Collider2D>().bounds.center;
+            Assert.Equal(R(blade + new Vector3(0.2f, 0, 0)), R(weapon.Find("HeadSocket").position));
         }
 
         [Fact]
