@@ -29,9 +29,11 @@ namespace Play
             moment.ChargingEffect = Assets.Fx(moment.transform, "Charging");
             moment.ExplosionEffect = Assets.Fx(moment.transform, "Explosion");
             Go("BattleEventControlCenter").Add<garterexBattleEventControlCenter>();
-            // The project's collision matrix: all layers collide, but spikes touch pawns only.
+            // The project's collision matrix: all layers collide, but spikes touch pawns only, and props, which are shot
+            // from inside a weapon's blade, pass through weapons.
             for (int layer = 0; layer < 32; layer++)
                 Physics2D.IgnoreLayerCollision((int)SRLayers.Spike, layer, layer != (int)SRLayers.PawnCollider);
+            Physics2D.IgnoreLayerCollision((int)SRLayers.Prop, (int)SRLayers.WeaponCollider);
         }
 
         static partial void BuildBattleView(GameObject battle)

@@ -37,13 +37,13 @@ namespace Play
         {
             s_Fighters = 0;
             var arrow = Arrow();
-            var coin = Coin();
+            var coin = Coin("TongQian");
             PlayerPawns = new[]
             {
                 Fighter("Archer", Bow(), Skill<garterexSkill_Bow>("Bow", Cost.Once, s => s.ArrowPrefab = arrow),
                     Skill<garterexSkill_BowAdvance>("BowAdvance", Cost.Ult)),
                 Fighter("Gambler", Dice(), Skill<garterexSkill_DiceGacha>("DiceGacha", Cost.Once, s => s.SomethingToShoot = coin),
-                    Skill<garterexSkill_QKYZ>("QKYZ", Cost.Ult, s => s.SomethingToShoot = coin)),
+                    Skill<garterexSkill_QKYZ>("QKYZ", Cost.Ult, s => s.SomethingToShoot = Coin("TongQianShot"))),
                 Fighter("Taiji", Half(), Skill<garterexSkill_Shoot>("ShootHalf", Cost.Once, s =>
                 {
                     s.SomethingToShoot = HalfOrb("HalfYang", true);
@@ -269,9 +269,12 @@ namespace Play
             return arrow;
         }
 
-        static GameObject Coin()
+        // Dropped coins lie on the Default layer, where weapons hit them; shot coins fly on the Prop layer, through weapons.
+        static GameObject Coin(string name)
         {
-            var coin = Prop("TongQian");
+            var coin = Prop(name);
+            if (name == "TongQian")
+                coin.layer = 0;
             coin.Sprite(0.4f, 0.4f, new Color(1f, 0.85f, 0.3f));
             coin.Add<BoxCollider2D>(c => c.size = new Vector2(0.4f, 0.4f));
             coin.Add<garterexProp_TongQian>();

@@ -1,6 +1,8 @@
 // Stands in for the engine's ParticleSystem: plain, it draws nothing, but it keeps the play state over time so that
 // effects end: a system plays for its duration (or loops), stops emitting, and is alive until its last particles'
-// lifetime has passed, all at its simulation speed.
+// lifetime has passed, all at its simulation speed. While playing it emits particles at its rate from the engine's
+// default shape, a cone along the system's forward (base radius 1, 25 degrees), each at the start speed with its start
+// size and colour for its lifetime, kept in the system's local space (or the world's, for World); GetParticles reads them.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -23,6 +25,10 @@ namespace UnityEngine
         internal float m_Rate = 10f;
         internal Color m_StartColor = Color.white;
         internal ParticleSystemSimulationSpace m_Space;
+        const float StartSpeed = 5f, StartSize = 1f;
+        readonly List<Particle> m_Particles = new List<Particle>();
+        float m_Emit;
+        int m_Emitted;
         bool m_Playing;
         float m_Time;
         float m_StopTime = -1f;
@@ -30,8 +36,9 @@ namespace UnityEngine
         public struct Particle
         {
             public Vector3 position { get; set; }
-            internal float m_Size;
+            internal float m_Size, m_Age;
             internal Color32 m_Color;
+            internal Vector3 m_Velocity;
 
             public float GetCurrentSize(ParticleSystem system)
             {
@@ -181,8 +188,11 @@ namespace UnityEngine
         public void Clear(bool withChildren)
         {
             foreach (var ps in Family(withChildren))
+            {
+                ps.m_Particles.Clear();
                 if (!ps.m_Playing)
                     ps.m_StopTime = -1f;
+            }
         }
 
         public bool IsAlive(bool withChildren)
@@ -195,7 +205,41 @@ namespace UnityEngine
 
         public int GetParticles(Particle[] particles)
         {
-            return 0;
+            int n = Mathf.Min(particles.Length, m_Particles.Count);
+            m_Particles.CopyTo(0, particles, 0, n);
+            return n;
+        }
+
+        void Simulate(float dt)
+        {
+            for (int i = m_Particles.Count - 1; i >= 0; i--)
+            {
+                var p = m_Particles[i];
+                p.m_Age += dt;
+                p.position += p.m_Velocity * dt;
+                if (p.m_Age >= m_Lifetime)
+                    m_Particles.RemoveAt(i);
+                else
+                    m_Particles[i] = p;
+            }
+            for (m_Emit += m_Playing ? m_Rate * dt : 0f; m_Emit >= 1f; m_Emit--)
+            {
+                // The cone's base (radius 1) filled by the golden angle, each tilted out by its distance from the axis,
+                // so a run is the same every time.
+                int k = m_Emitted++;
+                float reach = Mathf.Sqrt(k * 0.618034f % 1f), turn = k * 137.5f * Mathf.Deg2Rad, tilt = 25f * Mathf.Deg2Rad * reach;
+                var ring = new Vector3(Mathf.Cos(turn), Mathf.Sin(turn), 0f);
+                var dir = ring * Mathf.Sin(tilt) + new Vector3(0f, 0f, Mathf.Cos(tilt));
+                bool world = m_Space == ParticleSystemSimulationSpace.World;
+                var c = m_StartColor;
+                m_Particles.Add(new Particle
+                {
+                    position = world ? transform.TransformPoint(ring * reach) : ring * reach,
+                    m_Velocity = (world ? transform.rotation * dir : dir) * StartSpeed,
+                    m_Size = StartSize,
+                    m_Color = new Color32((byte)(c.r * 255), (byte)(c.g * 255), (byte)(c.b * 255), (byte)(c.a * 255)),
+                });
+            }
         }
 
         internal override void HostEnable()
@@ -206,6 +250,7 @@ namespace UnityEngine
 
         internal override void HostDisable()
         {
+            m_Particles.Clear();
             m_Playing = false;
             m_StopTime = -1f;
             s_Running.Remove(this);
@@ -221,13 +266,17 @@ namespace UnityEngine
                     continue;
                 }
                 ps.m_Time += deltaTime * ps.m_SimulationSpeed;
+                ps.Simulate(deltaTime * ps.m_SimulationSpeed);
                 if (ps.m_Playing && !ps.m_Loop && ps.m_Time >= ps.m_Duration)
                 {
                     ps.m_Playing = false;
                     ps.m_StopTime = ps.m_Duration;
                 }
                 if (!ps.m_Playing && !ps.HasParticles)
+                {
+                    ps.m_Particles.Clear();
                     s_Running.Remove(ps);
+                }
             }
         }
     }
