@@ -1,5 +1,6 @@
-// The effect prefabs of the pool "Effect": a blank particle system on each root, one for every name the code spawns
-// (the looping ones are those the code keeps and stops itself); the jellyfish effects hit pawns with their particles.
+// The effect prefabs of the pool "Effect": a blank particle system and its effect object on each root, one for every
+// name the code spawns (the looping ones are those the code keeps and stops itself); the jellyfish effects hit pawns
+// with their particles.
 using System.Linq;
 using UnityEngine;
 using static Play.Kit;
@@ -26,6 +27,7 @@ namespace Play
             var go = Go(name);
             var main = go.Add<ParticleSystem>().main;
             main.loop = loop;
+            go.Add<a3EffectObject>();
             if (name.StartsWith("JellyFish"))
                 go.Add<garterexParticleCollision>();
             return go;

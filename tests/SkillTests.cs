@@ -314,6 +314,21 @@ namespace Tests
             Assert.True(Pooled<garterexBuff_JellyFishAura>());
         }
 
+        // The stab's effects spawn under the hidden blade while the axe is out.
+        [Fact]
+        public void StabWhileTheAxeIsOutRunsWithoutFault()
+        {
+            Fight(4, 5);
+            Put(P1, -4);
+            Put(P2, 3);
+            Fill(P1, 50);
+            Hold(0, "Confirm");
+            Assert.True(GameHost.Run(0.2f, () => ((garterexSkill_Fuzi)P1.Skill0).Fuzi));
+            Assert.True(Ult(P1, 0));
+            Assert.True(GameHost.Run(2f, () => !P1.HasBuff<garterexBuff_Stab>()));
+            Assert.Empty(EngineHost.Errors);
+        }
+
         [Fact]
         public void FuziThrowsTheAxeAndCallsItBackAndStabChargesThenDashesIntoTheRival()
         {
