@@ -688,15 +688,7 @@ public class garterexGameState_Battle : BaseFSMState
           localInputer.SetPawn(pawn);
         }
 
-        if (p1OrP2)
-        {
-          a3boltNetInputerManager.GetServerPawnInputer().SetPawn(pawn);
-        }
-        else
-        {
-          a3boltNetInputerManager.GetClientPawnInputer().SetPawn(pawn);
-        }
-
+        (p1OrP2 ? a3boltNetInputerManager.GetServerPawnInputer() : a3boltNetInputerManager.GetClientPawnInputer()).SetPawn(pawn);
         break;
 
       default:

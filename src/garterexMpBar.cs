@@ -83,7 +83,7 @@ public class garterexMpBar : MonoBehaviour
             if (i < WidthArr.Length)
             {
                 _spriteBarArr[i].transform.localPosition = posAdder;
-                // Pool bars stack upward and stay horizontal; others step left and rotate -90°
+                // Once bars stack upward and stay horizontal; others step left and rotate -90°
                 // into vertical columns.
                 if (CostType == garterexSkill.CostType.Once)
                 {
@@ -105,7 +105,7 @@ public class garterexMpBar : MonoBehaviour
         }
 
         // Tiers up to FirstEnableTierIndex are full and blinking; the next shows
-        // FirstDisableTierValue01. For Keep it still shows as ready; for pool or threshold types
+        // FirstDisableTierValue01. For Keep it still shows as ready; for Once or threshold types
         // it shows as charging. Later tiers are empty.
         for (int i = 0; i < WidthArr.Length; i++)
         {

@@ -43,8 +43,10 @@ namespace Tests
             finally
             {
                 BoltNetwork.Shutdown();
+                if (!peer.WaitForExit(60000))
+                    peer.Kill();
             }
-            Assert.True(peer.WaitForExit(60000));
+            Assert.True(peer.HasExited && peer.ExitCode == 0);
             return output.Result;
         }
 

@@ -266,7 +266,9 @@ namespace Tests
             // The half turns between yin and yang every 2 s and tints the weapon to match.
             Assert.True(GameHost.Run(2.5f, () => orbs.Count == 1 && half.State != orbs[0].Item1));
             GameHost.Run(1f);
-            Assert.Equal((half.State ? half.YangColor0 : half.YinColor0).r, P1.Weapon.WeaponRenderer.color.r, 3);
+            var tint = half.State ? half.YangColor0 : half.YinColor0;
+            tint.a = P1.Weapon.WeaponRenderer.color.a;
+            Assert.Equal(tint.ToString(), P1.Weapon.WeaponRenderer.color.ToString());
             Fill(P1, 50);
             Hold(0, "Confirm");
             GameHost.Run(0.2f);

@@ -44,18 +44,6 @@ public class AudioObject : MonoBehaviour
     bool m_Paused, m_Stopped;
     float m_FadeLeft = -1f;
 
-    /// <summary>The host's part: false once stopped or faded out.</summary>
-    public bool IsPlaying
-    {
-        get { return !m_Stopped; }
-    }
-
-    /// <summary>The host's part: true while paused.</summary>
-    public bool IsPaused
-    {
-        get { return m_Paused; }
-    }
-
     public void FadeOut(float fadeOutTime)
     {
         if (fadeOutTime <= 0f)

@@ -8,7 +8,6 @@ namespace BehaviorDesigner.Runtime.Tasks
 {
     public enum TaskStatus
     {
-        Inactive = 0,
         Failure = 1,
         Success = 2,
         Running = 3,
@@ -17,11 +16,8 @@ namespace BehaviorDesigner.Runtime.Tasks
     [AttributeUsage(AttributeTargets.Class)]
     public class TaskCategoryAttribute : Attribute
     {
-        internal readonly string m_Category;
-
         public TaskCategoryAttribute(string category)
         {
-            m_Category = category;
         }
     }
 

@@ -187,8 +187,8 @@ namespace Rewired
             s_Set[(playerId, action)] = new Entry { Player = playerId, Action = action, Value = value, Source = source };
         }
 
-        /// <summary>The host's part: releases every action of both players (seen from the next frame on).</summary>
-        public static void ClearInput()
+        // Releases every action of both players (seen from the next frame on).
+        internal static void ClearInput()
         {
             s_Set.Clear();
         }

@@ -25,12 +25,10 @@ namespace TypeSafe
 
     public class Layer
     {
-        internal readonly string m_Name;
-        internal readonly int m_Index;
+        readonly int m_Index;
 
         public Layer(string name, int index)
         {
-            m_Name = name;
             m_Index = index;
         }
 
@@ -42,12 +40,10 @@ namespace TypeSafe
 
     public class SortingLayer
     {
-        internal readonly string m_Name;
-        internal readonly int m_Id;
+        readonly int m_Id;
 
         public SortingLayer(string name, int id)
         {
-            m_Name = name;
             m_Id = id;
         }
 
@@ -59,13 +55,8 @@ namespace TypeSafe
 
     public class Scene
     {
-        internal readonly string m_Name;
-        internal readonly int m_Index;
-
         public Scene(string name, int index)
         {
-            m_Name = name;
-            m_Index = index;
         }
     }
 

@@ -37,8 +37,8 @@ namespace UnityEngine
         internal static event Action FixedStepStarted;
         internal static event Action Resetting;
 
-        /// <summary>True while a fixed step runs (FixedUpdate, fixed tweens, physics).</summary>
-        public static bool InFixedStep { get; private set; }
+        // True while a fixed step runs (FixedUpdate, fixed tweens, physics).
+        internal static bool InFixedStep { get; private set; }
 
         /// <summary>Game time since the host started, in seconds.</summary>
         public static float GameTime
@@ -58,8 +58,8 @@ namespace UnityEngine
         /// <summary>Every line the game logged since the last Reset.</summary>
         public static readonly List<string> Log = new List<string>();
 
-        /// <summary>When false, Debug output is kept in Log but not printed.</summary>
-        public static bool PrintLog = true;
+        // When false, Debug output is kept in Log but not printed.
+        internal static bool PrintLog = true;
 
         internal static int NextId()
         {
@@ -305,6 +305,7 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Logs an exception as the engine's console does (the host's part, for the editor's menu).</summary>
         public static void LogException(Exception e)
         {
             while (e is TargetInvocationException && e.InnerException != null)
@@ -604,8 +605,8 @@ namespace UnityEngine
 
         // ---------------------------------------------------------------- frames
 
-        /// <summary>The scenes in build order; the game's first is "Boot".</summary>
-        public static string[] SceneNames = { "Boot" };
+        /// <summary>The scenes in build order; the game's first is "Boot" (the host's part).</summary>
+        public static readonly string[] SceneNames = { "Boot" };
 
         internal static int SceneIndex(string name)
         {

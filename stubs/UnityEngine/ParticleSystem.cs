@@ -84,12 +84,6 @@ namespace UnityEngine
             }
 
             // The host's part: how the builder sets an effect up, as its asset would.
-            public float duration
-            {
-                get { return m_System.m_Duration; }
-                set { m_System.m_Duration = value; }
-            }
-
             public bool loop
             {
                 get { return m_System.m_Loop; }
@@ -100,12 +94,6 @@ namespace UnityEngine
             {
                 get { return m_System.m_PlayOnAwake; }
                 set { m_System.m_PlayOnAwake = value; }
-            }
-
-            public float startLifetime
-            {
-                get { return m_System.m_Lifetime; }
-                set { m_System.m_Lifetime = value; }
             }
         }
 

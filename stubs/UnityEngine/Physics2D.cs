@@ -16,7 +16,6 @@ namespace UnityEngine
 
     public enum RigidbodyConstraints2D
     {
-        None = 0,
         FreezeRotation = 4,
     }
 
@@ -244,8 +243,8 @@ namespace UnityEngine
 
     public class AnchoredJoint2D : Joint2D
     {
-        // anchor: host's part (the builder may set it; default zero = the body's origin).
-        public Vector2 anchor { get; set; }
+        // anchor: a point in the body (zero: its origin).
+        internal Vector2 anchor { get; set; }
         public Vector2 connectedAnchor { get; set; }
     }
 
@@ -284,7 +283,6 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
-        public Vector2 point { get; internal set; }
 
         public static implicit operator bool(RaycastHit2D hit)
         {
@@ -762,7 +760,7 @@ namespace UnityEngine
                     if (Intersect(start, end, hull[i], hull[(i + 1) % hull.Length], out float t))
                         best = Math.Min(best, t);
                 if (best <= 1f)
-                    hits.Add((best, new RaycastHit2D { collider = c, point = start + (end - start) * best }));
+                    hits.Add((best, new RaycastHit2D { collider = c }));
             }
             hits.Sort((x, y) => x.Item1.CompareTo(y.Item1));
             return hits;

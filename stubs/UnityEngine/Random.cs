@@ -7,8 +7,8 @@ namespace UnityEngine
 
         static Random() { InitState(0); }
 
-        // Host's part: play/ and the tests seed the generator.
-        public static void InitState(int seed)
+        // EngineHost.Reset seeds the generator.
+        internal static void InitState(int seed)
         {
             uint v = (uint)seed;
             s0 = Mix(ref v); s1 = Mix(ref v); s2 = Mix(ref v); s3 = Mix(ref v);

@@ -188,7 +188,6 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
         Escape = 27,
         Space = 32,
         UpArrow = 273,
@@ -252,6 +251,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Method)]
     public sealed class ContextMenu : Attribute
     {
+        // The host's part: Kit.Menu finds an editor menu item by it.
         public readonly string menuItem;
 
         public ContextMenu(string itemName)
