@@ -24,9 +24,7 @@ namespace Play
 
         static GameObject Effect(string name, bool loop)
         {
-            var go = Go(name);
-            var main = go.Add<ParticleSystem>().main;
-            main.loop = loop;
+            var go = Ps(null, name, true, loop).gameObject;
             go.Add<a3EffectObject>();
             if (name.StartsWith("JellyFish"))
                 go.Add<garterexParticleCollision>();

@@ -44,16 +44,15 @@ namespace Play
             var tree = Go("TimeScaleTree").Add<TimeScaleTree>();
             var root = Go("Root", tree.transform);
             var gamePlay = Go("GamePlay", root.transform);
-            foreach (var leaf in new[] { "General", "Moment", "SlowMotion" })
-                Go(leaf, gamePlay.transform);
-            Go("Pause", root.transform);
+            var leaves = new[] { Go("General", gamePlay.transform), Go("Moment", gamePlay.transform), Go("SlowMotion", gamePlay.transform),
+                Go("Pause", root.transform) };
             Menu(tree, "SetupAllNode");
             tree.Root = root.GetComponent<TimeScaleTreeInterNode>();
             tree.GamePlay = gamePlay.GetComponent<TimeScaleTreeInterNode>();
-            tree.General = tree.transform.Find("Root/GamePlay/General").GetComponent<TimeScaleTreeChildNode>();
-            tree.Moment = tree.transform.Find("Root/GamePlay/Moment").GetComponent<TimeScaleTreeChildNode>();
-            tree.SlowMotion = tree.transform.Find("Root/GamePlay/SlowMotion").GetComponent<TimeScaleTreeChildNode>();
-            tree.Pause = tree.transform.Find("Root/Pause").GetComponent<TimeScaleTreeChildNode>();
+            tree.General = leaves[0].GetComponent<TimeScaleTreeChildNode>();
+            tree.Moment = leaves[1].GetComponent<TimeScaleTreeChildNode>();
+            tree.SlowMotion = leaves[2].GetComponent<TimeScaleTreeChildNode>();
+            tree.Pause = leaves[3].GetComponent<TimeScaleTreeChildNode>();
             Go("TimeScaleDOTween").Add<TimeScaleDOTween>();
             Go("TimeScalePhysics2DSimulate").Add<TimeScalePhysics2DSimulate>();
             Go("TimeScaleShaderCustomTime").Add<TimeScaleShaderCustomTime>();
