@@ -1,6 +1,5 @@
 // Job 1.22: the fighters' behaviour trees, each task's result and the AI inputers' hand-off, through the built game.
 // A task is shown on P1's fighter by giving its inputer a tree of that task (a check followed by a press).
-using System.IO;
 using System.Linq;
 using BehaviorDesigner.Runtime;
 using BehaviorDesigner.Runtime.Tasks;
@@ -48,31 +47,16 @@ namespace Tests
             return Ai(Team.P1).PendingAction0Down;
         }
 
-        // A fighter at rest at (x, y), no input held, its weapon along with it at the given angle.
-        static void Put(garterexPawn p, float x, float y, float angle = 0)
-        {
-            p.SetInput(0, Vector2.zero, false, false, false, false);
-            var offset = p.Weapon.transform.position - p.transform.position;
-            p.Warp(new Vector3(x, y, 0));
-            p.Weapon.transform.position = p.transform.position + offset;
-            p.Weapon.transform.rotation = Quaternion.Euler(0, 0, angle);
-            p.Rigidbody.velocity = p.Weapon.Rigidbody.velocity = Vector2.zero;
-            p.Weapon.Rigidbody.angularVelocity = 0;
-        }
-
         static void Kill(garterexPawn p)
         {
-            p.GetDamage(p.CurrentHp, garterexPawn.HurtType.OneShotBig, Vector2.up, p.transform.position);
+            Hit(p, p.CurrentHp, garterexPawn.HurtType.OneShotBig);
             Assert.True(GameHost.Run(3f, () => !p.Alive));
         }
 
         [Fact]
         public void WatchScriptPlaysTreeAgainstTreeToAWinnerAndBackToTheMenu()
         {
-            var dir = new DirectoryInfo(System.AppContext.BaseDirectory);
-            while (!File.Exists(Path.Combine(dir.FullName, "play/watch.txt")))
-                dir = dir.Parent;
-            GameHost.Start(InputScript.Load(Path.Combine(dir.FullName, "play/watch.txt")));
+            GameHost.Start(InputScript.Load(PlayFile("watch.txt")));
             Assert.True(GameHost.Run(20f, () => Object.FindObjectsOfType<garterexPawnInputer_BtAi>().Count(i => i.Pawn) == 2));
             Assert.Equal(garterexGame.ModeType.Watch, garterexGame.Instance.CurrentModeType);
             Assert.Same(Assets.PlayerPawns[0].Config.Bt, TreeOf(Ai(Team.P1)));
@@ -166,12 +150,12 @@ namespace Tests
             float god = garterexGame.Instance.BattleView.CenterCommander.transform.position.y;
             var near = new CheckDistance { CompareType = Cmp.Less, Value = 2 };
             var high = new CheckDistanceToGod { CompareType = CheckDistanceToGod.Compare.Less, Value = 5 };
-            Put(Me, 0, god - 4);
+            Put(Me, 0, god - 4, 0);
             Put(Rival, 0, god - 2.5f, 90);
             Assert.True(Passes(near));
             Assert.True(Passes(high));
             Assert.False(Passes(new CheckGround()));
-            Put(Me, 0, -3);
+            Put(Me, 0, -3, 0);
             Put(Rival, 4, -3, 90);
             Assert.False(Passes(near));
             Assert.False(Passes(high));
@@ -201,9 +185,9 @@ namespace Tests
         {
             Watch("Confirm", "Confirm");
             Give(Ai(Team.P2), null);
-            Put(Me, 0, 2);
+            Put(Me, 0, 2, 0);
             var head = Me.Weapon.HeadSocket.position;
-            Put(Rival, head.x + 0.8f, head.y - 0.1f);
+            Put(Rival, head.x + 0.8f, head.y - 0.1f, 0);
             Assert.True(Passes(new CheckJellyJet()));
             Assert.False(Passes(new CheckLightning()));
             Put(Rival, head.x + 0.5f, head.y + 1.5f, 90);
@@ -229,7 +213,7 @@ namespace Tests
             Assert.True(Passes(new CheckFuzi()));
             Give(ai, new DoAction());
             Assert.True(GameHost.Run(0.2f, () => fuzi.Fuzi));
-            Put(me, -3, 2);
+            Put(me, -3, 2, 0);
             Put(Rival, 0, 2, 90);
             fuzi.Fuzi.transform.position = new Vector3(3, 2.1f, 0);
             Assert.True(Passes(new CheckFuzi { Type = CheckFuzi.CheckFuziType.Back }));
@@ -250,7 +234,7 @@ namespace Tests
             Watch("Confirm", "Confirm");
             var ai = Ai(Team.P1);
             Give(Ai(Team.P2), null);
-            Put(Me, 0, 2);
+            Put(Me, 0, 2, 0);
             Put(Rival, 3, 2, 90);
             Give(ai, new Sequence().Add(new DoAction { IsUlt = true }, new RotateWeapon()));
             Assert.True(ai.PendingAction1Down && ai.PendingAction1Stay);
@@ -267,13 +251,13 @@ namespace Tests
             Assert.Equal(1, ai.PendingWeaponRotateDir);
             Assert.Equal(90, Vector2.SignedAngle(Me.Weapon.transform.right, ai.PendingWeaponJoystick), 1.0);
 
-            Put(Me, 0, 2);
+            Put(Me, 0, 2, 0);
             Put(Rival, 0, 5, 90);
             Give(ai, new AimBody());
             var body = Rival.transform.position + Vector3.up * 0.456f - Me.Weapon.transform.position;
             Assert.Equal((Vector2)body.normalized, ai.PendingWeaponJoystick);
             Assert.Equal(1, ai.PendingWeaponRotateDir);
-            Put(Me, 0, 2);
+            Put(Me, 0, 2, 0);
             Put(Rival, 0, -2, 0);
             Give(ai, new AimWeaponHead());
             var weapon = Rival.Weapon.WeaponCollider.bounds.center - Me.Weapon.transform.position;

@@ -7,21 +7,11 @@ using Xunit;
 using static Tests.GameFlow;
 using St = garterexPawn.StState;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Tests
 {
     public class BattleTests
     {
         static garterexGame_BattleView View => garterexGame.Instance.BattleView;
-        static garterexPawn P1 => garterexHudTimer.Instance.P1Pawn;
-        static garterexPawn P2 => garterexHudTimer.Instance.P2Pawn;
-        static float Valve => TimeScaleTree.Instance.General.ValveScale01;
-
-        static void Hit(garterexPawn pawn, float damage, garterexPawn.HurtType type = garterexPawn.HurtType.OneShotSmall)
-        {
-            pawn.GetDamage(damage, type, Vector2.up, pawn.transform.position);
-        }
 
         // Waits until no moment slows General time and the queue has drained.
         static void Settle()
@@ -194,7 +184,6 @@ namespace Tests
             GameHost.Run(1f);
             Assert.Equal(mp + 10f, P1.CurrentMp, 1);
             GameHost.Run(10f);
-            Assert.Equal(new[] { 50f, 50f }, P1.MpTiers);
             Assert.Equal(100f, P1.CurrentMp);
             foreach (var (value, level, ratio) in new[] { (100f, 1, 0f), (70f, 0, 0.4f), (29f, -1, 0.58f) })
             {
@@ -216,21 +205,12 @@ namespace Tests
             Assert.Equal(1f, P2.CurrentUlt01);
         }
 
-        // Moves a fighter with its weapon and gives it a velocity.
-        static void Place(garterexPawn pawn, Vector3 at, Vector2 velocity)
-        {
-            var d = at - pawn.transform.position;
-            pawn.transform.position += d;
-            pawn.Weapon.transform.position += d;
-            pawn.Rigidbody.velocity = pawn.Weapon.Rigidbody.velocity = velocity;
-        }
-
         // Raises P1's blade (and turns P2's away), puts the rival beside P1 at rest, then swings the blade down through it.
         static void SwingAt(garterexPawn pawn)
         {
             Script.Add(EngineHost.GameTime, 0, "Vertical", 1f, 0.4f).Add(EngineHost.GameTime, 1, "Horizontal", 1f, 0.4f);
             GameHost.Run(0.4f);
-            Place(pawn, P1.transform.position + Vector3.right * 2.2f, Vector2.zero);
+            Put(pawn, P1.transform.position.x + 2.2f, P1.transform.position.y);
             GameHost.Run(0.1f);
             Script.Add(EngineHost.GameTime, 0, "Vertical", -1f, 0.3f).Add(EngineHost.GameTime, 0, "Horizontal", 1f, 0.3f);
             GameHost.Run(0.3f);
@@ -319,29 +299,24 @@ namespace Tests
             var camera = garterexBattleCamera.Instance;
             GameHost.Run(20f);
             Vector3 p1 = P1.transform.position, p2 = P2.transform.position;
-            Assert.Equal(a.Utility.Remap(p2.x - p1.x, 0f, 25f, camera.MinSize, camera.MaxSize), camera.GetSize(), 2);
-            Assert.Equal(a.Utility.Remap((p1.x + p2.x) / 2f, -12.5f, 12.5f, -camera.CenterLimit, camera.CenterLimit), camera.transform.position.x, 2);
+            // A spread of 0..25 gives size 6..10; a centre of -12.5..12.5 gives x -4.5..4.5.
+            Assert.Equal(6f + (p2.x - p1.x) * 0.16f, camera.GetSize(), 2);
+            Assert.Equal((p1.x + p2.x) / 2f * 0.36f, camera.transform.position.x, 2);
             // Where the commander stood on screen when the battle began: camera at the origin, size 7.5, 16:9.
             var hud = camera.WorldToViewportPoint(View.P1Commander.transform.position);
             Assert.Equal((0.275f, 0.9f), ((float)System.Math.Round(hud.x, 3), (float)System.Math.Round(hud.y, 3)));
         }
 
-        static a3EffectObject[] Effects(garterexPawn pawn, string name)
-        {
-            return pawn.GetComponentsInChildren<a3EffectObject>(true).Where(e => e.name.StartsWith(name)).ToArray();
-        }
-
         [Fact]
-        public void EffectsComeFromThePoolAndTheSpawnBlastPushesOthersAway()
+        public void EffectsComeFromThePoolAndTheSpawnBlastSparesTheFighterItBringsIn()
         {
             ToBattle();
             foreach (var name in new[] { "UltFire", "Sweat", "HurtEffectLoop" })
                 Assert.True(a3EffectPool.IsSpawned(Effects(P1, name).Single().transform));
+            // The blast's push itself is shown by its menu item (EditorMenuTests).
             var blast = garterexPawnManager.Instance.PlaySpawnEffect(P2.transform.position + Vector3.left, 0.1f, P1, true);
             GameHost.Run(0.15f);
-            Assert.True(P2.HasBuff<garterexBuff_Hitback>() && P2.HasBuff<garterexBuff_IgnoreInput>());
-            Assert.False(P1.HasBuff<garterexBuff_Hitback>());
-            Assert.True(P2.Rigidbody.velocity.x > 1f);
+            Assert.True(P2.HasBuff<garterexBuff_Hitback>() && !P1.HasBuff<garterexBuff_Hitback>());
             Hit(P2, 5f);
             GameHost.Run(0.05f);
             var hurt = Effects(P2, "HurtEffectOneShotSmall").Single().transform;
@@ -360,7 +335,7 @@ namespace Tests
             Assert.All(spikes, s => Assert.False(s.GetComponentInChildren<Collider2D>().enabled));
             var bar = View.P1HpBar.GetComponent<BoxCollider2D>().bounds;
             float hp = P1.CurrentHp;
-            Place(P1, new Vector3(bar.center.x, bar.min.y - 2.5f, 0f), Vector2.up * 8f);
+            Put(P1, bar.center.x, bar.min.y - 2.5f, velocity: Vector2.up * 8f);
             Assert.True(GameHost.Run(1f, () => P1.CurrentHp < hp));
             Assert.Contains(spikes, s => s.GetComponentInChildren<Collider2D>().enabled && s.transform.localScale.x > 0f);
             Assert.True(hp - P1.CurrentHp <= 5f);

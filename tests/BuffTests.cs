@@ -6,6 +6,7 @@ using Play;
 using UnityEngine;
 using Xunit;
 using static Tests.Fighters;
+using static Tests.GameFlow;
 using Pool = garterexBuffManager;
 
 namespace Tests
@@ -20,8 +21,9 @@ namespace Tests
             return buff;
         }
 
-        static string[] Effects(garterexPawn p) => p.GetComponentsInChildren<a3EffectObject>()
-            .Where(e => e.ParticleSystem.isPlaying).Select(e => e.name).ToArray();
+        // The names of the fighter's playing effects (pooled ones are inactive).
+        static string[] Playing(garterexPawn p) => Effects(p)
+            .Where(e => e.gameObject.activeInHierarchy && e.ParticleSystem.isPlaying).Select(e => e.name).ToArray();
 
         [Fact]
         public void ANewBuffReplacesTheOldAddsItsTimeToItOrIsDiscardedAndMergedBuffsGoBackToThePool()
@@ -81,12 +83,12 @@ namespace Tests
             Give<garterexBuff_IgnoreBigHurt>(P1, 1f);
             GameHost.Run(0.5f);
             Assert.True(P1.NoHurt);
-            Assert.Equal(new[] { "PoisonGreen", "PoisonRed", "Shock" }, Effects(P2).Where(n => n.StartsWith("P") || n.StartsWith("S")).Select(n => n.Replace("(Clone)", "")).OrderBy(n => n));
+            Assert.Equal(new[] { "PoisonGreen", "PoisonRed", "Shock" }, Playing(P2).Where(n => n.StartsWith("P") || n.StartsWith("S")).Select(n => n.Replace("(Clone)", "")).OrderBy(n => n));
             Assert.Contains("Shock", AudioController.Played);
             GameHost.Run(1f);
             Assert.Equal(hp - 15f, P2.CurrentHp, 0);
             Assert.False(P1.NoHurt);
-            Assert.DoesNotContain(Effects(P2), n => n.StartsWith("Poison") || n.StartsWith("Shock"));
+            Assert.DoesNotContain(Playing(P2), n => n.StartsWith("Poison") || n.StartsWith("Shock"));
             Assert.True(Pooled<garterexBuff_Damage>() && Pooled<garterexBuff_PoisonRed>() && Pooled<garterexBuff_IgnoreBigHurt>());
         }
     }

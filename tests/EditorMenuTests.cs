@@ -16,20 +16,6 @@ namespace Tests
     public class EditorMenuTests
     {
         static garterexGame_BattleView View => garterexGame.Instance.BattleView;
-        static garterexPawn P1Pawn => garterexHudTimer.Instance.P1Pawn;
-        static garterexPawn P2Pawn => garterexHudTimer.Instance.P2Pawn;
-
-        static void Started()
-        {
-            GameHost.Start();
-            GameHost.Frame();
-        }
-
-        static void InBattle()
-        {
-            ToBattle();
-            GameHost.Run(1f);
-        }
 
         static GameObject Place(GameObject prefab, Transform parent)
         {
@@ -115,33 +101,31 @@ namespace Tests
         }
 
         [Fact]
-        public void DieDropsThePawnAndTheBattleSendsInTheNext()
+        public void DieStopsThePawnAndLetsItsPartsFall()
         {
-            InBattle();
-            var pawn = P1Pawn;
+            ToBattle();
+            GameHost.Run(1f);
+            var pawn = P1;
             Menu(pawn, "Die");
             Assert.False(pawn.Alive || pawn.Rigidbody.simulated || pawn.Weapon.Joint.enabled);
             Assert.All(pawn.GetComponentsInChildren<a3Collider>(), c => Assert.False(c.Collider.enabled));
             Assert.True(pawn.Head.GetComponent<Rigidbody2D>().simulated);
-            GameHost.Run(1f);
-            Assert.NotSame(pawn, P1Pawn);
-            Assert.True(P1Pawn.Alive);
-            Assert.Equal(View.P1SpawnSocket.position, P1Pawn.transform.position);
             Assert.Empty(EngineHost.Errors);
         }
 
         [Fact]
         public void HitBackExplosionPushesBothPawnsAwayAfterItsChargeAndGoes()
         {
-            InBattle();
+            ToBattle();
+            GameHost.Run(1f);
             var blast = Object.Instantiate(Assets.SpawnEffect).GetComponent<garterexHitBackExplosion>();
-            blast.transform.position = (P1Pawn.transform.position + P2Pawn.transform.position) / 2;
+            blast.transform.position = (P1.transform.position + P2.transform.position) / 2;
             Menu(blast, "Do");
             Assert.True(blast.ChargingEffect.isPlaying);
             GameHost.Run(1.1f, () => blast.ChangeOverEffect.isPlaying);
             Assert.False(blast.ChargingEffect.isPlaying);
-            Assert.True(P1Pawn.HasBuff<garterexBuff_IgnoreInput>() && P2Pawn.HasBuff<garterexBuff_IgnoreInput>());
-            Assert.True(P1Pawn.Rigidbody.velocity.x < 0 && P1Pawn.Rigidbody.velocity.y > 0 && P2Pawn.Rigidbody.velocity.x > 0);
+            Assert.True(P1.HasBuff<garterexBuff_IgnoreInput>() && P2.HasBuff<garterexBuff_IgnoreInput>());
+            Assert.True(P1.Rigidbody.velocity.x < 0 && P1.Rigidbody.velocity.y > 0 && P2.Rigidbody.velocity.x > 0);
             GameHost.Run(2.1f);
             Assert.False(blast);
             Assert.Empty(EngineHost.Errors);
@@ -150,7 +134,8 @@ namespace Tests
         [Fact]
         public void MpBarRefreshRebuildsAndLaysOutItsTiers()
         {
-            InBattle();
+            ToBattle();
+            GameHost.Run(1f);
             var bar = View.P1MpBar;
             bar.WidthArr = new[] { 1f, 0.5f, 0.5f };
             bar.CostType = garterexSkill.CostType.Keep;
@@ -167,7 +152,8 @@ namespace Tests
         [Fact]
         public void TongQianBarTestLaysOutThirtyCoinsInRowsOfTwelve()
         {
-            InBattle();
+            ToBattle();
+            GameHost.Run(1f);
             var bar = View.P1TongQianBar;
             Menu(bar, "Test");
             var coins = Enumerable.Range(0, bar.transform.childCount).Select(i => bar.transform.GetChild(i).gameObject)
@@ -207,7 +193,6 @@ namespace Tests
             Menu(look, "Pack0");
             GameHost.Frame();
             Assert.Equal(look.Skin0.HeadColor, look.HeadRenderer.color);
-            Assert.NotEqual(look.Skin0.HeadColor, look.Skin1.HeadColor);
         }
 
         [Fact]

@@ -3,7 +3,6 @@
 using System;
 using System.Diagnostics;
 using System.Globalization;
-using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -19,19 +18,11 @@ namespace Tests
     {
         static garterexPawnManager Manager => garterexPawnManager.Instance;
 
-        static string Script(string name)
-        {
-            var dir = new DirectoryInfo(AppContext.BaseDirectory);
-            while (!File.Exists(Path.Combine(dir.FullName, "play", name)))
-                dir = dir.Parent;
-            return Path.Combine(dir.FullName, "play", name);
-        }
-
         // Runs this peer for the given game time beside the other peer's process; returns what that process printed.
         static string RunBeside(string role, int port, string script, float seconds, Action run)
         {
             var info = new ProcessStartInfo("dotnet") { RedirectStandardOutput = true, WorkingDirectory = AppContext.BaseDirectory };
-            foreach (var arg in new[] { typeof(NetSession).Assembly.Location, Script(script), role, port.ToString(), "--seconds",
+            foreach (var arg in new[] { typeof(NetSession).Assembly.Location, PlayFile(script), role, port.ToString(), "--seconds",
                          seconds.ToString(CultureInfo.InvariantCulture), "--log-state" })
                 info.ArgumentList.Add(arg);
             using var peer = Process.Start(info);
@@ -53,7 +44,7 @@ namespace Tests
         [Fact]
         public void ServerAndClientReachBattleWhereEachSidesInputReachesItsPawn()
         {
-            GameHost.Start(InputScript.Load(Script("net-server.txt")));
+            GameHost.Start(InputScript.Load(PlayFile("net-server.txt")));
             int port = NetSession.Start(true, 0);
             var client = RunBeside("--client", port, "net-client.txt", 18f, () => GameHost.Run(17.5f));
             Assert.Contains("Server & Client inputer is ready", EngineHost.Log);
@@ -90,7 +81,7 @@ namespace Tests
             RunBeside("--server", port, "net-server.txt", 12.5f, () =>
             {
                 GameHost.Run(11.3f);
-                picked = P2.GetResultIndex0();
+                picked = Sel2.GetResultIndex0();
                 GameHost.Run(0.7f);
             });
             Assert.Equal(garterexGame.ModeType.Client, garterexGame.Instance.CurrentModeType);
@@ -103,9 +94,9 @@ namespace Tests
             // No selector inputer runs here: P2 moved, picked and cancelled as the server's state came back.
             Assert.Empty(UnityEngine.Object.FindObjectsOfType<garterexSelectorInputer_Player>());
             Assert.Equal(2, picked);
-            Assert.Equal((-1, 2), (P2.GetResultIndex0(), P2.CurrentButton.Index));
+            Assert.Equal((-1, 2), (Sel2.GetResultIndex0(), Sel2.CurrentButton.Index));
             // P1 follows the server's picks through the state callbacks.
-            Assert.Equal((1, 2), (P1.GetResultIndex0(), P1.GetResultIndex1()));
+            Assert.Equal((1, 2), (Sel1.GetResultIndex0(), Sel1.GetResultIndex1()));
             // The Left command's result came back to the controller with resetState (the inputer logs it once).
             Assert.Single(EngineHost.Log, l => Regex.IsMatch(l, @"^-?\d+    \d+   $"));
         }

@@ -5,13 +5,12 @@ using Play;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Tests.GameFlow;
 
 namespace Tests
 {
     public class PauseTests
     {
-        InputScript _input;
-
         static garterexPausePanel Panel => garterexHUDManager.Instance.PausePanel;
         static float Valve => TimeScaleTree.Instance.GamePlay.ValveScale01;
         static garterexFixResolutionCanvas Canvas => garterexFixResolutionCanvas.Instance;
@@ -22,24 +21,12 @@ namespace Tests
         static string Label(string button) => Panel.GetComponentsInChildren<garterexPausePanelButton>(true)
             .First(b => b.name == button).GetComponentInChildren<Image>(true).sprite?.name;
 
-        // Presses one action after another on player 0's keyboard; Up and Down are the Vertical axis.
-        void Press(params string[] actions)
-        {
-            foreach (var a in actions)
-            {
-                _input.Add(EngineHost.GameTime, 0, a == "Up" || a == "Down" ? "Vertical" : a, a == "Down" ? -1f : 1f);
-                GameHost.Run(0.2f);
-            }
-        }
-
         // Starts the game (nothing saved unless a file is given), waits out the splash (input is off while it
         // plays) and opens the panel.
-        void Open(string prefs = null)
+        static void Open(string prefs = null)
         {
-            PlayerPrefs.FilePath = prefs;
-            GameHost.Start(_input = new InputScript());
-            GameHost.Run(6f);
-            Press("Command");
+            Boot(prefs);
+            Press(0, "Command");
         }
 
         [Fact]
@@ -49,7 +36,7 @@ namespace Tests
             Assert.True(Panel.gameObject.activeSelf);
             Assert.Equal(0f, Valve);
             Assert.Equal("Resume", Current);
-            Press("Command");
+            Press(0, "Command");
             Assert.False(Panel.gameObject.activeSelf);
             Assert.Equal(1f, Valve);
         }
@@ -58,11 +45,11 @@ namespace Tests
         public void UpAndDownWrapAroundTheSiblings()
         {
             Open();
-            Press("Up");
+            Press(0, "Up");
             Assert.Equal("Exit", Current);
-            Press("Down");
+            Press(0, "Down");
             Assert.Equal("Resume", Current);
-            Press("Down");
+            Press(0, "Down");
             Assert.Equal("Language", Current);
         }
 
@@ -70,15 +57,15 @@ namespace Tests
         public void ConfirmOpensTheNextPanelAndCancelConfirmsTheCancelTarget()
         {
             Open();
-            Press("Down", "Confirm");
+            Press(0, "Down", "Confirm");
             Assert.True(Panel.LanguagePanel.gameObject.activeSelf);
             Assert.False(Panel.BasePanel.gameObject.activeSelf);
             Assert.Equal("Cn", Current);
-            Press("Cancel");
+            Press(0, "Cancel");
             Assert.True(Panel.BasePanel.gameObject.activeSelf);
             Assert.False(Panel.LanguagePanel.gameObject.activeSelf);
             Assert.Equal("Language", Current);
-            Press("Cancel");
+            Press(0, "Cancel");
             Assert.False(Panel.gameObject.activeSelf);
             Assert.Equal(1f, Valve);
         }
@@ -87,19 +74,19 @@ namespace Tests
         public void ResumeReturnToMenuAndExit()
         {
             Open();
-            Press("Confirm");
+            Press(0, "Confirm");
             Assert.False(Panel.gameObject.activeSelf);
             Assert.Equal(1f, Valve);
             var game = garterexGame.Instance;
-            Press("Command", "Up", "Up", "Confirm");
+            Press(0, "Command", "Up", "Up", "Confirm");
             Assert.NotSame(game, garterexGame.Instance);
             Assert.True(garterexGame.Instance.IsInMenuState());
             Assert.False(Panel.gameObject.activeSelf);
             Assert.Equal(1f, Valve);
             GameHost.Run(6f);
-            Press("Command", "Up");
+            Press(0, "Command", "Up");
             Assert.False(EngineHost.QuitRequested);
-            Press("Confirm");
+            Press(0, "Confirm");
             Assert.True(EngineHost.QuitRequested);
             Assert.Empty(EngineHost.Errors);
         }
@@ -112,14 +99,14 @@ namespace Tests
             {
                 Open(path);
                 Assert.Equal("Pause_Resume_Eng", Label("Resume"));
-                Press("Down", "Confirm", "Confirm");
+                Press(0, "Down", "Confirm", "Confirm");
                 Assert.Equal(0, PlayerPrefs.GetInt("Language", -1));
                 Assert.Equal("Pause_Cn_Cn", Label("Cn"));
-                Press("Cancel");
+                Press(0, "Cancel");
                 Assert.Equal("Pause_Resume_Cn", Label("Resume"));
                 Open(path);
                 Assert.Equal("Pause_Resume_Cn", Label("Resume"));
-                Press("Down", "Confirm", "Down", "Confirm");
+                Press(0, "Down", "Confirm", "Down", "Confirm");
                 Assert.Equal(1, PlayerPrefs.GetInt("Language", -1));
                 Assert.Equal("Pause_Eng_Eng", Label("Eng"));
             }
@@ -134,11 +121,11 @@ namespace Tests
         public void FullScreenAndWindowsSetTheScreenAndTheCanvasFollows()
         {
             Open();
-            Press("Up", "Up", "Up", "Confirm", "Confirm");
+            Press(0, "Up", "Up", "Up", "Confirm", "Confirm");
             Assert.Equal((1920, 1080, FullScreenMode.ExclusiveFullScreen), (Screen.width, Screen.height, Screen.fullScreenMode));
-            Press("Down", "Confirm");
+            Press(0, "Down", "Confirm");
             Assert.Equal((1280, 720, FullScreenMode.Windowed), (Screen.width, Screen.height, Screen.fullScreenMode));
-            Press("Down", "Confirm");
+            Press(0, "Down", "Confirm");
             Assert.Equal((1024, 576, FullScreenMode.Windowed), (Screen.width, Screen.height, Screen.fullScreenMode));
             GameHost.Run(1.1f);
             Assert.Equal((1024, 576), (Canvas.Rt.width, Canvas.Rt.height));
@@ -149,15 +136,15 @@ namespace Tests
         {
             Open();
             var grey = Camera.main.GetComponent<GrayscaleImageEffect>();
-            Press("Down", "Down", "Confirm", "Down", "Confirm");
+            Press(0, "Down", "Down", "Confirm", "Down", "Confirm");
             Assert.Equal((854, 480, 854, 480), (Canvas.ResolutionX, Canvas.ResolutionY, Canvas.Rt.width, Canvas.Rt.height));
             Assert.True(grey.enabled);
             Assert.Equal(0.5f, grey.Saturate);
-            Press("Up", "Confirm");
+            Press(0, "Up", "Confirm");
             Assert.Equal((1280, 720, FilterMode.Bilinear), (Canvas.Rt.width, Canvas.Rt.height, Canvas.Rt.filterMode));
             Assert.Same(Canvas.Rt, Camera.main.targetTexture);
             Assert.False(grey.enabled);
-            Press("Down", "Down", "Confirm");
+            Press(0, "Down", "Down", "Confirm");
             Assert.Equal((256, 144, FilterMode.Point), (Canvas.Rt.width, Canvas.Rt.height, Canvas.Rt.filterMode));
             Assert.Equal(0.2f, Canvas.HudCanvasScaler.scaleFactor, 5);
         }
@@ -165,10 +152,8 @@ namespace Tests
         [Fact]
         public void RenderersShowEngWhenNothingIsSavedAndAnUnknownKeyShowsNothing()
         {
-            PlayerPrefs.FilePath = null;
-            GameHost.Start(_input = new InputScript());
-            GameHost.Run(6f);
-            Press("Confirm");
+            Boot();
+            Press(0, "Confirm");
             var items = garterexGame.Instance.MenuView.Items.GetComponentsInChildren<garterexLocalizationRenderer>();
             Assert.Equal(new[] { "Menu_Single_Eng", "Menu_Two_Eng", "Menu_Watch_Eng" }, items.Select(r => r.GetComponent<SpriteRenderer>().sprite.name));
             items[0].Key = "Missing";

@@ -1,11 +1,11 @@
 // Job 1.21: the props the skills send, in battle: their flight, a hit on the rival (and on a teammate), their end and
-// clean-up; and the weapon parts the skills use.
-using System.Collections.Generic;
+// clean-up. The Taiji orbs, the coins, the bow's draw and arrows and the MinoBoom are shown with their skills.
 using System.Linq;
 using Play;
 using UnityEngine;
 using Xunit;
 using static Tests.Fighters;
+using static Tests.GameFlow;
 
 namespace Tests
 {
@@ -21,14 +21,6 @@ namespace Tests
             GameHost.Run(0.6f);
             Put(P1, x1, y);
             Put(P2, x2, y);
-        }
-
-        // The HP each hit takes from the fighter, from now on.
-        static List<float> Hits(garterexPawn p)
-        {
-            var hits = new List<float>();
-            p.OnHpChanged += (was, now) => hits.Add(was - now);
-            return hits;
         }
 
         [Fact]
@@ -92,98 +84,6 @@ namespace Tests
             Assert.True(GameHost.Run(1.5f, () => hits.Contains(10f)));
             Assert.False(gun.CachedPropList[0]);
             Assert.Contains("Explosion", AudioController.Played);
-        }
-
-        [Fact]
-        public void TaijiOrbsZapTheRivalOrHealTheOwnerNearThemAndBoyHelpsArrowsStickInTheRival()
-        {
-            Fight(2, 1);
-            Put(P1, -2);
-            Put(P2, 1);
-            var half = P1.Weapon.GetComponent<garterexHalf>();
-            var rival = Hits(P2);
-            var own = Hits(P1);
-            P1.GetDamage(10f, garterexPawn.HurtType.OneShotSmall, Vector2.up, P1.transform.position);
-            Fill(P1, 100);
-            GameHost.Run(2.5f, () => half.State);
-            Hold(0, "Confirm");
-            GameHost.Run(2.5f, () => !half.State);
-            var yang = P1.CachedPropList[0];
-            Hold(0, "Confirm");
-            GameHost.Run(2f);
-            Assert.True(rival.Count >= 2);
-            Assert.All(rival, h => Assert.Equal(3f, h));
-            Assert.Equal(new[] { 10f, -3f }, own.Take(2));
-            Assert.True(GameHost.Run(4f, () => !yang));
-
-            // BoyHelp's arrows come down from the assist socket at the rival.
-            Put(P1, 4);
-            Put(P2, 0);
-            rival.Clear();
-            Assert.True(Ult(P1, 0));
-            GameHost.Run(1.6f);
-            var arrow = All<garterexProp_Arrow>().First(a => !a.GetComponent<Rigidbody2D>().simulated).transform;
-            Assert.NotEmpty(rival);
-            Assert.All(rival, h => Assert.Equal(10f, h));
-            var body = P2.Presentation.BodyRenderer.transform;
-            var at = body.InverseTransformPoint(arrow.position);
-            Put(P2, 2);
-            GameHost.Frame();
-            Assert.True((at - body.InverseTransformPoint(arrow.position)).magnitude < 1e-3f);
-            GameHost.Run(4f);
-            Assert.False(arrow);
-        }
-
-        [Fact]
-        public void CoinsGoToTheDiceWeaponThatTouchesThemAndBreakOnAnyOtherAndTheDiceShowsEachFace()
-        {
-            Fight(1, 2);
-            var dice = P1.Weapon.GetComponentInChildren<garterexDiceHead>();
-            // Face I..VI turns number 1..6 to the front (towards the camera, -z).
-            for (int i = 0; i < 6; i++)
-            {
-                dice.CurrentState = (garterexDiceHead.State)i;
-                GameHost.Frame();
-                Assert.Same(dice.Number[i], dice.Number.OrderBy(n => n.position.z).First());
-            }
-            Put(P1, -3);
-            Put(P2, 3);
-            Fill(P1, 50);
-            Hold(0, "Confirm");
-            Assert.True(GameHost.Run(1f, () => All<garterexProp_TongQian>().Length > 0));
-            int tq = P1.CurrentTongQian;
-            foreach (var weapon in new[] { P2.Weapon, P1.Weapon })
-            {
-                var coin = All<garterexProp_TongQian>()[0];
-                coin.transform.position = weapon.WeaponCollider.bounds.center + Vector3.up * 0.5f;
-                coin.GetComponent<Rigidbody2D>().velocity = Vector2.down * 3f;
-                GameHost.Run(0.3f);
-                Assert.False(coin);
-                Assert.Equal(weapon == P1.Weapon ? tq + 1 : tq, P1.CurrentTongQian);
-            }
-            Assert.Equal(new[] { "TongQianDestroy", "TongQianGet" }, AudioController.Played.Where(k => k == "TongQianDestroy" || k == "TongQianGet"));
-        }
-
-        [Fact]
-        public void BowDrawsAsItChargesAndMinoBoomPoisonsAndFellsWhoItsParticlesReach()
-        {
-            Fight(0, 6);
-            var bow = P1.Weapon.GetComponentInChildren<garterexBow>();
-            Fill(P1, 100);
-            Hold(0, "Confirm", 1f);
-            GameHost.Run(0.5f);
-            Assert.Equal(1.5f * bow.Ratio01, bow.FakeArrow.localScale.y, 4);
-            Assert.Equal(Mathf.Lerp(90f, 135f, bow.Ratio01), bow.String0.localEulerAngles.z, 2);
-
-            Put(P2, 0);
-            Put(P1, 1.2f);
-            var hits = Hits(P1);
-            Assert.True(Ult(P2, 1));
-            GameHost.Run(0.5f);
-            Assert.Equal(new[] { 20f }, hits);
-            Assert.True(P1.HasBuff<garterexBuff_PoisonRed>() && !P2.HasBuff<garterexBuff_PoisonRed>());
-            Assert.Equal(0f, P1.CurrentSt);
-            Assert.True(GameHost.Run(1.1f, () => All<garterexProp_MinoBoom>().Length == 0));
         }
     }
 }

@@ -2,23 +2,18 @@ using JulienFoucher;
 using Play;
 using UnityEngine;
 using Xunit;
+using static Tests.GameFlow;
 
 namespace Tests
 {
     // Job 1.32, the sample components: each added to an object of the running game, as a demo scene holds them.
     public class SampleComponentTests
     {
-        static GameObject Started()
-        {
-            GameHost.Start();
-            GameHost.Frame();
-            return new GameObject("Sample");
-        }
-
         [Fact]
         public void MoveItemMovesByItsSpeedEachFrame()
         {
-            var go = Started();
+            Started();
+            var go = new GameObject("Sample");
             go.AddComponent<MoveItem>().m_Speed = new Vector2(2, -1);
             GameHost.Run(1f);
             Assert.Equal(2f, go.transform.position.x, 2);
@@ -28,7 +23,8 @@ namespace Tests
         [Fact]
         public void RotateTurnsOnTheGeneralClock()
         {
-            var go = Started();
+            Started();
+            var go = new GameObject("Sample");
             go.AddComponent<Rotate>().m_RotationSpeed = new Vector3(0, 0, 90);
             GameHost.Run(0.5f);
             Assert.Equal(45f, go.transform.eulerAngles.z, 0);
@@ -40,7 +36,8 @@ namespace Tests
         [Fact]
         public void CharacterControllerPushesWithTheArrowsUpToItsCap()
         {
-            var go = Started();
+            Started();
+            var go = new GameObject("Sample");
             go.AddComponent<Rigidbody2D>().gravityScale = 0;
             var controller = go.AddComponent<SimpleCharacterControler2D>();
             controller.m_Force = 60;
@@ -61,7 +58,8 @@ namespace Tests
         [Fact]
         public void TrailKeysTurnTheTrailOnAndOff()
         {
-            var go = Started();
+            Started();
+            var go = new GameObject("Sample");
             var toggle = go.AddComponent<EnableTrailOnKeyDown>();
             toggle.m_Trail = go.AddComponent<SpriteTrail>();
             Input.SetKey(KeyCode.Space, true);
@@ -77,7 +75,8 @@ namespace Tests
         [Fact]
         public void ChangeSceneLoadsTheSceneByName()
         {
-            var go = Started();
+            Started();
+            var go = new GameObject("Sample");
             var oldGame = garterexGame.Instance;
             go.AddComponent<ChangeScene>().GoToScene("Boot");
             GameHost.Frame();

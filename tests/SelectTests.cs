@@ -40,15 +40,15 @@ namespace Tests
         public void SingleModeBindsOnlyTheConfirmingDeviceToItsSide()
         {
             ToSelect(0, device: 1);
-            Assert.True(P2.Inited);
-            Assert.False(P1.Inited);
+            Assert.True(Sel2.Inited);
+            Assert.False(Sel1.Inited);
             Assert.Equal(new[] { "SelectorInputer 1" }, Object.FindObjectsOfType<garterexSelectorInputer_Player>().Select(x => x.name));
-            Assert.True(P2.SelectMark.gameObject.activeSelf);
-            Assert.Equal(View.Sockets[3].position, P2.SelectMark.position);
+            Assert.True(Sel2.SelectMark.gameObject.activeSelf);
+            Assert.Equal(View.Sockets[3].position, Sel2.SelectMark.position);
             Press(0, "Left");
-            Assert.Equal(3, P2.CurrentButton.Index);
+            Assert.Equal(3, Sel2.CurrentButton.Index);
             Press(1, "Left");
-            Assert.Equal(2, P2.CurrentButton.Index);
+            Assert.Equal(2, Sel2.CurrentButton.Index);
         }
 
         [Fact]
@@ -57,17 +57,17 @@ namespace Tests
             ToSelect(1);
             Assert.Equal(2, Object.FindObjectsOfType<garterexSelectorInputer_Player>().Length);
             Press(0, "Down", "Right");
-            Assert.Equal(5, P1.CurrentButton.Index);
+            Assert.Equal(5, Sel1.CurrentButton.Index);
             Press(0, "Confirm");
-            Assert.Equal((5, 6), (P1.GetResultIndex0(), P1.CurrentButton.Index));
+            Assert.Equal((5, 6), (Sel1.GetResultIndex0(), Sel1.CurrentButton.Index));
             var pawn = Picked(true).Single();
             Assert.Equal(5, pawn.Id);
-            Assert.InRange(pawn.transform.position.x - P1.PawnPosSocketArr[0].position.x, -0.5f, 0.5f);
+            Assert.InRange(pawn.transform.position.x - Sel1.PawnPosSocketArr[0].position.x, -0.5f, 0.5f);
             Press(0, "Confirm");
-            Assert.True(P1.IsSelectComplete());
-            Assert.Equal(6, P1.GetResultIndex1());
-            Assert.Null(P1.CurrentButton);
-            Assert.True(P1.ReadyRenderer.gameObject.activeSelf);
+            Assert.True(Sel1.IsSelectComplete());
+            Assert.Equal(6, Sel1.GetResultIndex1());
+            Assert.Null(Sel1.CurrentButton);
+            Assert.True(Sel1.ReadyRenderer.gameObject.activeSelf);
             Assert.Contains("Change", AudioController.Played);
             Assert.Contains("Confirm", AudioController.Played);
             Assert.Empty(EngineHost.Errors);
@@ -78,11 +78,11 @@ namespace Tests
         {
             ToSelect(1);
             Press(0, "Down", "Down");
-            Assert.Equal(Locked, P1.CurrentButton.Index);
-            Assert.True(P1.LockRenderer.gameObject.activeSelf);
+            Assert.Equal(Locked, Sel1.CurrentButton.Index);
+            Assert.True(Sel1.LockRenderer.gameObject.activeSelf);
             Assert.Equal(garterexPawnIcon.State.Lock, Icon(Locked).CurrentState);
             Press(0, "Confirm");
-            Assert.Equal(-1, P1.GetResultIndex0());
+            Assert.Equal(-1, Sel1.GetResultIndex0());
             Assert.Contains("Confirm", AudioController.Played);
         }
 
@@ -91,11 +91,11 @@ namespace Tests
         {
             ToSelect(1);
             Press(0, "Confirm", "Cancel");
-            Assert.Equal((-1, 0), (P1.GetResultIndex0(), P1.CurrentButton.Index));
+            Assert.Equal((-1, 0), (Sel1.GetResultIndex0(), Sel1.CurrentButton.Index));
             Assert.Empty(Picked(true));
             Press(0, "Confirm", "Confirm", "Cancel");
-            Assert.True(P1.IsSelectComplete());
-            Assert.Equal((0, 1), (P1.GetResultIndex0(), P1.GetResultIndex1()));
+            Assert.True(Sel1.IsSelectComplete());
+            Assert.Equal((0, 1), (Sel1.GetResultIndex0(), Sel1.GetResultIndex1()));
         }
 
         [Fact]
@@ -103,10 +103,10 @@ namespace Tests
         {
             ToSelect(0, device: 1);
             Press(1, "Confirm", "Left", "Confirm");
-            Assert.True(P2.IsSelectComplete());
-            Assert.True(P1.Inited);
+            Assert.True(Sel2.IsSelectComplete());
+            Assert.True(Sel1.Inited);
             Assert.Equal("SelectorInputer Ai", Object.FindObjectOfType<garterexSelectorInputer_Ai>().name);
-            Assert.True(GameHost.Run(4f, () => P1.IsSelectComplete()));
+            Assert.True(GameHost.Run(4f, () => Sel1.IsSelectComplete()));
             var ai = Manager.P1SelectPawnIndexList;
             Assert.Equal(new[] { 3, 2 }, Manager.P2SelectPawnIndexList);
             Assert.Equal(2, ai.Distinct().Count());
@@ -120,8 +120,8 @@ namespace Tests
         {
             ToSelect(2);
             Press(0, "Confirm", "Confirm");
-            Assert.True(P2.Inited);
-            Assert.Equal(3, P2.CurrentButton.Index);
+            Assert.True(Sel2.Inited);
+            Assert.Equal(3, Sel2.CurrentButton.Index);
             Press(0, "Confirm", "Left", "Confirm");
             Assert.Equal(new[] { 0, 1 }, Manager.P1SelectPawnIndexList);
             Assert.Equal(new[] { 3, 2 }, Manager.P2SelectPawnIndexList);

@@ -1,44 +1,26 @@
 // Job 1.19: each fighter's skills from its buttons in a Two-mode battle (device 0 plays P1, device 1 P2; Confirm is
-// Skill0, Cancel Skill1), with the cost types, the cooldown and the Ult event they pass through.
+// Skill0, Cancel Skill1), with the cost types, the cooldown and the Ult event they pass through, and the props (1.21)
+// and weapon parts some of them use.
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Play;
 using UnityEngine;
 using Xunit;
 using static Tests.Fighters;
+using static Tests.GameFlow;
 
 namespace Tests
 {
-    // The fighters in play and how the skill, buff and prop tests bring them in.
+    // What the skill, buff and prop tests do to the fighters in battle: buttons, bars, the gunner, hits and the buff pool.
     public static class Fighters
     {
-        public static garterexPawn P1 => garterexHudTimer.Instance.P1Pawn;
-        public static garterexPawn P2 => garterexHudTimer.Instance.P2Pawn;
-        public static float Valve => TimeScaleTree.Instance.General.ValveScale01;
-
-        // Two mode: P1 picks fighter a, P2 fighter b (each then the next), into battle; the buff pool is listed.
-        public static void Fight(int a, int b)
-        {
-            GameFlow.ToSelect(1);
-            GameFlow.Press(0, Pick(a, 0));
-            GameFlow.Press(1, Pick(b, 3));
-            GameHost.Run(5f, () => garterexGame.Instance.IsInBattleState());
-            GameHost.Run(1f);
-            garterexBuffManager.Instance.ShowDebugLog = true;
-        }
-
-        static string[] Pick(int i, int from) => (i > 3 ? new[] { "Down" } : new string[0])
-            .Concat(Enumerable.Repeat(i % 4 > from ? "Right" : "Left", System.Math.Abs(i % 4 - from)))
-            .Concat(i == 7 ? new[] { "Confirm", "Up", "Confirm" } : new[] { "Confirm", "Confirm" }).ToArray();
-
         // A press is read by the next frame's fixed step; every sixth frame has none (60 frames, 50 steps a second) and
         // would drop its one-frame Down, so the press waits a frame then.
         public static void Hold(int player, string action, float seconds = 0.1f)
         {
             if (Mathf.RoundToInt(EngineHost.GameTime * 60) % 6 == 5)
                 GameHost.Frame();
-            GameFlow.Script.Add(EngineHost.GameTime, player, action, 1f, seconds);
+            Script.Add(EngineHost.GameTime, player, action, 1f, seconds);
         }
 
         // Brings the fighter's MP and ult to these values as the game changes them.
@@ -58,16 +40,6 @@ namespace Tests
             return GameHost.Run(3f, () => acted);
         }
 
-        // The fighter at rest at (x, y), its weapon along with it.
-        public static void Put(garterexPawn p, float x, float y = -3.5f)
-        {
-            var offset = p.Weapon.transform.position - p.transform.position;
-            p.Warp(new Vector3(x, y, 0));
-            p.Weapon.transform.position = p.transform.position + offset;
-            p.Rigidbody.velocity = p.Weapon.Rigidbody.velocity = Vector2.zero;
-            p.Weapon.Rigidbody.angularVelocity = 0;
-        }
-
         // The locked gunner cannot be picked: it joins P1's side as the battle brings a fighter in, and device 0's inputer
         // turns to it.
         public static garterexPawn Gunner(float x)
@@ -85,6 +57,14 @@ namespace Tests
             return p;
         }
 
+        // The HP each hit takes from the fighter, from now on.
+        public static List<float> Hits(garterexPawn p)
+        {
+            var hits = new List<float>();
+            p.OnHpChanged += (was, now) => hits.Add(was - now);
+            return hits;
+        }
+
         public static bool Pooled<T>() where T : garterexBuff
         {
             GameHost.Frame();
@@ -99,10 +79,7 @@ namespace Tests
         [Fact]
         public void SkillsScriptMakesTheMonkeyJumpAndTheThunderGodSendLightningInBattle()
         {
-            var dir = System.AppContext.BaseDirectory;
-            while (!File.Exists(dir + "/play/skills.txt"))
-                dir = Path.GetDirectoryName(dir);
-            GameHost.Start(InputScript.Load(dir + "/play/skills.txt"));
+            GameHost.Start(InputScript.Load(PlayFile("skills.txt")));
             GameHost.Run(20.9f);
             Assert.Equal((5, 7), (P1.Id, P2.Id));
             Assert.DoesNotContain("Jump", AudioController.Played);
@@ -187,9 +164,9 @@ namespace Tests
         }
 
         [Fact]
-        public void BowAdvanceGoesThroughTheUltEventAndItsMomentThenTheBowFiresItsChargedArrowsInAFan()
+        public void BowAdvanceGoesThroughTheUltEventThenTheBowDrawsAsItChargesAndFiresItsArrowsInAFanAndMinoBoomPoisonsAndFellsWhoItsParticlesReach()
         {
-            Fight(0, 3);
+            Fight(0, 6);
             bool acted = false;
             P1.OnSkill1Activated += _ => acted = true;
             var bow = P1.Weapon.GetComponentInChildren<garterexBow>();
@@ -202,11 +179,14 @@ namespace Tests
             Assert.True(GameHost.Run(3f, () => acted));
             Assert.True(P1.HasBuff<garterexBuff_BowAdvance>());
             Assert.All(bow.AdvanceObjArr, o => Assert.True(o.gameObject.activeSelf));
-            // Bow: held, the draw charges at 1/s up to 1; on release the arrows leave at 10..30 by the draw.
+            // Bow: held, the draw charges at 1/s up to 1, drawing the string and the arrow; on release the arrows leave
+            // at 10..30 by the draw.
             Hold(0, "Confirm", 0.5f);
             GameHost.Run(0.3f);
             Assert.True(P1.HasBuff<garterexBuff_Bow>());
             Assert.InRange(bow.Ratio01, 0.2f, 0.3f);
+            Assert.Equal(1.5f * bow.Ratio01, bow.FakeArrow.localScale.y, 4);
+            Assert.Equal(Mathf.Lerp(90f, 135f, bow.Ratio01), bow.String0.localEulerAngles.z, 2);
             Assert.Empty(All<garterexProp_Arrow>());
             GameHost.Run(0.3f);
             var arrows = All<garterexProp_Arrow>().Select(a => a.GetComponent<Rigidbody2D>().velocity).ToArray();
@@ -219,19 +199,54 @@ namespace Tests
             GameHost.Run(10f);
             Assert.All(bow.AdvanceObjArr, o => Assert.False(o.gameObject.activeSelf));
             Assert.True(Pooled<garterexBuff_BowAdvance>());
+
+            // P2's MinoBoom.
+            Put(P2, 0);
+            Put(P1, 1.2f);
+            var hits = Hits(P1);
+            Assert.True(Ult(P2, 1));
+            GameHost.Run(0.5f);
+            Assert.Equal(new[] { 20f }, hits);
+            Assert.True(P1.HasBuff<garterexBuff_PoisonRed>() && !P2.HasBuff<garterexBuff_PoisonRed>());
+            Assert.Equal(0f, P1.CurrentSt);
+            Assert.True(GameHost.Run(1.1f, () => All<garterexProp_MinoBoom>().Length == 0));
         }
 
         [Fact]
-        public void DiceGachaRollsTheDiceFaceAndDropsAsManyCoinsAndQkyzFiresCoinsWhileThereAreAny()
+        public void DiceGachaRollsTheDiceFaceAndDropsAsManyCoinsThatGoToTheDiceWeaponOrBreakOnAnyOtherAndQkyzFiresCoinsWhileThereAreAny()
         {
             Fight(1, 2);
             var dice = P1.Weapon.GetComponentInChildren<garterexDiceHead>();
             int Count(string key) => AudioController.Played.Count(k => k == key);
+            // Face I..VI turns number 1..6 to the front (towards the camera, -z).
+            for (int i = 0; i < 6; i++)
+            {
+                dice.CurrentState = (garterexDiceHead.State)i;
+                GameHost.Frame();
+                Assert.Same(dice.Number[i], dice.Number.OrderBy(n => n.position.z).First());
+            }
+            Put(P1, -3);
+            Put(P2, 3);
             Fill(P1, 50);
             Hold(0, "Confirm");
+            float pressed = EngineHost.GameTime;
             Assert.True(GameHost.Run(0.2f, () => P1.HasBuff<garterexBuff_DiceGacha>()));
             int count = (int)dice.CurrentState + 1;
-            Assert.True(GameHost.Run(0.3f * count + 0.5f, () => !P1.HasBuff<garterexBuff_DiceGacha>()));
+            float end = EngineHost.GameTime + 0.3f * count + 0.5f;
+            // The first coin onto P2's weapon breaks, the next onto P1's goes to P1.
+            Assert.True(GameHost.Run(pressed + 1f - EngineHost.GameTime, () => All<garterexProp_TongQian>().Length > 0));
+            int tq = P1.CurrentTongQian;
+            foreach (var weapon in new[] { P2.Weapon, P1.Weapon })
+            {
+                var coin = All<garterexProp_TongQian>()[0];
+                coin.transform.position = weapon.WeaponCollider.bounds.center + Vector3.up * 0.5f;
+                coin.GetComponent<Rigidbody2D>().velocity = Vector2.down * 3f;
+                GameHost.Run(0.3f);
+                Assert.False(coin);
+                Assert.Equal(weapon == P1.Weapon ? tq + 1 : tq, P1.CurrentTongQian);
+            }
+            Assert.Equal(new[] { "TongQianDestroy", "TongQianGet" }, AudioController.Played.Where(k => k == "TongQianDestroy" || k == "TongQianGet"));
+            Assert.True(GameHost.Run(end - EngineHost.GameTime, () => !P1.HasBuff<garterexBuff_DiceGacha>()));
             Assert.Equal(count, Count("TongQianBorn"));
             Assert.Equal(garterexDiceHead.State.Rotating, dice.CurrentState);
             Assert.True(Pooled<garterexBuff_DiceGacha>());
@@ -248,42 +263,66 @@ namespace Tests
             GameHost.Run(1.5f);
             Assert.Equal((6, 0), (Count("PhysicalShoot"), P1.CurrentTongQian));
             // It lasts until the fighter falls.
-            P1.GetDamage(P1.CurrentHp, garterexPawn.HurtType.OneShotBig, Vector2.up, P1.transform.position);
+            Hit(P1, P1.CurrentHp, garterexPawn.HurtType.OneShotBig);
             Assert.True(GameHost.Run(3f, () => !P1.HasBuff<garterexBuff_QKYZ>() && Pooled<garterexBuff_QKYZ>()));
             Assert.False(dice.ShowFire || dice.CurrentState != garterexDiceHead.State.Rotating);
         }
 
         [Fact]
-        public void ShootPicksTheTaijiOrbByTheHalfsYinOrYangAndBoyHelpShootsFromTheAssistSocket()
+        public void ShootPicksTheTaijiOrbByTheHalfsYinOrYangToZapTheRivalOrHealTheOwnerAndBoyHelpsArrowsStickInTheRival()
         {
             Fight(2, 1);
+            Put(P1, -2);
+            Put(P2, 1);
             var half = P1.Weapon.GetComponent<garterexHalf>();
             var orbs = new List<(bool, garterexProp_Half, Vector2, Vector2)>();
             P1.OnSkill0Activated += p => orbs.Add((half.State, (garterexProp_Half)p.CachedPropList.Last(),
                 p.CachedPropList.Last().GetComponent<Rigidbody2D>().velocity, p.Weapon.LastWeaponHeadVelocity * 0.333f + (Vector2)p.Weapon.transform.right * 5f));
-            Fill(P1, 50);
+            var rival = Hits(P2);
+            var own = Hits(P1);
+            Hit(P1, 10f);
+            Fill(P1, 100);
+            GameHost.Run(2.5f, () => half.State);
             Hold(0, "Confirm");
             // The half turns between yin and yang every 2 s and tints the weapon to match.
             Assert.True(GameHost.Run(2.5f, () => orbs.Count == 1 && half.State != orbs[0].Item1));
-            GameHost.Run(1f);
-            var tint = half.State ? half.YangColor0 : half.YinColor0;
-            tint.a = P1.Weapon.WeaponRenderer.color.a;
-            Assert.Equal(tint.ToString(), P1.Weapon.WeaponRenderer.color.ToString());
-            Fill(P1, 50);
+            var yang = P1.CachedPropList[0];
             Hold(0, "Confirm");
             GameHost.Run(0.2f);
             Assert.NotEqual(orbs[0].Item1, orbs[1].Item1);
-            foreach (var (yang, orb, v, expected) in orbs)
+            foreach (var (isYang, orb, v, expected) in orbs)
             {
-                Assert.Equal((yang, !yang), (orb.UseAttack, orb.UseHeal));
+                Assert.Equal((isYang, !isYang), (orb.UseAttack, orb.UseHeal));
                 Assert.Equal(expected, v);
             }
+            GameHost.Run(0.8f);
+            var tint = half.State ? half.YangColor0 : half.YinColor0;
+            tint.a = P1.Weapon.WeaponRenderer.color.a;
+            Assert.Equal(tint.ToString(), P1.Weapon.WeaponRenderer.color.ToString());
+            GameHost.Run(1f);
+            Assert.True(rival.Count >= 2);
+            Assert.All(rival, h => Assert.Equal(3f, h));
+            Assert.Equal(new[] { 10f, -3f }, own.Take(2));
+            Assert.True(GameHost.Run(4f, () => !yang));
 
-            // BoyHelp: an arrow at once, then one every 0.75 s for 7 s.
+            // BoyHelp: an arrow at once, then one every 0.75 s for 7 s, from the assist socket at the rival.
+            Put(P1, 4);
+            Put(P2, 0);
+            rival.Clear();
             Assert.True(Ult(P1, 0));
             GameHost.Run(1.6f);
             Assert.Equal(3, All<garterexProp_Arrow>().Length);
-            GameHost.Run(5.5f);
+            var arrow = All<garterexProp_Arrow>().First(a => !a.GetComponent<Rigidbody2D>().simulated).transform;
+            Assert.NotEmpty(rival);
+            Assert.All(rival, h => Assert.Equal(10f, h));
+            var body = P2.Presentation.BodyRenderer.transform;
+            var at = body.InverseTransformPoint(arrow.position);
+            Put(P2, 2);
+            GameHost.Frame();
+            Assert.True((at - body.InverseTransformPoint(arrow.position)).magnitude < 1e-3f);
+            GameHost.Run(4f);
+            Assert.False(arrow);
+            GameHost.Run(1.5f - GameHost.Step);
             Assert.False(P1.HasBuff<garterexBuff_BoyHelp>());
             Assert.True(Pooled<garterexBuff_BoyHelp>());
         }
@@ -367,7 +406,7 @@ namespace Tests
             Assert.True(Pooled<garterexBuff_Stab>());
 
             // A fighter that is down uses no skill.
-            P1.GetDamage(0, garterexPawn.HurtType.StepDown, Vector2.up, P1.transform.position);
+            Hit(P1, 0, garterexPawn.HurtType.StepDown);
             GameHost.Run(3f, () => P1.CurrentStState == garterexPawn.StState.Down && Valve == 1f);
             Fill(P1, 50);
             Hold(0, "Confirm");
