@@ -14,7 +14,6 @@ namespace UnityEngine
         internal sealed class Messages
         {
             public Action Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnDisable, OnDestroy;
-            public readonly Dictionary<string, Action<object>> WithArg = new Dictionary<string, Action<object>>();
         }
 
         static int s_NextId;
