@@ -12,7 +12,7 @@ public abstract class garterexBuff
     {
         //保留旧的，新的覆盖
         ReplaceOld,
-        //保留旧的，时间相加
+        //保留旧的，时间续为新的
         AddLifeTime2Old,
         IgnoreOld,
         DiscardSelf,

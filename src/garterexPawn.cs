@@ -1370,7 +1370,7 @@ public class garterexPawn : MonoBehaviour
 				injector.AwakeBuff(this);
 				break;
 			case garterexBuff.BuffType.AddLifeTime2Old:
-				buff_On.SetLifeTime(buff_On.Timer + injector.Timer);
+				buff_On.SetLifeTime(injector.Timer);
 				// An injector that is merged or discarded goes back to the pool and must not be
 				// used after this call.
 				injector.ReturnToPool();

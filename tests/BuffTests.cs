@@ -26,7 +26,7 @@ namespace Tests
             .Where(e => e.gameObject.activeInHierarchy && e.ParticleSystem.isPlaying).Select(e => e.name).ToArray();
 
         [Fact]
-        public void ANewBuffReplacesTheOldAddsItsTimeToItOrIsDiscardedAndMergedBuffsGoBackToThePool()
+        public void ANewBuffReplacesTheOldRenewsItsTimeOrIsDiscardedAndMergedBuffsGoBackToThePool()
         {
             Fight(5, 6);
             // ReplaceOld: the old buff ends and goes back; the new one acts.
@@ -41,10 +41,10 @@ namespace Tests
             Give<garterexBuff_FixSpeed>(P1, 1f);
             Assert.False(P1.HasBuff<garterexBuff_FixSpeed>());
 
-            // AddLifeTime2Old: the old buff keeps going with the new one's time added.
+            // AddLifeTime2Old: the old buff keeps going, its time renewed to the new one's.
             var shock = Give<garterexBuff_Shock>(P1, 1f);
             var more = Give<garterexBuff_Shock>(P1, 0.5f);
-            Assert.Equal(1.5f, shock.Timer);
+            Assert.Equal(0.5f, shock.Timer);
             Assert.Same(more, Pool.GetBuff<garterexBuff_Shock>(1f));
 
             // DiscardSelf: a second born effect while one is on goes straight back.
