@@ -36,8 +36,9 @@ namespace Play
             {
                 buttons[i].Up = At(i - GridWidth);
                 buttons[i].Down = At(i + GridWidth);
-                buttons[i].Left = i % GridWidth > 0 ? At(i - 1) : null;
-                buttons[i].Right = i % GridWidth < GridWidth - 1 ? At(i + 1) : null;
+                // A row's end runs on to the next row, the last button back to the first.
+                buttons[i].Left = buttons[(i + buttons.Length - 1) % buttons.Length];
+                buttons[i].Right = buttons[(i + 1) % buttons.Length];
             }
             view.Sockets = buttons.Select(b => b.transform).ToArray();
             view.P1Select = Selector(select.transform, "P1Select", -1);

@@ -344,7 +344,7 @@ public class garterexSelector : MonoBehaviour
         {
             index = this.GetNextButton(index, direction);
         }
-        if (!index)
+        if (!index || (this.result0 != null && index == this.result0.SelectButton))
         {
             index = current;
         }

@@ -74,6 +74,18 @@ namespace Tests
         }
 
         [Fact]
+        public void NoSideCanPickTheSameFighterTwice()
+        {
+            ToSelect(1);
+            // From a row's right end the cursor runs on to the next row.
+            Press(1, "Confirm", "Confirm");
+            Assert.Equal((3, 4), (Sel2.GetResultIndex0(), Sel2.GetResultIndex1()));
+            // Up onto the first pick with nothing beyond keeps the cursor where it is.
+            Press(0, "Confirm", "Down", "Left", "Up");
+            Assert.Equal(4, Sel1.CurrentButton.Index);
+        }
+
+        [Fact]
         public void LockedFighterCannotBePicked()
         {
             ToSelect(1);
