@@ -278,6 +278,7 @@ public class garterexGameState_Menu : BaseFSMState
 
     m_GameView.LogoReset();
 
+    m_ItemCouldBeChose = false;
     m_GameView.Items.gameObject.SetActive(false);
     
     // The splash plays only before the first finished battle, with input off until it ends.

@@ -109,6 +109,10 @@ namespace Tests
             Assert.NotSame(arena, garterexBattleFieldManager.Instance.GetCurrentField());
             Assert.False(arena.gameObject.activeSelf);
             Assert.Empty(EngineHost.Errors);
+            // The menu's list starts closed: the first Confirm shows it.
+            Press(0, "Confirm");
+            GameHost.Run(0.5f);
+            Assert.True(garterexGame.Instance.IsInMenuState() && garterexGame.Instance.MenuView.Items.gameObject.activeSelf);
         }
 
         // Job 1.13, with the arena's colour scheme at time-up (1.29).
