@@ -12,6 +12,8 @@ public class garterexDynamicHudCommander : MonoBehaviour
 
     Vector3[] _hudTargetPos;
     Vector3[] _hudStandPos;
+    Vector3[] _hudStartPos;
+    Vector3 _nodeStartPos;
     public float PosLerpSpeed = 2.5f;
 
     Vector2 _nodeTargetNormalPos;
@@ -22,12 +24,18 @@ public class garterexDynamicHudCommander : MonoBehaviour
         // long, since it is indexed the same way.
         _hudTargetPos = new Vector3[AllChildHud.Length];
         _hudStandPos = new Vector3[AllChildHud.Length];
+        // Where the node and the children stand before the first battle: each Init puts them back
+        // there, as the camera starts each battle the same way.
+        _nodeStartPos = transform.position;
+        _hudStartPos = System.Array.ConvertAll(AllChildHud, h => h.position);
     }
 
     public void Init()
     {
+        transform.position = _nodeStartPos;
         for (int i = 0; i < AllChildHud.Length; i++)
         {
+            AllChildHud[i].position = _hudStartPos[i];
             _hudTargetPos[i] = AllChildHud[i].position;
             // Stores each child's offset from this node. The delayed move below subtracts it
             // again, so each child settles back at its original spot.

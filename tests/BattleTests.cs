@@ -74,11 +74,22 @@ namespace Tests
             Assert.True(View.P1Follow.position.x < P1.Presentation.BodyRenderer.bounds.center.x);
         }
 
+        // The presses ToBattle makes in Select, until Battle has been entered; the HUD bars' spots then.
+        static (Vector3, Vector3) Picks()
+        {
+            Press(0, "Confirm", "Confirm");
+            Press(1, "Left", "Confirm", "Left", "Confirm");
+            Assert.True(GameHost.Run(5f, () => garterexGame.Instance.IsInBattleState()));
+            return (View.P1HpBar.transform.position, View.P2HpBar.transform.position);
+        }
+
         // Job 1.12, with the loading cover (1.30) and the arena switched on the menu's entry (1.29).
         [Fact]
-        public void LastFighterDownShowsTheWinnerAndReturnsToACleanMenu()
+        public void LastFighterDownShowsTheWinnerAndReturnsToACleanMenuForTheNextBattle()
         {
-            ToBattle();
+            ToSelect(1);
+            var hud = Picks();
+            GameHost.Run(1f);
             var first = P2;
             var nextIcon = View.P2Icon.GetPawnIcon(1);
             Hit(first, 200f);
@@ -113,6 +124,10 @@ namespace Tests
             Press(0, "Confirm");
             GameHost.Run(0.5f);
             Assert.True(garterexGame.Instance.IsInMenuState() && garterexGame.Instance.MenuView.Items.gameObject.activeSelf);
+            // The next battle's HUD starts where the first one's did, though the camera left it elsewhere.
+            Press(0, "Confirm");
+            GameHost.Run(4f, () => Sel1.Inited);
+            Assert.Equal(hud, Picks());
         }
 
         // Job 1.13, with the arena's colour scheme at time-up (1.29).
