@@ -143,12 +143,12 @@ public class a3boltNetInputerManager : GlobalEventListener
 
             _entity = TryFindInputer(_pawnInputerList, true);
             _serverPawnInputer = _entity.GetComponent<a3boltPawnNetInputer>();
-            // The server player's pawn reads Device0 and the client's pawn reads Device1.
+            // Each pawn inputer is simulated on its own player's peer, where that player reads Device0.
             _serverPawnInputer.P1OrP2 = true;
 
             _entity = TryFindInputer(_pawnInputerList, false);
             _clientPawnInputer = _entity.GetComponent<a3boltPawnNetInputer>();
-            _clientPawnInputer.P1OrP2 = false;
+            _clientPawnInputer.P1OrP2 = true;
             Debug.Log("Server & Client inputer is ready");
         }
         else

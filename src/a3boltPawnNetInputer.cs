@@ -39,8 +39,8 @@ public class a3boltPawnNetInputer : EntityBehaviour<IPawnState>
         if (_pawn) // in case entity has got controlled before selectee is created
         {
             var _pawnInput = PawnCommand.Create();
-            // True reads Device0 and false reads Device1. The manager sets true on the server
-            // player's pawn inputer.
+            // True reads Device0 and false reads Device1. The manager sets true on both, each
+            // simulated on its own player's peer.
             var inputDevice = P1OrP2 ? garterexInputDeviceManager.Device0 : garterexInputDeviceManager.Device1;
             var weaponDir = _weaponRotateDirCalculator.Update(_pawn, inputDevice);
             _pawnInput.PendingWeaponRotateDir = weaponDir;

@@ -63,7 +63,9 @@ namespace Tests
             Assert.Equal(new[] { 1, 2 }, Manager.P1SelectPawnIndexList);
             Assert.Equal(new[] { 2, 3 }, Manager.P2SelectPawnIndexList);
             Assert.Equal(new Vector2(1f, 0f), garterexHudTimer.Instance.P1Pawn.PendingWeaponJoystick);
+            // The client presses one device, the one it confirmed and picked with: P2's weapon here turns from 135 degrees to it.
             Assert.Equal(new Vector2(-1f, 0f), garterexHudTimer.Instance.P2Pawn.PendingWeaponJoystick);
+            Assert.Equal(180f, garterexHudTimer.Instance.P2Pawn.Weapon.Rigidbody.rotation, 0);
             Assert.Empty(EngineHost.Errors);
         }
 
