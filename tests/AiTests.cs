@@ -88,6 +88,8 @@ namespace Tests
                 moves += sent.PendingWeaponRotateDir != 0 ? 1 : 0;
             }
             Assert.True(moves > 30);
+            // The tree rows its fighter to the idle player and hurts it.
+            Assert.True(GameHost.Run(39f, () => P1.CurrentHp < P1.MaxHp));
         }
 
         [Fact]
@@ -127,8 +129,8 @@ namespace Tests
             float jumped = -1;
             owner.OnSkill0Activated += p => jumped = EngineHost.GameTime;
             Give(Ai(Team.P1), new DoAction());
+            Assert.True(GameHost.Run(1f, () => jumped > 0));
             Assert.True(GameHost.Run(0.5f, () => kid.PendingAction0Down));
-            Assert.True(jumped > 0);
             Assert.InRange(EngineHost.GameTime - jumped, 0f, 0.25f + 3 * GameHost.Step);
 
             Kill(owner);

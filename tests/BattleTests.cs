@@ -171,6 +171,26 @@ namespace Tests
             Assert.True(GameHost.Run(0.1f, () => P1.LastVelocity.y > 2f));
         }
 
+        // The ground holds an idle fighter where it stands, and a stroke of the weapon down along it rows the fighter
+        // away from the stroke.
+        [Fact]
+        public void AnIdleFighterStaysWhereItStandsAndStrokesAlongTheGroundRowItSideways()
+        {
+            ToBattle();
+            GameHost.Run(1f);
+            float x = P1.transform.position.x;
+            GameHost.Run(3f);
+            Assert.Equal(x, P1.transform.position.x, 2);
+            for (int i = 0; i < 2; i++)
+            {
+                Script.Add(EngineHost.GameTime, 0, "Horizontal", -1f, 0.5f);
+                GameHost.Run(0.5f);
+                Script.Add(EngineHost.GameTime, 0, "Vertical", -1f, 0.3f);
+                GameHost.Run(1.5f);
+            }
+            Assert.True(P1.transform.position.x < x - 4f);
+        }
+
         [Fact]
         public void StaminaDrainsWhileSwingingAndDownLastsUntilItIsFull()
         {

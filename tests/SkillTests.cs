@@ -312,14 +312,13 @@ namespace Tests
             Assert.True(Ult(P1, 0));
             GameHost.Run(1.6f);
             Assert.Equal(3, All<garterexProp_Arrow>().Length);
-            var arrow = All<garterexProp_Arrow>().First(a => !a.GetComponent<Rigidbody2D>().simulated).transform;
+            var stuck = All<garterexProp_Arrow>().Where(a => !a.GetComponent<Rigidbody2D>().simulated).Select(a => (a.transform, a.transform.position)).ToArray();
             Assert.NotEmpty(rival);
             Assert.All(rival, h => Assert.Equal(10f, h));
-            var body = P2.Presentation.BodyRenderer.transform;
-            var at = body.InverseTransformPoint(arrow.position);
+            // An arrow stuck in the rival moves with it.
             Put(P2, 2);
             GameHost.Frame();
-            Assert.True((at - body.InverseTransformPoint(arrow.position)).magnitude < 1e-3f);
+            var arrow = stuck.First(a => (a.transform.position - a.position - Vector3.right * 2).magnitude < 1e-3f).transform;
             GameHost.Run(4f);
             Assert.False(arrow);
             GameHost.Run(1.5f - GameHost.Step);
@@ -350,6 +349,7 @@ namespace Tests
             Assert.True(Ult(P2, 1));
             Assert.StartsWith("JellyFishAura", P2.Presentation.HeadRenderer.GetComponentInChildren<garterexParticleCollision>().name);
             Assert.True(GameHost.Run(0.6f, () => P1.HasBuff<garterexBuff_PoisonGreen>()));
+            Put(P1, -4);
             GameHost.Run(10f);
             Assert.False(P2.HasBuff<garterexBuff_JellyFishAura>());
             Assert.True(Pooled<garterexBuff_JellyFishAura>());

@@ -1,7 +1,7 @@
 // Stands in for the engine's 2D physics: bodies, colliders, the hinge joint, contacts with their messages and
 // the Physics2D queries. Shapes are convex hulls in world space (capsules as 10-gons); rotation is driven only
-// by angularVelocity, so contacts and joints exchange linear momentum (taken at the point's velocity).
-// No friction, no bounce, no other joints.
+// by angularVelocity, so contacts and joints exchange linear momentum (taken at the point's velocity). Contacts
+// carry the engine's default friction (0.4, colliders have no material). No bounce, no other joints.
 using System;
 using System.Collections.Generic;
 
@@ -295,6 +295,7 @@ namespace UnityEngine
         internal const float Deg2Rad = (float)(Math.PI / 180.0);
         const float Skin = 0.01f;
         const int Iterations = 8;
+        const float Friction = 0.4f;
         static readonly Vector2 s_Gravity = new Vector2(0f, -9.81f);
 
         internal static readonly List<Rigidbody2D> s_Bodies = new List<Rigidbody2D>();
@@ -493,7 +494,8 @@ namespace UnityEngine
                     s.Translate(d);
         }
 
-        // Pushes the bodies apart along n (from a towards b) and removes their closing speed at p, by inverse mass.
+        // Pushes the bodies apart along n (from a towards b) and removes their closing speed at p, and with it their
+        // sliding speed at p up to Friction times that change, by inverse mass.
         static bool Resolve(Shape a, Shape b, Vector2 n, float depth, Vector2 p, Dictionary<Rigidbody2D, List<Shape>> byBody)
         {
             float wa = a.rb == null ? 0f : a.rb.InvMass, wb = b.rb == null ? 0f : b.rb.InvMass, w = wa + wb;
@@ -501,11 +503,17 @@ namespace UnityEngine
                 return false;
             Move(a.rb, n * (-depth * wa / w), byBody);
             Move(b.rb, n * (depth * wb / w), byBody);
-            float vn = Vector2.Dot(Velocity(b.rb, p) - Velocity(a.rb, p), n);
-            if (vn < 0f && wa > 0f)
-                a.rb.velocity += n * (vn * wa / w);
-            if (vn < 0f && wb > 0f)
-                b.rb.velocity -= n * (vn * wb / w);
+            Vector2 dv = Velocity(b.rb, p) - Velocity(a.rb, p);
+            float vn = Vector2.Dot(dv, n);
+            if (vn >= 0f)
+                return true;
+            Vector2 slide = dv - n * vn;
+            float vt = slide.magnitude;
+            Vector2 change = n * vn + (vt > 0f ? slide * (Math.Min(vt, -vn * Friction) / vt) : Vector2.zero);
+            if (wa > 0f)
+                a.rb.velocity += change * (wa / w);
+            if (wb > 0f)
+                b.rb.velocity -= change * (wb / w);
             return true;
         }
 
