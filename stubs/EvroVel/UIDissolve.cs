@@ -1,4 +1,4 @@
-// UI dissolve effect; the renderer draws it from the values kept here.
+// Stands in for EvroVel UIDissolve (a UI dissolve effect): keeps the values the renderer would draw it from, draws nothing.
 using UnityEngine;
 
 namespace EvroVel.UIDissolve

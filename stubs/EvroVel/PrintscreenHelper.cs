@@ -1,4 +1,5 @@
-// Screenshot helper: writes a PNG of the asked size. Nothing is drawn here, so the image is blank (transparent).
+// Stands in for EvroVel PrintscreenHelper (a screenshot tool): writes a PNG of the asked size; nothing is drawn here, so
+// the image is blank (transparent).
 using System.IO;
 using System.IO.Compression;
 using System.Text;
