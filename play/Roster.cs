@@ -38,6 +38,7 @@ namespace Play
             s_Fighters = 0;
             var arrow = Arrow();
             var coin = Coin("TongQian");
+            var jump = Skill<garterexSkill_Jump>("Jump", Cost.Once);
             PlayerPawns = new[]
             {
                 Fighter("Archer", Bow(), Skill<garterexSkill_Bow>("Bow", Cost.Once, s => s.ArrowPrefab = arrow),
@@ -53,7 +54,7 @@ namespace Play
                     s => s.JetOrBlow = true), Skill<garterexSkill_JellyFishSkill>("JellyFishAura", Cost.Ult)),
                 Fighter("Woodcutter", Weapon("Weapon_Axe", 1.4f), Skill<garterexSkill_Fuzi>("Fuzi", Cost.Once,
                     s => s.SomethingToShooot = Axe()), Skill<garterexSkill_Stab>("Stab", Cost.Ult)),
-                Fighter("Monkey", Weapon("Weapon_Staff", 1.8f), Skill<garterexSkill_Jump>("Jump", Cost.Once),
+                Fighter("Monkey", Weapon("Weapon_Staff", 1.8f), jump,
                     Skill<garterexSkill_CreateAiPawn>("CreateAiPawn", Cost.Ult)),
                 Fighter("Angel", Weapon("Weapon_Feather", 1.2f), Skill<garterexSkill_Rising>("Rising", Cost.KeepWithThreshold,
                     s => s.WingsPrefab = Wings()), Skill<garterexSkill_Shoot>("ShootMinoBoom", Cost.Ult, s =>
@@ -68,7 +69,9 @@ namespace Play
                     s.SomethingToShoot = Projectile();
                     s.Recoil = true;
                     s.AudioKey = "Qiang";
-                }), null, locked: true),
+                }), null),
+                // The locked slot: shown in the grid, never picked, so it carries only the monkey's jump (a pawn needs a Skill0).
+                Fighter("Locked", Weapon("Weapon_Locked", 1f), jump, null, locked: true),
             };
             NpcPawns = new[] { Fighter("MonkeyKid", Weapon("Weapon_Kid", 0.6f), Skill<garterexSkill_Jump>("KidJump", Cost.Once), null, npc: true) };
             PawnIcon = Icon();

@@ -72,10 +72,11 @@ namespace Tests
             GameHost.Run(1f);
         }
 
-        // The presses that take a cursor from button `from` to fighter i and pick it and the next.
-        static string[] Pick(int i, int from) => (i > 3 ? new[] { "Down" } : new string[0])
-            .Concat(Enumerable.Repeat(i % 4 > from ? "Right" : "Left", System.Math.Abs(i % 4 - from)))
-            .Concat(i == 7 ? new[] { "Confirm", "Up", "Confirm" } : new[] { "Confirm", "Confirm" }).ToArray();
+        // The presses that take a cursor from button `from` to fighter i and pick it and the next; past 7 (the row's edge)
+        // and 8 (the locked 9 on its right) the next is the one above.
+        static string[] Pick(int i, int from) => Enumerable.Repeat(i % 4 > from ? "Right" : "Left", System.Math.Abs(i % 4 - from))
+            .Concat(Enumerable.Repeat("Down", i / 4))
+            .Concat(i >= 7 ? new[] { "Confirm", "Up", "Confirm" } : new[] { "Confirm", "Confirm" }).ToArray();
 
         // Each press lasts 0.1 s and the next follows 0.2 s later; Up, Down, Left and Right are the axes.
         public static void Press(int player, params string[] actions)

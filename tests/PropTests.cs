@@ -71,18 +71,17 @@ namespace Tests
         [Fact]
         public void GunnersBallFliesThroughItsGunAndEndsOnTheRivalWithItsDamage()
         {
-            Fight(5, 6);
-            var gun = Gunner(-4);
+            Fight(8, 6);
             Hold(0, "Horizontal", 0.5f);
             GameHost.Run(0.6f);
-            Put(gun, -4);
+            Put(P1, -4);
             Put(P2, 0);
             GameHost.Run(0.1f);
             var hits = Hits(P2);
-            Fill(gun, 50);
+            Fill(P1, 50);
             Hold(0, "Confirm");
             Assert.True(GameHost.Run(1.5f, () => hits.Contains(10f)));
-            Assert.False(gun.CachedPropList[0]);
+            Assert.False(P1.CachedPropList[0]);
             Assert.Contains("Explosion", AudioController.Played);
         }
     }

@@ -89,7 +89,7 @@ namespace Tests
         public void LockedFighterCannotBePicked()
         {
             ToSelect(1);
-            Press(0, "Down", "Down");
+            Press(0, "Down", "Down", "Right");
             Assert.Equal(Locked, Sel1.CurrentButton.Index);
             Assert.True(Sel1.LockRenderer.gameObject.activeSelf);
             Assert.Equal(garterexPawnIcon.State.Lock, Icon(Locked).CurrentState);

@@ -11,7 +11,7 @@ using static Tests.GameFlow;
 
 namespace Tests
 {
-    // What the skill, buff and prop tests do to the fighters in battle: buttons, bars, the gunner, hits and the buff pool.
+    // What the skill, buff and prop tests do to the fighters in battle: buttons, bars, hits and the buff pool.
     public static class Fighters
     {
         // A press is read by the next frame's fixed step; every sixth frame has none (60 frames, 50 steps a second) and
@@ -38,23 +38,6 @@ namespace Tests
             p.ChangeUlt(p.MaxUlt);
             Hold(player, "Cancel");
             return GameHost.Run(3f, () => acted);
-        }
-
-        // The locked gunner cannot be picked: it joins P1's side as the battle brings a fighter in, and device 0's inputer
-        // turns to it.
-        public static garterexPawn Gunner(float x)
-        {
-            var p = garterexPawnManager.Instance.CreatePlayerPawn(8, Vector3.zero, 0);
-            p.Team = garterexPawn.TeamType.P1;
-            p.RivalPawn = P2;
-            p.CreateWeapon(true);
-            p.PrepareForBattle();
-            p.SetupSkill();
-            p.Warp(new Vector3(x, -3.5f, 0));
-            All<garterexPawnInputer_Player>().Single(i => i.Pawn == P1).SetPawn(p);
-            p.ShowBornEffect(0f);
-            GameHost.Run(1f);
-            return p;
         }
 
         // The HP each hit takes from the fighter, from now on.
@@ -417,7 +400,7 @@ namespace Tests
         [Fact]
         public void ShootSendsTheLightningAndTheGunnersBallWithRecoilAndBarBoomDropsTheHudBars()
         {
-            Fight(7, 5);
+            Fight(7, 8);
             Fill(P1, 50);
             Hold(0, "Confirm");
             Assert.True(GameHost.Run(0.2f, () => P1.CachedPropList.Count == 1));
@@ -433,17 +416,16 @@ namespace Tests
             GameHost.Run(0.5f);
             Assert.True(bars[0].transform.position.y < y - 0.5f);
 
-            var gun = Gunner(-4);
             Vector2 recoil = default, shot = default;
-            gun.OnSkill0Activated += p =>
+            P2.OnSkill0Activated += p =>
             {
                 recoil = p.Rigidbody.velocity;
                 shot = p.CachedPropList[0].GetComponent<Rigidbody2D>().velocity;
             };
-            Fill(gun, 50);
-            Hold(0, "Confirm");
+            Fill(P2, 50);
+            Hold(1, "Confirm");
             Assert.True(GameHost.Run(0.2f, () => shot != default));
-            Assert.IsType<garterexProp_Projectile>(gun.CachedPropList[0]);
+            Assert.IsType<garterexProp_Projectile>(P2.CachedPropList[0]);
             Assert.Equal(-shot.normalized * 7.5f, recoil);
         }
     }
