@@ -140,6 +140,17 @@ namespace Play
             face.FaceSad = faces[1];
             face.FaceAngry = faces[2];
             face.FaceBland = faces[3];
+            // The shadow at the feet, under the sorting group (the presentation turns with the facing), behind the parts.
+            var shadow = Go("Shadow", group.transform, 0, -0.5f);
+            var shade = shadow.Ink(1f, 0.2f, InkType.Shadow).GetComponent<SpriteRenderer>();
+            shade.color = new Color(0f, 0f, 0f, 0.4f);
+            shade.sortingOrder = -1;
+            shadow.Add<a3PawnShadow>(s =>
+            {
+                s.HatInkRenderer = look.HatRenderer.GetComponent<a3InkSpriterMkIIIRenderer>();
+                s.HeadInkRenderer = look.HeadRenderer.GetComponent<a3InkSpriterMkIIIRenderer>();
+                s.BodyInkRenderer = look.BodyRenderer.GetComponent<a3InkSpriterMkIIIRenderer>();
+            });
             Go("HeadIconSocket", root.transform, 0, 2.2f);
             foreach (var r in new[] { look.BodyRenderer, look.HeadRenderer })
             {

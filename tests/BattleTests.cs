@@ -49,6 +49,23 @@ namespace Tests
         }
 
         [Fact]
+        public void EachFighterHasAShadowAtItsFeetThatFollowsItAndTakesItsBodysTint()
+        {
+            ToBattle();
+            foreach (var p in new[] { P1, P2 })
+            {
+                var shadow = p.GetComponentInChildren<a3PawnShadow>().transform;
+                var body = p.Presentation.BodyRenderer;
+                Put(p, p == P1 ? 3 : -3);
+                p.Presentation.SetAllSpriteColor(false);
+                GameHost.Frame();
+                Assert.Equal(body.bounds.center.x, shadow.position.x, 4);
+                Assert.Equal(body.bounds.min.y, shadow.position.y, 4);
+                Assert.Equal(body.GetComponent<a3InkSpriterMkIIIRenderer>().Multiplier, shadow.GetComponent<a3InkSpriterMkIIIRenderer>().Multiplier);
+            }
+        }
+
+        [Fact]
         public void HudFollowsHpMpUltAndStaminaAndTheMarkersFaceTheRival()
         {
             ToBattle();
@@ -373,11 +390,12 @@ namespace Tests
             var spikes = View.P1HpBar.GetComponentInChildren<garterexHudSpikeGroup>().AllSpikes;
             Assert.All(spikes, s => Assert.False(s.GetComponentInChildren<Collider2D>().enabled));
             var bar = View.P1HpBar.GetComponent<BoxCollider2D>().bounds;
-            float hp = P1.CurrentHp;
-            Put(P1, bar.center.x, bar.min.y - 2.5f, velocity: Vector2.up * 8f);
-            Assert.True(GameHost.Run(1f, () => P1.CurrentHp < hp));
+            var hits = Fighters.Hits(P1);
+            // The weapon hangs down, so the head meets the spikes before the blade meets the bar.
+            Put(P1, bar.center.x, bar.min.y - 2.5f, -90, Vector2.up * 8f);
+            Assert.True(GameHost.Run(1f, () => hits.Count > 0));
             Assert.Contains(spikes, s => s.GetComponentInChildren<Collider2D>().enabled && s.transform.localScale.x > 0f);
-            Assert.True(hp - P1.CurrentHp <= 5f);
+            Assert.All(hits, h => Assert.InRange(h, 0f, 5f));
         }
     }
 }

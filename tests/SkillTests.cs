@@ -210,6 +210,9 @@ namespace Tests
             }
             Put(P1, -3);
             Put(P2, 3);
+            // Two frames on, the seeded roll gives three coins; the weapon checks below need two.
+            GameHost.Frame();
+            GameHost.Frame();
             Fill(P1, 50);
             Hold(0, "Confirm");
             float pressed = EngineHost.GameTime;
