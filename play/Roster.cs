@@ -295,14 +295,15 @@ namespace Play
             return coin;
         }
 
+        // The thrown axe spins clear of the ground when thrown level from a standing woodcutter (its centre starts about 0.55 up).
         static GameObject Axe()
         {
             var axe = Prop("Fuzi");
             var spin = Go("Rotate", axe.transform);
             spin.Add<Rotate>(r => r.m_RotationSpeed = new Vector3(0, 0, -1080));
-            spin.Ink(1.4f, 0.5f, InkType.Weapon);
+            spin.Ink(0.8f, 0.4f, InkType.Weapon);
             spin.Add<SpriteTrail>();
-            spin.Add<BoxCollider2D>(c => c.size = new Vector2(1.4f, 0.5f));
+            spin.Add<BoxCollider2D>(c => c.size = new Vector2(0.8f, 0.4f));
             axe.Add<garterexProp_Fuzi>();
             return axe;
         }

@@ -26,8 +26,9 @@ namespace Tests
         [Fact]
         public void AxeHitsTheRivalOnItsWayOutAndATeammateForHalfOnItsWayBack()
         {
+            // Thrown level by the woodcutter standing on the ground.
             Fight(4, 7);
-            AimRight(-4, 0, 0);
+            AimRight(-4, 0);
             var fuzi = (garterexSkill_Fuzi)P1.Skill0;
             var hits = Hits(P2);
             Fill(P1, 50);
