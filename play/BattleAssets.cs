@@ -54,9 +54,9 @@ namespace Play
             return bar;
         }
 
-        public static ParticleSystem Fx(Transform parent, string name)
+        public static ParticleSystem Fx(Transform parent, string name, bool loop = false)
         {
-            return Ps(parent, name, false, false);
+            return Ps(parent, name, false, loop);
         }
     }
 }

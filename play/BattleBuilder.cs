@@ -26,7 +26,7 @@ namespace Play
             moment.DieText = Go("DieText", moment.transform).Add<garterexMomentDieText>();
             moment.DieText.Name = Go("Name", moment.DieText.transform, 0, 0.5f).Sprite(1, 3);
             moment.DieText.Zu = Go("Zu", moment.DieText.transform, 1, -0.5f).Sprite(1, 1);
-            moment.ChargingEffect = Assets.Fx(moment.transform, "Charging");
+            moment.ChargingEffect = Assets.Fx(moment.transform, "Charging", true);
             moment.ExplosionEffect = Assets.Fx(moment.transform, "Explosion");
             Go("BattleEventControlCenter").Add<garterexBattleEventControlCenter>();
             // The project's collision matrix: all layers collide, but spikes touch pawns only, and props, which are shot
@@ -107,7 +107,7 @@ namespace Play
             timer.Clock = Assets.Bar(timer.transform, "Clock", 1.5f, 0, new Vector2(3, 0.3f));
             timer.Attack = InkChild(timer.transform, "Attack", 0, -0.6f, 1, 1).transform;
             timer.TimeUpEffect = Assets.Fx(timer.transform, "TimeUp");
-            timer.Charging = Assets.Fx(timer.transform, "Charging");
+            timer.Charging = Assets.Fx(timer.transform, "Charging", true);
             timer.ChargeOver = Assets.Fx(timer.transform, "ChargeOver");
             timer.HealChain = Go("HealChain", timer.transform).Add<HealChain>(h => { h.Follow0 = timer.Attack; h.enabled = false; });
             timer.P1HpBar = view.P1HpBar;

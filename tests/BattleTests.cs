@@ -160,6 +160,9 @@ namespace Tests
             Assert.Equal(1f, clock.Clock.Value01);
             GameHost.Run(2f);
             Assert.Equal(new Color(0.5f, 0.5f, 0.7f), Shader.GetGlobalColor("_PawnAmbientColor"));
+            // The charge, started 2 s into the night, plays on until the strike (3.5 s or more after it).
+            GameHost.Run(2f);
+            Assert.True(clock.Charging.isPlaying);
             float hp1 = P1.CurrentHp, hp2 = P2.CurrentHp;
             Assert.True(GameHost.Run(10f, () => !clock.Attack.gameObject.activeSelf));
             Settle();
