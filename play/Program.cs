@@ -32,10 +32,19 @@ namespace Play
             if (server.HasValue)
                 NetSession.Start(server.Value, port);
             float nextLog = 0f;
+            // A reload builds the new scene at the end of a frame and its game starts in the next: the log waits for it.
+            bool reloaded = false;
+            var load = EngineHost.SceneLoader;
+            EngineHost.SceneLoader = index =>
+            {
+                load(index);
+                reloaded = true;
+            };
             while (EngineHost.GameTime < seconds && !EngineHost.QuitRequested)
             {
+                reloaded = false;
                 GameHost.Frame();
-                if (logState && EngineHost.GameTime >= nextLog)
+                if (logState && EngineHost.GameTime >= nextLog && !reloaded)
                 {
                     nextLog += 1f;
                     Console.Write("[" + EngineHost.GameTime.ToString("F1", CultureInfo.InvariantCulture) + "s] ");

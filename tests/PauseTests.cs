@@ -91,6 +91,26 @@ namespace Tests
             Assert.Empty(EngineHost.Errors);
         }
 
+        // The start's --log-state logs the state tree once a second; a ReturnToMenu confirmed on the second's frame reloads
+        // the scene at its end, and the log waits a frame for the new game.
+        [Fact]
+        public void LogStateOnAReloadsFrameWaitsForTheNewGame()
+        {
+            var script = Path.GetTempFileName();
+            File.WriteAllLines(script, new[] { "7.0 0 Command", "7.5 0 Vertical+", "8.0 0 Vertical+", "12.0 0 Confirm" });
+            try
+            {
+                Program.Main(new[] { script, "--log-state", "--seconds", "12.5" });
+            }
+            finally
+            {
+                PlayerPrefs.FilePath = null;
+                File.Delete(script);
+            }
+            Assert.Empty(EngineHost.Errors);
+            Assert.Equal(13, EngineHost.Log.Count(l => l == "garterexGameStateMachine > garterexGameState_Menu"));
+        }
+
         [Fact]
         public void CnAndEngSwitchTheLabelsAndTheNextStartKeepsTheChoice()
         {
