@@ -52,7 +52,7 @@ namespace Play
         static Task Fight()
         {
             return Seq(new CheckSt { CompareType = CheckSt.Compare.Greater, Value01 = 0.25f }, new Selector().Add(
-                Seq(Dist(Cmp.Greater, 3), new CheckGround(), new RotateWeapon { Dir = RotateWeapon.RotateDir.Down, StayTime = 0.25f }),
+                Seq(Dist(Cmp.Greater, 2.5f), new CheckGround(), new RotateWeapon { Dir = RotateWeapon.RotateDir.Down, StayTime = 0.25f }),
                 Seq(Dist(Cmp.Less, 1.5f), new RotateWeapon { Dir = RotateWeapon.RotateDir.Up, StayTime = 0.3f }),
                 Seq(new AimWeaponHead { StayTime = 0.3f }, new AimBody { StayTime = 0.5f })));
         }

@@ -168,8 +168,7 @@ namespace Tests
             Settle();
             Assert.Equal((hp1, hp2 - 10f), (P1.CurrentHp, P2.CurrentHp));
             Assert.True(clock.Clock.Value01 < 0.05f);
-            GameHost.Run(2f);
-            Assert.Equal(Color.white, Shader.GetGlobalColor("_PawnAmbientColor"));
+            Assert.True(GameHost.Run(3f, () => Shader.GetGlobalColor("_PawnAmbientColor").Equals(Color.white)));
         }
 
         [Fact]

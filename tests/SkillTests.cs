@@ -425,6 +425,8 @@ namespace Tests
                 recoil = p.Rigidbody.velocity;
                 shot = p.CachedPropList[0].GetComponent<Rigidbody2D>().velocity;
             };
+            // The gunner shoots once the lightning's stun has let it go.
+            Assert.True(GameHost.Run(2f, () => P2.ReceiveInput));
             Fill(P2, 50);
             Hold(1, "Confirm");
             Assert.True(GameHost.Run(0.2f, () => shot != default));
