@@ -72,8 +72,8 @@ namespace Tests
             GameHost.Run(1f);
         }
 
-        // The presses that take a cursor from button `from` to fighter i and pick it and the next; past 7 (the row's edge)
-        // and 8 (the locked 9 on its right) the next is the one above.
+        // The presses that take a cursor from button `from` to fighter i and pick it and the next; after 7 and 8 the cursor
+        // moves on to 8 and the locked 9, and the second pick is the one above.
         static string[] Pick(int i, int from) => Enumerable.Repeat(i % 4 > from ? "Right" : "Left", System.Math.Abs(i % 4 - from))
             .Concat(Enumerable.Repeat("Down", i / 4))
             .Concat(i >= 7 ? new[] { "Confirm", "Up", "Confirm" } : new[] { "Confirm", "Confirm" }).ToArray();
