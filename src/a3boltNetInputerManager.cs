@@ -130,9 +130,10 @@ public class a3boltNetInputerManager : GlobalEventListener
 
     private void Check()
     {
-        // Roles resolve only when each list holds exactly two entries. Every later attach or
-        // control change reassigns them while the counts stay at two.
-        if (_selectorInputerList.Count == 2 && _pawnInputerList.Count == 2)
+        // Roles resolve only when each list holds exactly two entries, one of them controlled
+        // here. Every later attach or control change reassigns them while that holds.
+        if (_selectorInputerList.Count == 2 && _pawnInputerList.Count == 2 &&
+            _selectorInputerList.Count(e => e.hasControl) == 1 && _pawnInputerList.Count(e => e.hasControl) == 1)
 
         {
             BoltEntity _entity = TryFindInputer(_selectorInputerList, true);

@@ -27,6 +27,8 @@ public class garterexBattleFieldManager : MonoBehaviour
 
     public void Switch(int index)
     {
+        _index = index;
+
         foreach (var t in AllBattleField)
         {
             t.gameObject.SetActive(false);

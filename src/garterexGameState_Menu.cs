@@ -135,6 +135,12 @@ public class garterexGameState_Menu : BaseFSMState
 
   void m_ProcessInput(garterexInputDevice device)
   {
+    // A confirm from the other device in the same frame must not start a second transition.
+    if (m_Transitioning)
+    {
+      return;
+    }
+
     if(device.OnUp)
     {
       if (m_ItemCouldBeChose)

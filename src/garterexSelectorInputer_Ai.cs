@@ -13,6 +13,8 @@ public class garterexSelectorInputer_Ai : MonoBehaviour
 
     private List<int> tempRandomIndexList = new List<int>();
 
+    private Tween _task;
+
 
     public static garterexSelectorInputer_Ai Create()
     {
@@ -41,6 +43,7 @@ public class garterexSelectorInputer_Ai : MonoBehaviour
         // Random left/right input every 0.06 s, looping until the second pick.
         var task = TimeScaleDOTween.DelayedCall(TimeScaleTree.ScaleType.General, 0.06f, this.inputTest);
         task.SetLoops(-1);
+        _task = task;
         yield return TimeScaleTree.WaitForSeconds(1f, TimeScaleTree.ScaleType.General);
         this.tempRandomIndexList.Clear();
         this.tempRandomIndexList.Add(0);
@@ -60,6 +63,17 @@ public class garterexSelectorInputer_Ai : MonoBehaviour
         task.Kill(false);
         this._selector.RefreshConfirm(select1, 1);
         yield break;
+    }
+
+    /// <summary>
+    /// Destroyed before the second pick, the inputer stops its jiggle loop too.
+    /// </summary>
+    private void OnDestroy()
+    {
+        if (_task != null)
+        {
+            _task.Kill(false);
+        }
     }
 
 
