@@ -5,7 +5,7 @@ public sealed class SRLayerMask {
     private const String version = "1.3.2-Unity5";
     
     /// <summary>Includes all layers.</summary>
-    public const Int32 All = 2147483647;
+    public const Int32 All = -1;
     
     /// <summary>Includes no layers.</summary>
     public const Int32 None = 0;

@@ -49,7 +49,7 @@ public sealed class SRResources {
         TypeSafeUtil.UnloadAll(GetContents());
     }
     
-    private void UnloadAllRecursive() {
+    public static void UnloadAllRecursive() {
         TypeSafeUtil.UnloadAll(GetContentsRecursive());
     }
 }

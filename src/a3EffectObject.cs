@@ -1,3 +1,4 @@
+using DG.Tweening;
 using UnityEngine;
 
 public class a3EffectObject : MonoBehaviour
@@ -7,6 +8,8 @@ public class a3EffectObject : MonoBehaviour
     public ParticleSystem ParticleSystem { get { return ps; } }
 
     TimeScaleParticleSystem tsps;
+
+    Tween stopCall;
 
     public TimeScaleParticleSystem TimeScalePs { get { return tsps; } }
 
@@ -50,11 +53,16 @@ public class a3EffectObject : MonoBehaviour
         if (delay <= 0)
             ps.Stop(true);
         else
-            TimeScaleDOTween.DelayedCall(TimeScaleTree.ScaleType.General, delay, () => { ps.Stop(true); });
+            stopCall = TimeScaleDOTween.DelayedCall(TimeScaleTree.ScaleType.General, delay, () => { ps.Stop(true); });
     }
 
+    /// <summary>
+    /// Called on each spawn: a delayed stop left from the previous use is dropped with its particles.
+    /// </summary>
     public void Clear()
     {
+        if (stopCall != null)
+            stopCall.Kill();
         ps.Clear(true);
     }
 }

@@ -93,6 +93,8 @@ public partial class garterexBuff_Stab : garterexBuff
         Owner.Presentation.ShowOrHideTrail(false);
         if(_stabHeadEffect) _stabHeadEffect.StopAndWaitForDespawn(.05f);
         if(_chargingEffect) _chargingEffect.Despawn();
+        // Ended while charging, before the stab began, the charge sound is still playing.
+        if((_state == State.AfterCharge || _state == State.Stab) && _chargingAo) _chargingAo.FadeOut(0.2f);
         Owner.Weapon.Animator.SetBool("Charge", false);
     }
 

@@ -1477,9 +1477,10 @@ public class garterexPawn : MonoBehaviour
 
 	public void SetResult(Vector2 newPosition, Quaternion newWeaponRotation)
 	{
-		// Unlike Warp, the last position is not reset, so this move counts toward the next
+		// As in Warp, the last position is reset, so this move does not count toward the next
 		// measured velocity.
 		base.transform.position = newPosition;
 		Weapon.transform.rotation = newWeaponRotation;
+		_Position_LastFrame = base.transform.position;
 	}
 }

@@ -124,8 +124,15 @@ public class garterexPawnInputer_LagAi:MonoBehaviour
         yield return new WaitForEndOfFrame();
         yield return new WaitForEndOfFrame();
 
-        // Clears both flags, so overlapping timers can cut short each other's press.
-        mPendingAction0 = mPendingAction1 = false;
+        // Clears only its own flag, so overlapping timers cannot cut short each other's press.
+        if (action0Or1)
+        {
+            mPendingAction0 = false;
+        }
+        else
+        {
+            mPendingAction1 = false;
+        }
     }
 
     public void SetPawn(garterexPawn pawn)

@@ -118,6 +118,12 @@ public class garterexProp_Arrow:garterexProp
                     col.GetBuff(fix);
                 }
             }
+            else
+            {
+                // No pawn at the root: the arrow sticks to the collider, as to any other.
+                Lock(c.transform);
+                return;
+            }
 
             // Chooses a sticking point from the arrow's collider position relative to the body and
             // head renderers.

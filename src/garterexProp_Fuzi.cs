@@ -92,6 +92,19 @@ public class garterexProp_Fuzi : garterexProp
         var layer = gameObject.layer;
         Vector2 position;
         Vector2 normal;
+        // Contacts can be empty, so the hit and effect position and normal fall back to the two
+        // transforms.
+        if (collision.contacts.Length > 0)
+        {
+            position = collision.contacts[0].point;
+            normal = collision.contacts[0].normal;
+        }
+        else
+        {
+            position = collision.collider.transform.position;
+            normal = (collision.otherCollider.transform.position - collision.collider.transform.position).normalized;
+        }
+
         if (_state == State.Go)
         {
             if (layer == SRLayers.PawnCollider)
@@ -99,8 +112,7 @@ public class garterexProp_Fuzi : garterexProp
                 var component = gameObject.GetComponent<a3Collider>();
                 var component2 = component.Root.GetComponent<garterexPawn>();
                 if (component2)
-                    component2.GetDamage(Damage, garterexPawn.HurtType.OneShotSmall, collision.contacts[0].normal,
-                            collision.contacts[0].point);
+                    component2.GetDamage(Damage, garterexPawn.HurtType.OneShotSmall, normal, position);
             }
             else
             {
@@ -122,21 +134,7 @@ public class garterexProp_Fuzi : garterexProp
             var lhs = _velocity + component4.LastVelocity;
             var magnitude = lhs.magnitude;
             if (magnitude > garterexPawn.HitVelocityThreshold)
-                component4.GetDamage(0.99f * magnitude, garterexPawn.HurtType.OneShotSmall, collision.contacts[0].normal,
-                        collision.contacts[0].point);
-        }
-
-        // Contacts can be empty, so the effect position and normal fall back to the two
-        // transforms.
-        if (collision.contacts.Length > 0)
-        {
-            position = collision.contacts[0].point;
-            normal = collision.contacts[0].normal;
-        }
-        else
-        {
-            position = collision.collider.transform.position;
-            normal = (collision.otherCollider.transform.position - collision.collider.transform.position).normalized;
+                component4.GetDamage(0.99f * magnitude, garterexPawn.HurtType.OneShotSmall, normal, position);
         }
 
         garterexWeapon.CommonAudio(SRLayers.WeaponCollider, collision.collider.gameObject.layer, _speed);

@@ -137,11 +137,10 @@ public class garterexProp_Half : garterexProp
         _rigidbody.velocity = velocity;
         _startTime = TimeScaleTree.GeneralTimeSinceLoad;
         _active = true;
-        // Only the attack side is gated by UseAttack; the heal effect plays whenever one is
-        // assigned.
+        // Each side's over effect plays only when that side is used, as in Finish.
         if (UseAttack)
             AttackOverEffect.Play(true);
-        if (HealOverEffect)
+        if (UseHeal && HealOverEffect)
             HealOverEffect.Play(true);
     }
 

@@ -93,6 +93,8 @@ public class garterexProp_Projectile : garterexProp
 
     private void HandleHit(int layer, Collider2D other)
     {
+        // Contacts of the step that finished it still call in; a finished projectile ignores them.
+        if (!enabled) return;
         if (layer == SRLayers.PawnCollider)
         {
             var component = other.GetComponent<a3Collider>();
@@ -150,7 +152,7 @@ public class garterexProp_Projectile : garterexProp
         _rigidbody.simulated = false;
         var componentsInChildren = GetComponentsInChildren<ParticleSystem>();
         foreach (var particleSystem in componentsInChildren) particleSystem.Stop(true);
-        // Disabling stops Update, so Finish cannot run a second time from the bounds check.
+        // Disabling stops Update and HandleHit, so Finish cannot run a second time.
         enabled = false;
         if (OverEffectName != string.Empty)
             a3EffectPool.Spawn(OverEffectName, transform.position, Quaternion.identity);

@@ -150,7 +150,7 @@ public class garterexSkill_CreateAiPawn : garterexSkill
     }
 
     /// <summary>
-    /// Each LagAi pawn is switched to BtAi control before its lag inputer is destroyed.
+    /// Each living LagAi pawn is switched to BtAi control before its lag inputer is destroyed.
     /// </summary>
     void __OnOwnerDie(garterexPawn owner)
     {
@@ -158,7 +158,11 @@ public class garterexSkill_CreateAiPawn : garterexSkill
         {
             var pawn = ai.Pawn;
 
-            __AfterLastPlayerControl(pawn);
+            // A pawn that died before its owner is not brought back.
+            if (pawn && pawn.Alive)
+            {
+                __AfterLastPlayerControl(pawn);
+            }
 
             ai.Destroy();
         }

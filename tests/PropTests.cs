@@ -84,6 +84,17 @@ namespace Tests
             Assert.True(GameHost.Run(1.5f, () => hits.Contains(10f)));
             Assert.False(P1.CachedPropList[0]);
             Assert.Contains("Explosion", AudioController.Played);
+            // A ball that meets the rival's head and body in one step ends once, with one hit.
+            hits.Clear();
+            int booms = AudioController.Played.Count(k => k == "Explosion");
+            Fill(P1, 50);
+            Hold(0, "Confirm");
+            Assert.True(GameHost.Run(0.5f, () => All<garterexProp_Projectile>().Length == 1));
+            Bounds body = P2.Presentation.BodyRenderer.bounds, head = P2.Presentation.HeadRenderer.bounds;
+            All<garterexProp_Projectile>()[0].transform.position = new Vector3(body.center.x, (body.max.y + head.min.y) / 2, 0);
+            GameHost.Run(0.2f);
+            Assert.Equal(new[] { 10f }, hits);
+            Assert.Equal(booms + 1, AudioController.Played.Count(k => k == "Explosion"));
         }
     }
 }

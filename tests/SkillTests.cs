@@ -103,6 +103,13 @@ namespace Tests
             Assert.Equal((9f, garterexGame.Instance.BattleView.P1AssistSocket.position), (kid.Rigidbody.velocity.x, kid.transform.position));
             Assert.Equal((25f, 5f, 999999f, 5f), (kid.CurrentHp, kid.CurrentMp, kid.CurrentSt, kid.MpTiers.Sum()));
             Assert.Same(kid, All<garterexPawnInputer_LagAi>().Single().Pawn);
+            // A summon that dies before its owner stays dead when the owner dies.
+            GameHost.Run(1f);
+            Hit(kid, 100f);
+            GameHost.Run(0.5f);
+            Hit(P1, 1000f);
+            GameHost.Run(0.5f);
+            Assert.Equal((false, 0f), (kid.Alive, kid.CurrentHp));
         }
 
         [Fact]
