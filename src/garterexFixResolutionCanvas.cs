@@ -55,6 +55,7 @@ public class garterexFixResolutionCanvas : MonoBehaviour
         if (Rt != null)
         {
             Rt.Release();
+            Destroy(Rt);
             Rt = null;
         }
         foreach (var cam in AllCamera)
@@ -89,10 +90,11 @@ public class garterexFixResolutionCanvas : MonoBehaviour
             height = Mathf.RoundToInt(width / targetAspect);
             HudCanvasScaler.scaleFactor = 1f * height / 720;
         }
-        // The old texture is released before replacement so its GPU memory is freed.
+        // The old texture is released and destroyed before replacement so its memory is freed.
         if (Rt != null)
         {
             Rt.Release();
+            Destroy(Rt);
             Rt = null;
         }
 

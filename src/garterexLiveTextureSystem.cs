@@ -90,6 +90,7 @@ public class garterexLiveTextureSystem : MonoBehaviour
                 if (Rt.width != TextureWidth || Rt.height != TextureHeight)
                 {
                     Rt.Release();
+                    UnityEngine.Object.Destroy(Rt);
                     // Depth buffer of 8 bits.
                     Rt = new RenderTexture(TextureWidth, TextureHeight, 8, RenderTextureFormat.Default);
                     Camera.targetTexture = Rt;
@@ -122,12 +123,17 @@ public class garterexLiveTextureSystem : MonoBehaviour
         }
 
         /// <summary>
-        /// Callers must drop the item afterwards; calling it again throws because Rt is null.
+        /// Callers must drop the item afterwards; calling it again throws on the destroyed camera.
         /// </summary>
         public void Destroy()
         {
             UnityEngine.Object.Destroy(Camera.gameObject);
-            Rt.Release();
+            // The texture is made by the first refresh, so an item never refreshed has none.
+            if (Rt)
+            {
+                Rt.Release();
+                UnityEngine.Object.Destroy(Rt);
+            }
             Rt = null;
             cameraList.AllItem.Remove(this);
             GetFollowPos = null;

@@ -45,8 +45,8 @@ public class garterexMomentEffectController : MonoBehaviour
 
     /// <summary>
     /// Aborts any running moment. Sequences are killed without completing, so their final callbacks
-    /// never run; that is why the valve is reset to 1 here directly and onComplete callbacks are
-    /// dropped.
+    /// never run; that is why the valve is reset to 1 and the follow bar shown here directly, and
+    /// onComplete callbacks are dropped.
     /// </summary>
     public void Clear()
     {
@@ -75,6 +75,7 @@ public class garterexMomentEffectController : MonoBehaviour
         DieText.Clear();
 
         TimeScaleTree.Instance.General.ValveScale01 = 1;
+        garterexGame.Instance.BattleView.ShowHideFollowBar(true);
     }
 
     /// <summary>

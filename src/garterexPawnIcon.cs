@@ -79,28 +79,43 @@ public class garterexPawnIcon:MonoBehaviour
 
         ApplyColor();
 
+        // A fade still pending or running would go on writing the fade value.
+        if (null != mFadeTween)
+        {
+            mFadeTween.Kill();
+        }
+
         var t = TimeScaleDOTween.Float(TimeScaleTree.ScaleType.General, 0, 1, duration, delegate(float f)
         {
             mPercentageFade = f;
         });
         
         t.SetDelay(delay);
+        mFadeTween = t;
     }
 
     public void FadeOut(float delay, float duration)
     {
         // Fade out starts from 1 regardless of the current fade value, so calling it mid fade-in
         // jumps to opaque first.
+        if (null != mFadeTween)
+        {
+            mFadeTween.Kill();
+        }
+
         var t = TimeScaleDOTween.Float(TimeScaleTree.ScaleType.General, 1, 0, duration, delegate(float f)
         {
             mPercentageFade = f;
         });
         t.SetDelay(delay);
+        mFadeTween = t;
     }
     /// <summary>
     /// Zero by default, so an icon is invisible until FadeIn runs.
     /// </summary>
     float mPercentageFade;
+
+    Tween mFadeTween;
 
 
     [Serializable]

@@ -36,7 +36,8 @@ public class garterexTongQianBar : MonoBehaviour
 
             for (int i = 0; i < diff; i++)
             {
-                var child = GameObject.Instantiate<GameObject>(Template);
+                // Made under the template's parent with its local position, rotation and scale.
+                var child = GameObject.Instantiate<GameObject>(Template, Template.transform.parent, false);
                 __childs.Add(child);
             }
 

@@ -65,7 +65,7 @@ public class garterexUltBar:MonoBehaviour
 	    // Reaching the threshold exactly counts as full, so equal values blink.
 	    if (Value01 >= Threshold01)
 	    {
-	        Progress.color = ThresholdBlinkColor;
+	        ThresholdMark.color = ThresholdBlinkColor;
 
 	        // Play is called only when stopped, so the effect is not restarted every frame while
 	        // the bar stays full.
@@ -78,7 +78,7 @@ public class garterexUltBar:MonoBehaviour
         }
 	    else
 	    {
-	        Progress.color = ThresholdNormalColor;
+	        ThresholdMark.color = ThresholdNormalColor;
 
 	        if (ThresholdBlinkEffect.isPlaying)
 	        {

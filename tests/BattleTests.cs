@@ -82,6 +82,12 @@ namespace Tests
             Assert.Equal(tier, View.P1MpBarFollow.FirstEnableTierIndex);
             Assert.Equal(P2.CurrentUlt01, View.P2UltBar.Value01);
             Assert.True(P2.CurrentUlt01 >= 0.1f);
+            // The threshold mark, not the bar, takes the threshold colours, blinking once the ult reaches it.
+            var ult = View.P2UltBar;
+            Assert.Equal(((Color)ult.ThresholdNormalColor, Color.white), (ult.ThresholdMark.color, ult.Progress.color));
+            P2.ChangeUlt(P2.MaxUlt);
+            GameHost.Frame();
+            Assert.Equal(((Color)ult.ThresholdBlinkColor, Color.white), (ult.ThresholdMark.color, ult.Progress.color));
             Assert.Equal(St.Down, P1.CurrentStState);
             Assert.True(View.P1StBar.BackgroundAlert && View.P1StBar.ForegroundDisable);
             Assert.False(View.P2StBar.BackgroundAlert || View.P2StBar.ForegroundDisable);

@@ -166,6 +166,11 @@ namespace Tests
             Assert.Equal(2f, coins[29].transform.localScale.x, 2);
             GameHost.Run(0.6f);
             Assert.Equal(1f, coins[29].transform.localScale.x, 2);
+            // Under a scaled parent a new coin keeps the template's size.
+            bar.transform.localScale = Vector3.one * 2;
+            bar.Refresh(31);
+            GameHost.Run(0.6f);
+            Assert.Equal(bar.Template.transform.localScale, bar.transform.GetChild(bar.transform.childCount - 1).localScale);
         }
 
         [Fact]
