@@ -41,11 +41,11 @@ public class a3GlobalSetting : MonoBehaviour
     /// <summary>
     /// Set in Awake; ink renderers read it every Update and throw if missing.
     /// </summary>
-    static a3GlobalSetting g;
+    static a3GlobalSetting instance;
 
     public static a3GlobalSetting Instance
     {
-        get { return g; }
+        get { return instance; }
     }
 
     public Color P1Color;
@@ -55,7 +55,7 @@ public class a3GlobalSetting : MonoBehaviour
 
     private void Awake()
     {
-        g = this;
+        instance = this;
     }
 
     void Start()

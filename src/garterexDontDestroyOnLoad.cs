@@ -2,18 +2,18 @@ using UnityEngine;
 
 public class garterexDontDestroyOnLoad : MonoBehaviour
 {
-    static garterexDontDestroyOnLoad g;
+    static garterexDontDestroyOnLoad instance;
     void Awake()
     {
         // The first instance is kept across scene loads, and any copy in a reloaded scene is
         // destroyed at once.
-        if (g)
+        if (instance)
         {
             DestroyImmediate(gameObject);
         }
         else
         {
-            g = this;
+            instance = this;
             DontDestroyOnLoad(gameObject);
         }
     }

@@ -31,8 +31,8 @@ public class garterexGame : MonoBehaviour
     private garterexGame_SelectView selectView;
     private garterexGame_BattleView battleView;
 
-    public static garterexGame Instance => g;
-    private static garterexGame g;
+    public static garterexGame Instance => instance;
+    private static garterexGame instance;
 
     public int CompleteBattleCount;
 
@@ -47,7 +47,7 @@ public class garterexGame : MonoBehaviour
         Screen.SetResolution(1280, 720, FullScreenMode.Windowed);
         Application.targetFrameRate = 60;
         // Instance is set in Awake, so other scripts may use it no earlier than their own Start.
-        g = this;
+        instance = this;
         this.menuView = this.Menu.GetComponent<garterexGame_MenuView>();
         this.selectView = this.Select.GetComponent<garterexGame_SelectView>();
         this.battleView = this.Battle.GetComponent<garterexGame_BattleView>();

@@ -6,24 +6,24 @@ using Rewired;
 /// </summary>
 public class garterexInputDeviceManager : MonoBehaviour
 {
-    private static garterexInputDeviceManager g;
+    private static garterexInputDeviceManager instance;
 
     private garterexInputDevice _p1;
     private garterexInputDevice _p2;
 
     public static garterexInputDevice Device0
     {
-        get { return g._p1; }
+        get { return instance._p1; }
     }
 
     public static garterexInputDevice Device1
     {
-        get { return g._p2; }
+        get { return instance._p2; }
     }
 
     void Awake()
     {
-        g = this;
+        instance = this;
         // Rewired player ids 0 and 1 map to Device0 and Device1.
         _p1 = new garterexInputDevice(0);
         _p2 = new garterexInputDevice(1);
@@ -31,8 +31,8 @@ public class garterexInputDeviceManager : MonoBehaviour
 
     public static void SetEnable(bool set)
     {
-        g._p1.SetEnable(set);
-        g._p2.SetEnable(set);
+        instance._p1.SetEnable(set);
+        instance._p2.SetEnable(set);
     }
 
     public static bool AnyKeyboardButtonDown()
