@@ -108,8 +108,7 @@ public class garterexGame_MenuView : MonoBehaviour
 
     private static void Menu3DHideTutorial(GameObject gameObject)
     {
-        var g = gameObject;
-        var renders = g.GetComponentsInChildren<a3InkSpriterMkIIIRenderer>();
+        var renders = gameObject.GetComponentsInChildren<a3InkSpriterMkIIIRenderer>();
         foreach (var render in renders)
         {
             render.DOKill();
@@ -120,7 +119,7 @@ public class garterexGame_MenuView : MonoBehaviour
         // early.
         TimeScaleDOTween.DelayedCall(TimeScaleTree.ScaleType.General, 0.2f, () =>
         {
-            Destroy(g);
+            Destroy(gameObject);
         });
     }
 }

@@ -37,8 +37,7 @@ public class garterexInputDeviceManager : MonoBehaviour
 
     public static bool AnyKeyboardButtonDown()
     {
-        bool result = ReInput.controllers.Keyboard.GetAnyButtonDown();
-        return result;
+        return ReInput.controllers.Keyboard.GetAnyButtonDown();
     }
 
     public static bool AnyJoystickButtonDown()
