@@ -8,8 +8,8 @@ public class a3boltSelectorNetInputer : EntityBehaviour<ISelectorState>
 {
     private garterexSelector _garterexSelector;
     private int _lastJoyStickInputTimeStamp;
-    private int bspLastFrame;
-    private garterexInputDevice _garteRex;
+    private int _lastJoyStickInputServerFrame;
+    private garterexInputDevice _device;
 
     /// <summary>
     /// Non-owners never run the selector. They mirror the owner's state through the property
@@ -30,7 +30,7 @@ public class a3boltSelectorNetInputer : EntityBehaviour<ISelectorState>
                     Debug.LogErrorFormat("{0}  callback  {1} - {2} = {3}   {4} - {5} = {6}",
                         BoltNetwork.Frame,
                         _curTimeS, this._lastJoyStickInputTimeStamp, _curTimeS - this._lastJoyStickInputTimeStamp
-                        , BoltNetwork.ServerFrame, this.bspLastFrame, BoltNetwork.ServerFrame - this.bspLastFrame);
+                        , BoltNetwork.ServerFrame, this._lastJoyStickInputServerFrame, BoltNetwork.ServerFrame - this._lastJoyStickInputServerFrame);
                 }
             });
 
@@ -74,15 +74,15 @@ public class a3boltSelectorNetInputer : EntityBehaviour<ISelectorState>
     /// </summary>
     public override void SimulateController()
     {
-        if (_garteRex != null)
+        if (_device != null)
         {
             var _selectorInput = SelectorCommand.Create();
-            _selectorInput.Up = _garteRex.OnUp;
-            _selectorInput.Down = _garteRex.OnDown;
-            _selectorInput.Left = _garteRex.OnLeft;
-            _selectorInput.Right = _garteRex.OnRight;
-            _selectorInput.Confirm = _garteRex.OnConfirm;
-            _selectorInput.Cancel = _garteRex.OnCancel;
+            _selectorInput.Up = _device.OnUp;
+            _selectorInput.Down = _device.OnDown;
+            _selectorInput.Left = _device.OnLeft;
+            _selectorInput.Right = _device.OnRight;
+            _selectorInput.Confirm = _device.OnConfirm;
+            _selectorInput.Cancel = _device.OnCancel;
             _selectorInput.TimeStamp = a.Utility.GetTimeStamp();
 
             // Only Left presses record local time and server frame. The CurrentIndex callback logs
@@ -90,7 +90,7 @@ public class a3boltSelectorNetInputer : EntityBehaviour<ISelectorState>
             if (_selectorInput.Left)
             {
                 _lastJoyStickInputTimeStamp = a.Utility.GetTimeStamp();
-                bspLastFrame = BoltNetwork.ServerFrame;
+                _lastJoyStickInputServerFrame = BoltNetwork.ServerFrame;
             }
 
             entity.QueueInput(_selectorInput);
@@ -139,7 +139,7 @@ public class a3boltSelectorNetInputer : EntityBehaviour<ISelectorState>
 
     public void SetDevice(garterexInputDevice device)
     {
-        this._garteRex = device;
+        this._device = device;
     }
 
     /// <summary>
