@@ -6,12 +6,12 @@ using UnityEngine.UI;
 /// </summary>
 public class a3DebugPanel : MonoBehaviour
 {
-    garterexFixResolutionCanvas a1c;
+    garterexFixResolutionCanvas fixResolutionCanvas;
 
     public bool ShowDebugInfo;
     private void Awake()
     {
-        a1c = FindObjectOfType<garterexFixResolutionCanvas>();
+        fixResolutionCanvas = FindObjectOfType<garterexFixResolutionCanvas>();
     }
 
     
