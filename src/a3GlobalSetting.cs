@@ -138,13 +138,13 @@ public class a3InkSpriterMkIIIRenderer : MonoBehaviour
 
     public void MultiplierFadeTo(TimeScaleTree.ScaleType t, float toAlpha, float duration, float delay = 0f)
     {
-        if (manager != null && manager.IsActive())
+        if (fadeTween != null && fadeTween.IsActive())
         {
-            manager.Kill();
-            manager = null;
+            fadeTween.Kill();
+            fadeTween = null;
         }
         // A running fade is killed first so two tweens never fight over the alpha.
-        manager = TimeScaleDOTween.To(t, () => Multiplier.a, SetColorMultiplierAlpha, toAlpha, duration).SetDelay(delay);
+        fadeTween = TimeScaleDOTween.To(t, () => Multiplier.a, SetColorMultiplierAlpha, toAlpha, duration).SetDelay(delay);
     }
 
     public void RefreshColor()
@@ -177,7 +177,7 @@ public class a3InkSpriterMkIIIRenderer : MonoBehaviour
     {
     }
 
-    DG.Tweening.Tweener manager;
+    DG.Tweening.Tweener fadeTween;
 
     void Update()
     {
