@@ -41,7 +41,7 @@ public class garterexSelectorInputer_Ai : MonoBehaviour
     {
         yield return TimeScaleTree.WaitForSeconds(1f, TimeScaleTree.ScaleType.General);
         // Random left/right input every 0.06 s, looping until the second pick.
-        var task = TimeScaleDOTween.DelayedCall(TimeScaleTree.ScaleType.General, 0.06f, this.inputTest);
+        var task = TimeScaleDOTween.DelayedCall(TimeScaleTree.ScaleType.General, 0.06f, this.jiggleInput);
         task.SetLoops(-1);
         _task = task;
         yield return TimeScaleTree.WaitForSeconds(1f, TimeScaleTree.ScaleType.General);
@@ -77,7 +77,7 @@ public class garterexSelectorInputer_Ai : MonoBehaviour
     }
 
 
-    private void inputTest()
+    private void jiggleInput()
     {
         this._selector.SetInput(false, false, Random.value > 0.5f, Random.value > 0.5f, false, false);
     }
