@@ -11,7 +11,7 @@ public class garterexLocalizationCenter : MonoBehaviour
     private Type type;
     public Item[] All;
 
-    private Dictionary<string, Item> AllD;
+    private Dictionary<string, Item> itemsByKey;
 
     public static garterexLocalizationCenter Instance
     {
@@ -33,21 +33,21 @@ public class garterexLocalizationCenter : MonoBehaviour
     void Awake()
     {
         instance = this;
-        AllD = new Dictionary<string, Item>();
-        foreach (var forEach in All)
+        itemsByKey = new Dictionary<string, Item>();
+        foreach (var item in All)
         {
             // Dictionary.Add throws on a repeated key, so every Key in All must be unique.
-            AllD.Add(forEach.Key, forEach);
+            itemsByKey.Add(item.Key, item);
         }
         // English when nothing is saved yet. A saved value outside the enum makes GetSprite throw.
-        int all = PlayerPrefs.GetInt("Language", (int)Type.Eng);
-        type = (Type)all;
+        int saved = PlayerPrefs.GetInt("Language", (int)Type.Eng);
+        type = (Type)saved;
     }
 
     public Sprite GetSprite(string key)
     {
         Item item;
-        if (AllD.TryGetValue(key, out item))
+        if (itemsByKey.TryGetValue(key, out item))
         {
             switch (type)
             {
@@ -70,9 +70,9 @@ public class garterexLocalizationCenter : MonoBehaviour
     public void ForceRefreshAll()
     {
         var all = FindObjectsOfType<garterexLocalizationRenderer>();
-        foreach (var forEach in all)
+        foreach (var renderer in all)
         {
-            forEach.RefreshSprite();
+            renderer.RefreshSprite();
         }
     }
 
