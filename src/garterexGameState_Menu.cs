@@ -246,7 +246,7 @@ public class garterexGameState_Menu : BaseFSMState
     }
   }
 
-  void m_ChoseItemReset(Transform rectTransform, bool active, bool podWalk)
+  void m_ChoseItemReset(Transform rectTransform, bool active, bool fromAbove)
   {
     a3InkSpriterMkIIIRenderer renderer = rectTransform.GetComponent<a3InkSpriterMkIIIRenderer>();
      
@@ -255,8 +255,8 @@ public class garterexGameState_Menu : BaseFSMState
     renderer.DOKill();
     if(active)
     {
-      // Item starts 2 units above or below and slides to 0; podWalk true starts above.
-      rectTransform.localPosition = Vector3.up * 2 * (podWalk ? 1 : -1);
+      // Item starts 2 units above or below and slides to 0; fromAbove true starts above.
+      rectTransform.localPosition = Vector3.up * 2 * (fromAbove ? 1 : -1);
       TimeScaleDOTween.DOLocalMoveY(TimeScaleTree.ScaleType.General, rectTransform, 0.0f, .5f)
           .SetEase(Ease.OutCubic);
 
