@@ -253,34 +253,34 @@ public class garterexGameState_Select : b.BaseFSMState
             var p1StartButton = buttons[0];
             var p2StartButton = buttons[3];
 
-            // a and b bind local players; c and d bind the Bolt server and client inputers, which
+            // The Local ones bind local players; the Server and Client ones bind the Bolt inputers, which
             // accept a null device for the remote side.
-            Action<garterexInputDevice> command_a =
-                (a) =>
+            Action<garterexInputDevice> bindP1Local =
+                (device) =>
                 {
                     p1Selector.Init(p1StartButton, true, buttons);
-                    player1SelectorInputer = garterexSelectorInputer_Player.Create(a);
+                    player1SelectorInputer = garterexSelectorInputer_Player.Create(device);
                     player1SelectorInputer.SetSelector(p1Selector);
                 };
-            Action<garterexInputDevice> command_b =
-                (a) =>
+            Action<garterexInputDevice> bindP2Local =
+                (device) =>
                 {
                     p2Selector.Init(p2StartButton, false, buttons);
-                    player2SelectorInputer = garterexSelectorInputer_Player.Create(a);
+                    player2SelectorInputer = garterexSelectorInputer_Player.Create(device);
                     player2SelectorInputer.SetSelector(p2Selector);
                 };
-            Action<garterexInputDevice> command_c =
-                (a) =>
+            Action<garterexInputDevice> bindP1Server =
+                (device) =>
                 {
                     p1Selector.Init(p1StartButton, true, buttons);
-                    a3boltNetInputerManager.GetServerSelectorInputer().SetDevice(a);
+                    a3boltNetInputerManager.GetServerSelectorInputer().SetDevice(device);
                     a3boltNetInputerManager.GetServerSelectorInputer().SetSelector(p1Selector);
                 };
-            Action<garterexInputDevice> command_d =
-                (a) =>
+            Action<garterexInputDevice> bindP2Client =
+                (device) =>
                 {
                     p2Selector.Init(p2StartButton, false, buttons);
-                    a3boltNetInputerManager.GetClientSelectorInputer().SetDevice(a);
+                    a3boltNetInputerManager.GetClientSelectorInputer().SetDevice(device);
                     a3boltNetInputerManager.GetClientSelectorInputer().SetSelector(p2Selector);
                 };
 
@@ -293,26 +293,26 @@ public class garterexGameState_Select : b.BaseFSMState
                     // whichever side matches their device.
                     if (garterexGame.Instance.MenuConfirmDevice == garterexInputDeviceManager.Device0)
                     {
-                        command_a(garterexInputDeviceManager.Device0);
+                        bindP1Local(garterexInputDeviceManager.Device0);
                     }
                     else
                     {
-                        command_b(garterexInputDeviceManager.Device1);
+                        bindP2Local(garterexInputDeviceManager.Device1);
                     }
                     break;
                 case garterexGame.ModeType.Two:
-                    command_a(garterexInputDeviceManager.Device0);
-                    command_b(garterexInputDeviceManager.Device1);
+                    bindP1Local(garterexInputDeviceManager.Device0);
+                    bindP2Local(garterexInputDeviceManager.Device1);
                     break;
 
                 // network
                 case garterexGame.ModeType.Server:
-                    command_c(garterexGame.Instance.MenuConfirmDevice);
-                    command_d(null);
+                    bindP1Server(garterexGame.Instance.MenuConfirmDevice);
+                    bindP2Client(null);
                     break;
                 case garterexGame.ModeType.Client:
-                    command_c(null);
-                    command_d(garterexGame.Instance.MenuConfirmDevice);
+                    bindP1Server(null);
+                    bindP2Client(garterexGame.Instance.MenuConfirmDevice);
                     break;
                 default:
                     // Any mode not listed here is rejected rather than left with no selector
