@@ -105,14 +105,14 @@ public class garterexGameState_Battle : BaseFSMState
     
     garterexGame.Instance.Battle.gameObject.SetActive(false);
 
-    foreach (BattlePawnPack rightAr in m_RightTeamPawn)
+    foreach (BattlePawnPack rightPack in m_RightTeamPawn)
     {
-      rightAr.Destroy();
+      rightPack.Destroy();
     }
 
-    foreach (BattlePawnPack leftAr in m_LeftTeamPawn)
+    foreach (BattlePawnPack leftPack in m_LeftTeamPawn)
     {
-      leftAr.Destroy();
+      leftPack.Destroy();
     }
 
     garterexPawnManager.Instance.ClearAllPawn();
@@ -424,13 +424,13 @@ public class garterexGameState_Battle : BaseFSMState
     
     mpBarFollow.CostType = pawnPack.Pawn.Skill0.CurrentCostType;
     
-    // MP bar width per tier scales by cost type: 0.01 per point for type 0, else 0.02; a tier of
+    // MP bar width per tier scales by cost type: 0.01 per point for Once, else 0.02; a tier of
     // 50 gives 0.5 or 1.0.
     mpBarFollow.WidthArr = new float[pawnPack.Pawn.MpTiers.Length];
 
     for (int i = 0; i < mpBarFollow.WidthArr.Length; i++)
     {
-      if ((int) mpBarFollow.CostType == 0)
+      if (mpBarFollow.CostType == garterexSkill.CostType.Once)
       {
         mpBarFollow.WidthArr[i] = pawnPack.Pawn.MpTiers[i] * 0.01f;
       }
@@ -520,9 +520,8 @@ public class garterexGameState_Battle : BaseFSMState
     setOtherAction.Invoke(leftMainPawn, m_RightTeamPawn);
   }
 
-  void m_OnPawnDie(garterexPawn rightDiedPawn)
+  void m_OnPawnDie(garterexPawn pawn)
   {
-    garterexPawn pawn = rightDiedPawn;
     m_BackExplosion = garterexPawnManager.Instance.PlaySpawnEffect(pawn.transform.position, 0.01f, null, true);
 
     // Next pawn is brought in 0.8 s of general-scaled time after death, leaving the spawn effect
