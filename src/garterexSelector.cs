@@ -149,10 +149,10 @@ public class garterexSelector : MonoBehaviour
                 {
                     direction = garterexSelector.SelectDirection.Right;
                 }
-                garterexSelectButton currentButton = this.GetNextButton(this.currentButton, direction);
-                if (currentButton != this.currentButton)
+                garterexSelectButton nextButton = this.GetNextButton(this.currentButton, direction);
+                if (nextButton != this.currentButton)
                 {
-                    this.RefreshIndex(currentButton.Index);
+                    this.RefreshIndex(nextButton.Index);
                 }
                 // The change sound plays on any direction press, even when the cursor stays put at
                 // a grid edge.
@@ -281,13 +281,13 @@ public class garterexSelector : MonoBehaviour
                 {
                     this.SelectedPawn.Weapon.transform.SetPositionAndRotation(this.PendingWeaponSocketVertical.position, this.PendingWeaponSocketVertical.rotation);
                 }
-                SpriteRenderer refer = (!garterexLocalizationCenter.Instance.UseHorizontalNameBoard) ? this.NameBoardRendererVertical : this.NameBoardRendererHorizontal;
-                this.selectedNameBoard = UnityEngine.Object.Instantiate<SpriteRenderer>(refer);
+                SpriteRenderer nameBoardTemplate = (!garterexLocalizationCenter.Instance.UseHorizontalNameBoard) ? this.NameBoardRendererVertical : this.NameBoardRendererHorizontal;
+                this.selectedNameBoard = UnityEngine.Object.Instantiate<SpriteRenderer>(nameBoardTemplate);
                 this.selectedNameBoard.gameObject.SetActive(true);
-                this.selectedNameBoard.transform.position = refer.transform.position;
+                this.selectedNameBoard.transform.position = nameBoardTemplate.transform.position;
                 this.selectedNameBoard.sprite = garterexPawnManager.Instance.GetPlayerPawnNameBoardSprite(this.SelectedPawn.Id);
                 GameObject pawnSkillTextPrefab = garterexPawnManager.Instance.GetPlayerPawnSkillTextPrefab(this.SelectedPawn.Id);
-                this.SelectedPawnVerticalText = (UnityEngine.Object.Instantiate(pawnSkillTextPrefab) as GameObject).GetComponent<garterexVerticalTextSprite>();
+                this.SelectedPawnVerticalText = UnityEngine.Object.Instantiate(pawnSkillTextPrefab).GetComponent<garterexVerticalTextSprite>();
                 this.SelectedPawnVerticalText.SetDir(this._isFace);
                 this.SelectedPawnVerticalText.transform.position = this.PendingSkillSocket.transform.position;
                 this.ReadyRenderer.gameObject.SetActive(false);
@@ -295,19 +295,19 @@ public class garterexSelector : MonoBehaviour
                 // delays of 0.08, 0.16 and 0.24 s, giving a staggered entrance.
                 TimeScaleDOTween.DOFade(TimeScaleTree.ScaleType.General, this.selectedNameBoard, 0f, 0.16f).From().SetDelay(0.08f);
                 TimeScaleDOTween.DOMove(TimeScaleTree.ScaleType.General, this.selectedNameBoard.transform, this.selectedNameBoard.transform.position + this.selectedNameBoard.transform.right * ((!this._isFace) ? 0.2f : -0.2f), 0.16f, false).From().SetDelay(0.08f);
-                SpriteRenderer[] componentsInChildren = this.SelectedPawn.Weapon.GetComponentsInChildren<SpriteRenderer>();
-                foreach (SpriteRenderer spriteRenderer in componentsInChildren)
+                SpriteRenderer[] weaponRenderers = this.SelectedPawn.Weapon.GetComponentsInChildren<SpriteRenderer>();
+                foreach (SpriteRenderer spriteRenderer in weaponRenderers)
                 {
                     spriteRenderer.DOKill(false);
                     TimeScaleDOTween.DOFade(TimeScaleTree.ScaleType.General, spriteRenderer, 0f, 0.16f).From().SetDelay(0.16f);
                 }
                 this.SelectedPawn.Weapon.transform.DOKill(false);
                 TimeScaleDOTween.DOMove(TimeScaleTree.ScaleType.General, this.SelectedPawn.Weapon.transform, this.SelectedPawn.Weapon.transform.position + Vector3.right * ((!this._isFace) ? 0.2f : -0.2f), 0.16f, false).From().SetDelay(0.16f);
-                SpriteRenderer[] componentsInChildren2 = this.SelectedPawnVerticalText.GetComponentsInChildren<SpriteRenderer>();
-                foreach (SpriteRenderer spriteRenderer2 in componentsInChildren2)
+                SpriteRenderer[] textRenderers = this.SelectedPawnVerticalText.GetComponentsInChildren<SpriteRenderer>();
+                foreach (SpriteRenderer spriteRenderer in textRenderers)
                 {
-                    spriteRenderer2.DOKill(false);
-                    TimeScaleDOTween.DOFade(TimeScaleTree.ScaleType.General, spriteRenderer2, 0f, 0.16f).From().SetDelay(0.24f);
+                    spriteRenderer.DOKill(false);
+                    TimeScaleDOTween.DOFade(TimeScaleTree.ScaleType.General, spriteRenderer, 0f, 0.16f).From().SetDelay(0.24f);
                 }
                 this.SelectedPawnVerticalText.transform.DOKill(false);
                 TimeScaleDOTween.DOMove(TimeScaleTree.ScaleType.General, this.SelectedPawnVerticalText.transform, this.SelectedPawnVerticalText.transform.position + Vector3.right * ((!this._isFace) ? 0.2f : -0.2f), 0.16f, false).From().SetDelay(0.24f);
@@ -322,33 +322,33 @@ public class garterexSelector : MonoBehaviour
     /// </summary>
     private garterexSelectButton GetNextButton(garterexSelectButton current, garterexSelector.SelectDirection direction)
     {
-        garterexSelectButton index;
+        garterexSelectButton next;
         switch (direction)
         {
             case garterexSelector.SelectDirection.Up:
-                index = current.Up;
+                next = current.Up;
                 break;
             case garterexSelector.SelectDirection.Down:
-                index = current.Down;
+                next = current.Down;
                 break;
             case garterexSelector.SelectDirection.Left:
-                index = current.Left;
+                next = current.Left;
                 break;
             case garterexSelector.SelectDirection.Right:
-                index = current.Right;
+                next = current.Right;
                 break;
             default:
                 throw new ArgumentOutOfRangeException("direction", direction, null);
         }
-        if (index && this.result0 != null && index == this.result0.SelectButton)
+        if (next && this.result0 != null && next == this.result0.SelectButton)
         {
-            index = this.GetNextButton(index, direction);
+            next = this.GetNextButton(next, direction);
         }
-        if (!index || (this.result0 != null && index == this.result0.SelectButton))
+        if (!next || (this.result0 != null && next == this.result0.SelectButton))
         {
-            index = current;
+            next = current;
         }
-        return index;
+        return next;
     }
 
 
