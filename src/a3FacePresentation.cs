@@ -18,21 +18,21 @@ public class a3FacePresentation : MonoBehaviour
     }
 
     /// <summary>
-    /// s2 is when layer 0 was set, s3 its lifetime; non-positive means never expire.
+    /// layer0SetTime is when layer 0 was set, layer0Expire its lifetime; non-positive means never expire.
     /// </summary>
-    PawnFaceTypeLayer0 f0;
-    float s2;
-    float s3;
+    PawnFaceTypeLayer0 layer0Face;
+    float layer0SetTime;
+    float layer0Expire;
 
-    PawnFaceTypeLayer1 f1;
+    PawnFaceTypeLayer1 layer1Face;
     /// <summary>
-    /// s0 is when layer 1 was set, s1 its lifetime; non-positive means never expire.
+    /// layer1SetTime is when layer 1 was set, layer1Expire its lifetime; non-positive means never expire.
     /// </summary>
-    float s0;
-    float s1;
+    float layer1SetTime;
+    float layer1Expire;
     public GameObject FaceFine, FaceSad, FaceAngry, FaceBland;
 
-    GameObject[] f;
+    GameObject[] faces;
     SpriteRenderer[] sprs;
     Color[] defaultColors;
 
@@ -40,7 +40,7 @@ public class a3FacePresentation : MonoBehaviour
 
     void Awake()
     {
-        f = new[] { FaceFine, FaceSad, FaceAngry, FaceBland };
+        faces = new[] { FaceFine, FaceSad, FaceAngry, FaceBland };
         // Includes inactive children so hidden faces keep their original colors and get the
         // multiplier.
         sprs = GetComponentsInChildren<SpriteRenderer>(true);
@@ -53,26 +53,26 @@ public class a3FacePresentation : MonoBehaviour
 
     void Update()
     {
-        if (s3 > 0)
+        if (layer0Expire > 0)
         {
-            if (f0 != PawnFaceTypeLayer0.Fine)
+            if (layer0Face != PawnFaceTypeLayer0.Fine)
             {
                 // Set at 10 on General time with expire 2, this reverts once General time passes
                 // 12.
-                if (TimeScaleTree.GeneralTimeSinceLoad - s2 > s3)
+                if (TimeScaleTree.GeneralTimeSinceLoad - layer0SetTime > layer0Expire)
                 {
-                    f0 = PawnFaceTypeLayer0.Fine;
+                    layer0Face = PawnFaceTypeLayer0.Fine;
                 }
             }
         }
 
-        if (s1 > 0)
+        if (layer1Expire > 0)
         {
-            if (f1 != PawnFaceTypeLayer1.None)
+            if (layer1Face != PawnFaceTypeLayer1.None)
             {
-                if (TimeScaleTree.GeneralTimeSinceLoad - s0 > s1)
+                if (TimeScaleTree.GeneralTimeSinceLoad - layer1SetTime > layer1Expire)
                 {
-                    f1 = PawnFaceTypeLayer1.None;
+                    layer1Face = PawnFaceTypeLayer1.None;
                 }
             }
         }
@@ -90,22 +90,22 @@ public class a3FacePresentation : MonoBehaviour
     /// </summary>
     void LateUpdate()
     {
-        if (f1 == PawnFaceTypeLayer1.None)
-            switch (f0)
+        if (layer1Face == PawnFaceTypeLayer1.None)
+            switch (layer0Face)
             {
                 case PawnFaceTypeLayer0.Fine:
-                    Show(f, FaceFine);
+                    Show(faces, FaceFine);
                     break;
                 case PawnFaceTypeLayer0.Angry:
-                    Show(f, FaceAngry);
+                    Show(faces, FaceAngry);
                     break;
                 default:
-                    throw new ArgumentOutOfRangeException("type", f0, null);
+                    throw new ArgumentOutOfRangeException("type", layer0Face, null);
             }
-        else if (f1 == PawnFaceTypeLayer1.Sad)
-            Show(f, FaceSad);
-        else if (f1 == PawnFaceTypeLayer1.Bland)
-            Show(f, FaceBland);
+        else if (layer1Face == PawnFaceTypeLayer1.Sad)
+            Show(faces, FaceSad);
+        else if (layer1Face == PawnFaceTypeLayer1.Bland)
+            Show(faces, FaceBland);
 
     }
 
@@ -122,16 +122,16 @@ public class a3FacePresentation : MonoBehaviour
     /// </summary>
     public void SetLayer0(PawnFaceTypeLayer0 typeLayer0, float expire = -1f)
     {
-        s2 = TimeScaleTree.GeneralTimeSinceLoad;
-        s3 = expire;
-        f0 = typeLayer0;
+        layer0SetTime = TimeScaleTree.GeneralTimeSinceLoad;
+        layer0Expire = expire;
+        layer0Face = typeLayer0;
     }
 
     public void SetLayer1(PawnFaceTypeLayer1 typeLayer1, float expire = -1f)
     {
-        s0 = TimeScaleTree.GeneralTimeSinceLoad;
-        s1 = expire;
-        f1 = typeLayer1;
+        layer1SetTime = TimeScaleTree.GeneralTimeSinceLoad;
+        layer1Expire = expire;
+        layer1Face = typeLayer1;
     }
 
 
