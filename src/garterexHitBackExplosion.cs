@@ -26,9 +26,9 @@ public class garterexHitBackExplosion : MonoBehaviour
     {
         _causer = causer;
         _damagePlayer = damagePlayer;
-        StartCoroutine(Do2(waitDuration));
+        StartCoroutine(ChargeAndBlast(waitDuration));
     }
-    IEnumerator Do2(float waitDuration)
+    IEnumerator ChargeAndBlast(float waitDuration)
     {
         ChargingEffect.Play(true);
         yield return TimeScaleTree.WaitForSeconds(waitDuration, TimeScaleTree.ScaleType.General);
@@ -47,10 +47,10 @@ public class garterexHitBackExplosion : MonoBehaviour
                 var normalizedForceDir = forceDir.normalized;
                 // The force runs from 12 at the centre down to 1 at the edge of the 5 unit radius.
                 var forceMag = a.Utility.Remap(distance, 0, _radius, _maxForce, _midEffectForce);
-                var col2 = col.GetComponent<a3Collider>();
-                if (col2)
+                var pawnCollider = col.GetComponent<a3Collider>();
+                if (pawnCollider)
                 {
-                    var root = col2.Root.GetComponent<garterexPawn>();
+                    var root = pawnCollider.Root.GetComponent<garterexPawn>();
                     // The causer is left untouched. Other pawns get a short input lock and a
                     // knockback buff instead of a raw velocity change.
                     if (_causer != root)
