@@ -256,23 +256,23 @@ public class garterexPawn : MonoBehaviour
 	/// </summary>
 	public void GetCurrentMpInfo(out int level, out float ratio)
 	{
-		float num = CurrentMp;
+		float remaining = CurrentMp;
 		level = -1;
 		// Walks the tiers in order, subtracting each one that fits entirely; level ends as the
 		// index of the last full tier, or -1 if even the first does not fit. With tiers {30,30,40}
 		// and 70 mp, level is 1 and ratio is 10/40 = 0.25.
-		for (int i = 0; i < MpTiers.Length && num - MpTiers[i] >= 0f; i++)
+		for (int i = 0; i < MpTiers.Length && remaining - MpTiers[i] >= 0f; i++)
 		{
-			num -= MpTiers[i];
+			remaining -= MpTiers[i];
 			level = i;
 		}
 		ratio = 0f;
-		int num2 = level + 1;
+		int nextLevel = level + 1;
 		// When every tier is full there is no next tier to divide by, so ratio stays 0 instead of
 		// indexing past the end.
-		if (MpTiers.Length != num2)
+		if (MpTiers.Length != nextLevel)
 		{
-			ratio = num / MpTiers[num2];
+			ratio = remaining / MpTiers[nextLevel];
 		}
 	}
 
@@ -383,12 +383,12 @@ public class garterexPawn : MonoBehaviour
 	public void TryRemoveBuff<T>() where T : garterexBuff
 	{
 		// Iterates backwards so RemoveAt does not shift elements still to be visited.
-		for (int num = _CachedBuffs.Count - 1; num >= 0; num--)
+		for (int i = _CachedBuffs.Count - 1; i >= 0; i--)
 		{
-			if (_CachedBuffs[num] is T)
+			if (_CachedBuffs[i] is T)
 			{
-				_CachedBuffs[num].DestroyBuff();
-				_CachedBuffs.RemoveAt(num);
+				_CachedBuffs[i].DestroyBuff();
+				_CachedBuffs.RemoveAt(i);
 			}
 		}
 	}
@@ -562,49 +562,49 @@ public class garterexPawn : MonoBehaviour
 					// Rotation needs input enabled, a joystick past a small deadzone (length above
 					// 0.1), a nonzero direction and the pawn not knocked down.
 					_WeaponRotating = ReceiveInput && _PendingWeaponJoystick.sqrMagnitude > 0.01f && _PendingWeaponRotateDir != 0 && _CurrentStState != StState.Down;
-					float num = 0f;
+					float stDelta = 0f;
 					if (_WeaponRotating)
 					{
 						// Vector2.Angle returns 0..180, so a downward joystick is mirrored to give
 						// a full 0..360 target angle.
-						float num2 = Vector2.Angle(Vector2.right, _PendingWeaponJoystick);
+						float targetAngle = Vector2.Angle(Vector2.right, _PendingWeaponJoystick);
 						if (_PendingWeaponJoystick.y < 0f)
 						{
-							num2 = 360f - num2;
+							targetAngle = 360f - targetAngle;
 						}
 						// Signed gap from the weapon's angle to the target; speed scales up to
 						// full at a 60 degree gap, so a 30 degree gap gives half speed.
-						float num3 = 0f - Mathf.DeltaAngle(num2, _Weapon.Rigidbody.rotation);
-						float num4 = Mathf.Abs(num3);
-						float num5 = Mathf.Clamp01(num4 / 60f);
-						float num6;
+						float angleGap = 0f - Mathf.DeltaAngle(targetAngle, _Weapon.Rigidbody.rotation);
+						float absAngleGap = Mathf.Abs(angleGap);
+						float speedRatio = Mathf.Clamp01(absAngleGap / 60f);
+						float turnDir;
 						// Within 15 degrees the weapon turns toward the target by the shortest way
 						// and costs less stamina; farther away it keeps the player's chosen
 						// direction.
-						if (num4 < 15f)
+						if (absAngleGap < 15f)
 						{
-							num6 = Mathf.Sign(num3);
-							// num is the stamina change this tick, negative while swinging: 15 or
+							turnDir = Mathf.Sign(angleGap);
+							// stDelta is the stamina change this tick, negative while swinging: 15 or
 							// 20 per second.
-							num = -15f * TimeScaleTree.GeneralFixedDeltaTime;
+							stDelta = -15f * TimeScaleTree.GeneralFixedDeltaTime;
 						}
 						else
 						{
-							num6 = _PendingWeaponRotateDir;
-							num = -20f * TimeScaleTree.GeneralFixedDeltaTime;
+							turnDir = _PendingWeaponRotateDir;
+							stDelta = -20f * TimeScaleTree.GeneralFixedDeltaTime;
 						}
 						if (garterexGame.Instance.TenosynovitisMode)
 						{
-							num *= 0.3333f;
+							stDelta *= 0.3333f;
 						}
 						if (CurrentSt > 0.1f)
 						{
 							// Swinging feeds the special gauge in proportion to stamina spent.
 							// With 20 stamina per second, MaxSt 100 and a 0.02 s step, that is
 							// 8*0.4/100 = 0.032 per tick.
-							ChangeUlt(8f * (0f - num) / MaxSt);
+							ChangeUlt(8f * (0f - stDelta) / MaxSt);
 						}
-						_Weapon.Rigidbody.angularVelocity = num6 * WeaponSpeed * num5;
+						_Weapon.Rigidbody.angularVelocity = turnDir * WeaponSpeed * speedRatio;
 						if (_CurrentStState == StState.Overworked)
 						{
 							// Overworked swings are slowed to between 90% and 70% of speed as
@@ -621,18 +621,18 @@ public class garterexPawn : MonoBehaviour
 						// so getting up from 0 takes about 3 s.
 						if (TimeScaleTree.GeneralTimeSinceLoad - _TimeSinceStateNotUpdatableChange > 0.333333f)
 						{
-							num = ((_CurrentStState == StState.Down) ? (0.333333f * MaxSt) : (1.25f * MaxSt));
-							num *= TimeScaleTree.GeneralFixedDeltaTime;
+							stDelta = ((_CurrentStState == StState.Down) ? (0.333333f * MaxSt) : (1.25f * MaxSt));
+							stDelta *= TimeScaleTree.GeneralFixedDeltaTime;
 						}
 						else
 						{
-							num = 0f;
+							stDelta = 0f;
 						}
 					}
 					switch (_CurrentStState)
 					{
 					case StState.Normal:
-						CurrentSt += num;
+						CurrentSt += stDelta;
 						CurrentSt = Mathf.Min(CurrentSt, MaxSt);
 						Presentation.FacePresentation.SetLayer1(a3FacePresentation.PawnFaceTypeLayer1.None);
 						// Falling under 20% switches to Overworked on the next tick; this branch
@@ -653,7 +653,7 @@ public class garterexPawn : MonoBehaviour
 						}
 					case StState.Overworked:
 					{
-						CurrentSt += num;
+						CurrentSt += stDelta;
 						Presentation.FacePresentation.SetLayer1(a3FacePresentation.PawnFaceTypeLayer1.Sad);
 						if (CurrentSt < 0f)
 						{
@@ -669,7 +669,7 @@ public class garterexPawn : MonoBehaviour
 					}
 					case StState.Down:
 					{
-						CurrentSt += num;
+						CurrentSt += stDelta;
 						Presentation.FacePresentation.SetLayer1(a3FacePresentation.PawnFaceTypeLayer1.Bland);
 						// Getting up needs a full bar, not just the 20% that ends Overworked.
 						if (CurrentSt >= MaxSt)
@@ -706,13 +706,13 @@ public class garterexPawn : MonoBehaviour
 			if (_Alive)
 			{
 				// Backwards so expired buffs can be removed during the pass.
-				for (int num7 = _CachedBuffs.Count - 1; num7 >= 0; num7--)
+				for (int i = _CachedBuffs.Count - 1; i >= 0; i--)
 				{
-					bool flag2 = _CachedBuffs[num7].UpdateBuff(TimeScaleTree.GeneralFixedDeltaTime);
-					if (flag2)
+					bool expired = _CachedBuffs[i].UpdateBuff(TimeScaleTree.GeneralFixedDeltaTime);
+					if (expired)
 					{
-						_CachedBuffs[num7].DestroyBuff();
-						_CachedBuffs.RemoveAt(num7);
+						_CachedBuffs[i].DestroyBuff();
+						_CachedBuffs.RemoveAt(i);
 					}
 				}
 			}
@@ -731,8 +731,8 @@ public class garterexPawn : MonoBehaviour
 				{
 					// Cost type 0 fires on the press frame; any other type fires every frame the
 					// button is held.
-					bool flag3 = ((Skill0.CurrentCostType != 0) ? _PendingAction0Stay : _PendingAction0Down);
-					if (flag3 && ReceiveInput)
+					bool skill0Pressed = ((Skill0.CurrentCostType != 0) ? _PendingAction0Stay : _PendingAction0Down);
+					if (skill0Pressed && ReceiveInput)
 					{
 						bool flag4 = Skill0.Check();
 						if (flag4)
@@ -786,19 +786,19 @@ public class garterexPawn : MonoBehaviour
 		if (_Alive && _CurrentStState != StState.Down && (bool)RivalPawn)
 		{
 			Transform transform = RivalPawn.Presentation.HeadRenderer.transform;
-			Vector3 vector = transform.position - base.transform.position;
-			Presentation.SetFaceDirection(vector.x < 0f, false);
+			Vector3 toRival = transform.position - base.transform.position;
+			Presentation.SetFaceDirection(toRival.x < 0f, false);
 			if ((bool)_Weapon)
 			{
-				_Weapon.SetFace(vector.x < 0f);
+				_Weapon.SetFace(toRival.x < 0f);
 			}
 			// Run animation speed follows sideways acceleration, signed by whether it points
 			// toward the rival; it eases at 2.5 units per second.
-			float num = vector.x * _LastAcceleration.x;
-			float num2 = Mathf.Abs(_LastAcceleration.x) / 3f;
-			float @float = Presentation.Animator.GetFloat("RunSpeed");
-			@float = Mathf.MoveTowards(@float, num2 * Mathf.Sign(num), 2.5f * TimeScaleTree.GeneralDeltaTime);
-			Presentation.Animator.SetFloat("RunSpeed", @float);
+			float towardRival = toRival.x * _LastAcceleration.x;
+			float targetRunSpeed = Mathf.Abs(_LastAcceleration.x) / 3f;
+			float runSpeed = Presentation.Animator.GetFloat("RunSpeed");
+			runSpeed = Mathf.MoveTowards(runSpeed, targetRunSpeed * Mathf.Sign(towardRival), 2.5f * TimeScaleTree.GeneralDeltaTime);
+			Presentation.Animator.SetFloat("RunSpeed", runSpeed);
 		}
 		// Update applies the particle flags set in FixedUpdate, so the loop hurt effect only plays
 		// while damage arrived in the most recent tick.
@@ -851,7 +851,7 @@ public class garterexPawn : MonoBehaviour
 		}
 	}
 
-	public void OnHitOtherEnter(garterexPawn ohr, Vector2 point, Vector2 normal)
+	public void OnHitOtherEnter(garterexPawn other, Vector2 point, Vector2 normal)
 	{
 		if (_NoHit)
 		{
@@ -861,41 +861,41 @@ public class garterexPawn : MonoBehaviour
 		{
 			// The face reaction plays even for a teammate; damage below is limited to the other
 			// team.
-			ohr.Presentation.FacePresentation.SetLayer1(a3FacePresentation.PawnFaceTypeLayer1.Sad, 1.2f);
+			other.Presentation.FacePresentation.SetLayer1(a3FacePresentation.PawnFaceTypeLayer1.Sad, 1.2f);
 		}
-		if (_Team == ohr.Team)
+		if (_Team == other.Team)
 		{
 			return;
 		}
 		// Hit strength is the weapon head speed plus the victim's own speed, so running into a
 		// blade also counts.
-		Vector2 a = Weapon.LastWeaponHeadVelocity + ohr.LastVelocity;
-		float magnitude = a.magnitude;
+		Vector2 relativeVelocity = Weapon.LastWeaponHeadVelocity + other.LastVelocity;
+		float magnitude = relativeVelocity.magnitude;
 		if (magnitude > HitVelocityThreshold)
 		{
 			// Damage is about the relative speed, capped at 25. A hit at speed 20 deals 19.8;
 			// below 10 it deals nothing.
 			float damage = HitEnterAttackMultiplier * magnitude;
 			damage = Mathf.Clamp(damage, 0f, 25f);
-			ohr.GetDamage(damage, HurtType.OneShotBig, normal, point);
+			other.GetDamage(damage, HurtType.OneShotBig, normal, point);
 			Weapon.CreateDropEffect();
 			Presentation.FacePresentation.SetLayer0(a3FacePresentation.PawnFaceTypeLayer0.Angry, 0.2f);
 		}
 	}
 
-	public void OnHitOtherStay(garterexPawn ohr, Vector2 point, Vector2 normal)
+	public void OnHitOtherStay(garterexPawn other, Vector2 point, Vector2 normal)
 	{
 		if (!_NoHit)
 		{
 			if (_Alive)
 			{
-				ohr.Presentation.FacePresentation.SetLayer1(a3FacePresentation.PawnFaceTypeLayer1.Sad, 1.2f);
+				other.Presentation.FacePresentation.SetLayer1(a3FacePresentation.PawnFaceTypeLayer1.Sad, 1.2f);
 			}
-			if (_Team != ohr.Team)
+			if (_Team != other.Team)
 			{
 				// Continuous contact deals 15 per second, split across fixed steps.
 				float damage = 15f * TimeScaleTree.GeneralFixedDeltaTime;
-				ohr.GetDamage(damage, HurtType.Loop, normal, point);
+				other.GetDamage(damage, HurtType.Loop, normal, point);
 				Presentation.FacePresentation.SetLayer0(a3FacePresentation.PawnFaceTypeLayer0.Angry, 0.1f);
 			}
 		}
@@ -904,8 +904,8 @@ public class garterexPawn : MonoBehaviour
 	private void OnCollisionEnter2D(Collision2D other)
 	{
 		int layer = other.collider.gameObject.layer;
-		bool num = layer == (int)SRLayers.Ground || layer == (int)SRLayers.WeaponCollider || layer == (int)SRLayers.WeaponGrip || layer == (int)SRLayers.PawnCollider || layer == (int)SRLayers.PawnDeadCollider;
-		if (!num)
+		bool bounceLayer = layer == (int)SRLayers.Ground || layer == (int)SRLayers.WeaponCollider || layer == (int)SRLayers.WeaponGrip || layer == (int)SRLayers.PawnCollider || layer == (int)SRLayers.PawnDeadCollider;
+		if (!bounceLayer)
 		{
 			return;
 		}
@@ -918,13 +918,13 @@ public class garterexPawn : MonoBehaviour
 			}
 			ContactPoint2D contactPoint2D = other.contacts[0];
 			a3EffectPool.Spawn("GetGround", contactPoint2D.point, Quaternion.LookRotation(contactPoint2D.normal));
-			float num2 = Vector2.Angle(Vector2.up, contactPoint2D.normal);
+			float surfaceAngle = Vector2.Angle(Vector2.up, contactPoint2D.normal);
 			// Only surfaces within 60 degrees of straight up bounce the pawn; the bounce is pulled
 			// partly into the surface before reflecting, keeping the incoming speed.
-			if (num2 <= 60f)
+			if (surfaceAngle <= 60f)
 			{
-				Vector3 vector = Vector2.Lerp(_LastVelocity.normalized, -contactPoint2D.normal, BounceDampK01);
-				_Rigidbody2D.velocity = Vector2.Reflect(vector, contactPoint2D.normal) * _LastVelocityMagnitude;
+				Vector3 bounceDir = Vector2.Lerp(_LastVelocity.normalized, -contactPoint2D.normal, BounceDampK01);
+				_Rigidbody2D.velocity = Vector2.Reflect(bounceDir, contactPoint2D.normal) * _LastVelocityMagnitude;
 				if (_CurrentStState == StState.Overworked)
 				{
 					_Rigidbody2D.velocity *= Utility.Remap(StOverworkedRatio, 0f, 1f, 0.9f, 0.7f);
@@ -935,20 +935,20 @@ public class garterexPawn : MonoBehaviour
 			}
 			// Within 89 degrees of up counts as landing on top, which can stomp the pawn whose
 			// collider was hit.
-			if (num2 <= 89f)
+			if (surfaceAngle <= 89f)
 			{
-				a3Collider componentInChildren = other.collider.GetComponent<a3Collider>();
-				if ((bool)componentInChildren)
+				a3Collider hitCollider = other.collider.GetComponent<a3Collider>();
+				if ((bool)hitCollider)
 				{
-					garterexPawn component = componentInChildren.Root.GetComponent<garterexPawn>();
+					garterexPawn hitPawn = hitCollider.Root.GetComponent<garterexPawn>();
 					// A living pawn does not stomp its teammates.
-					if ((bool)component && _Alive && _Team == component.Team)
+					if ((bool)hitPawn && _Alive && _Team == hitPawn.Team)
 					{
 						return;
 					}
-					if ((bool)component)
+					if ((bool)hitPawn)
 					{
-						component.GetDamage(0f, HurtType.StepDown, Vector2.up, contactPoint2D.point);
+						hitPawn.GetDamage(0f, HurtType.StepDown, Vector2.up, contactPoint2D.point);
 					}
 				}
 			}
@@ -981,10 +981,10 @@ public class garterexPawn : MonoBehaviour
 	public void CreateWeapon(bool isLeftHandWeapon)
 	{
 		// Start angle for the weapon: 45 degrees for the left hand, 135 otherwise.
-		float num = (isLeftHandWeapon ? 45 : 135);
+		float initialAngle = (isLeftHandWeapon ? 45 : 135);
 		_Weapon = UnityEngine.Object.Instantiate(WeaponPrefab).GetComponent<garterexWeapon>();
 		_Weapon.ConnectPawn = this;
-		SetWeapon(num);
+		SetWeapon(initialAngle);
 		_Weapon.Joint.connectedBody = _Rigidbody2D;
 		// The weapon joint is anchored to the Hands socket in the pawn's local space.
 		_Weapon.Joint.connectedAnchor = new Vector2(Hands.localPosition.x, Hands.localPosition.y);
@@ -1052,10 +1052,10 @@ public class garterexPawn : MonoBehaviour
 			}
 			UnityEngine.Object.Destroy(_Weapon.gameObject);
 		}
-		for (int num = _CachedBuffs.Count - 1; num >= 0; num--)
+		for (int i = _CachedBuffs.Count - 1; i >= 0; i--)
 		{
-			_CachedBuffs[num].DestroyBuff();
-			_CachedBuffs.RemoveAt(num);
+			_CachedBuffs[i].DestroyBuff();
+			_CachedBuffs.RemoveAt(i);
 		}
 		foreach (garterexProp cachedProp in _CachedPropList)
 		{
@@ -1138,17 +1138,17 @@ public class garterexPawn : MonoBehaviour
 				GetDamage_Die(damage, type, point, normal, IsNpc);
 				return;
 			}
-			bool flag = false;
+			bool knockDown = false;
 			if (_CurrentStState == StState.Overworked)
 			{
 				// The damage needed to knock down an Overworked pawn drops from 30 to 0 as stamina
 				// runs out, and halves while it swings. At ratio 0.5 while swinging, more than 7.5
 				// knocks it down.
-				float num2 = Utility.Remap(StOverworkedRatio, 0f, 1f, 30f, 0f);
-				num2 *= ((!_WeaponRotating) ? 1f : 0.5f);
-				flag = damage > num2;
+				float knockDownDamage = Utility.Remap(StOverworkedRatio, 0f, 1f, 30f, 0f);
+				knockDownDamage *= ((!_WeaponRotating) ? 1f : 0.5f);
+				knockDown = damage > knockDownDamage;
 			}
-			if (flag)
+			if (knockDown)
 			{
 				GetDamage_Down(damage, type, point, normal);
 			}
