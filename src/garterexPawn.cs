@@ -519,8 +519,7 @@ public class garterexPawn : MonoBehaviour
 		// Every child collider is told the pawn root, so contact code can find the owning pawn
 		// from any collider it touches.
 		_A3Collider = GetComponentsInChildren<a3Collider>();
-		a3Collider[] aA3Collider = _A3Collider;
-		foreach (a3Collider a3Collider in aA3Collider)
+		foreach (a3Collider a3Collider in _A3Collider)
 		{
 			a3Collider.Root = base.transform;
 		}
@@ -642,8 +641,7 @@ public class garterexPawn : MonoBehaviour
 							_CurrentStState = StState.Overworked;
 						}
 						{
-							a3Collider[] aA3Collider2 = _A3Collider;
-							foreach (a3Collider a3Collider in aA3Collider2)
+							foreach (a3Collider a3Collider in _A3Collider)
 							{
 								// Colliders are kept upright while standing and turned 90 degrees
 								// toward the facing side while down, to match the fallen body.
@@ -682,8 +680,7 @@ public class garterexPawn : MonoBehaviour
 							}
 						}
 						{
-							a3Collider[] aA3Collider2 = _A3Collider;
-							foreach (a3Collider a3Collider in aA3Collider2)
+							foreach (a3Collider a3Collider in _A3Collider)
 							{
 								a3Collider.transform.eulerAngles = Vector3.forward * 90f * (Presentation.FaceLeftOrRight ? (-1) : 1);
 							}
@@ -708,8 +705,7 @@ public class garterexPawn : MonoBehaviour
 				// Backwards so expired buffs can be removed during the pass.
 				for (int i = _CachedBuffs.Count - 1; i >= 0; i--)
 				{
-					bool expired = _CachedBuffs[i].UpdateBuff(TimeScaleTree.GeneralFixedDeltaTime);
-					if (expired)
+					if (_CachedBuffs[i].UpdateBuff(TimeScaleTree.GeneralFixedDeltaTime))
 					{
 						_CachedBuffs[i].DestroyBuff();
 						_CachedBuffs.RemoveAt(i);
@@ -720,8 +716,7 @@ public class garterexPawn : MonoBehaviour
 			{
 				for (int j = 0; j < _CachedBuffs.Count; j++)
 				{
-					garterexBuff garterexBuff = _CachedBuffs[j];
-					garterexBuff.DestroyBuff();
+					_CachedBuffs[j].DestroyBuff();
 				}
 				_CachedBuffs.Clear();
 			}
@@ -734,8 +729,7 @@ public class garterexPawn : MonoBehaviour
 					bool skill0Pressed = ((Skill0.CurrentCostType != 0) ? _PendingAction0Stay : _PendingAction0Down);
 					if (skill0Pressed && ReceiveInput)
 					{
-						bool flag4 = Skill0.Check();
-						if (flag4)
+						if (Skill0.Check())
 						{
 							Skill0.Cost();
 							Skill0.Activate();
@@ -748,8 +742,7 @@ public class garterexPawn : MonoBehaviour
 				}
 				if ((bool)Skill1 && _PendingAction1Down && ReceiveInput)
 				{
-					bool num8 = Skill1.Check();
-					if (num8)
+					if (Skill1.Check())
 					{
 						// The special move's cost and activation are queued as a battle event and
 						// run only after the moment effect finishes, so Check and the actual Cost
@@ -1132,8 +1125,7 @@ public class garterexPawn : MonoBehaviour
 				return;
 			}
 			// A lethal hit goes to the death path before any knockdown check, whatever its type.
-			bool num = CurrentHp - damage <= 0f;
-			if (num)
+			if (CurrentHp - damage <= 0f)
 			{
 				GetDamage_Die(damage, type, point, normal, IsNpc);
 				return;
@@ -1346,8 +1338,7 @@ public class garterexPawn : MonoBehaviour
 
 	public void GetBuff<T>(T injector) where T : garterexBuff, new()
 	{
-		bool flag = injector.CanJoinIn(this);
-		if (!flag)
+		if (!injector.CanJoinIn(this))
 		{
 			return;
 		}
@@ -1418,8 +1409,7 @@ public class garterexPawn : MonoBehaviour
 		// Turning off simulation and colliders stops all further hits, bounces and stomps; the
 		// weapon joint is released so the weapon falls on its own.
 		_Rigidbody2D.simulated = false;
-		a3Collider[] aA3Collider = _A3Collider;
-		foreach (a3Collider a3Collider in aA3Collider)
+		foreach (a3Collider a3Collider in _A3Collider)
 		{
 			a3Collider.Collider.enabled = false;
 		}
