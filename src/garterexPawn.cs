@@ -308,7 +308,7 @@ public class garterexPawn : MonoBehaviour
 		{
 			// 0 at or above 20% of MaxSt, rising to 1 as stamina reaches 0. With MaxSt 100 and 5
 			// stamina this is 1 - 5/20 = 0.75.
-			return 1f - Mathf.Clamp01(CurrentSt / (0.2f * MaxSt));
+			return 1f - Mathf.Clamp01(CurrentSt / (OverworkThreshold * MaxSt));
 		}
 	}
 
@@ -556,7 +556,7 @@ public class garterexPawn : MonoBehaviour
 				{
 					if (!PauseMpRecovery)
 					{
-						ChangeMp(10f * TimeScaleTree.GeneralFixedDeltaTime);
+						ChangeMp(RecoveryMp * TimeScaleTree.GeneralFixedDeltaTime);
 					}
 					// Rotation needs input enabled, a joystick past a small deadzone (length above
 					// 0.1), a nonzero direction and the pawn not knocked down.
@@ -590,7 +590,7 @@ public class garterexPawn : MonoBehaviour
 						else
 						{
 							turnDir = _PendingWeaponRotateDir;
-							stDelta = -20f * TimeScaleTree.GeneralFixedDeltaTime;
+							stDelta = -CostStPerSeconds * TimeScaleTree.GeneralFixedDeltaTime;
 						}
 						if (garterexGame.Instance.TenosynovitisMode)
 						{
@@ -601,7 +601,7 @@ public class garterexPawn : MonoBehaviour
 							// Swinging feeds the special gauge in proportion to stamina spent.
 							// With 20 stamina per second, MaxSt 100 and a 0.02 s step, that is
 							// 8*0.4/100 = 0.032 per tick.
-							ChangeUlt(8f * (0f - stDelta) / MaxSt);
+							ChangeUlt(RecoveryUlt * (0f - stDelta) / MaxSt);
 						}
 						_Weapon.Rigidbody.angularVelocity = turnDir * WeaponSpeed * speedRatio;
 						if (_CurrentStState == StState.Overworked)
@@ -636,7 +636,7 @@ public class garterexPawn : MonoBehaviour
 						Presentation.FacePresentation.SetLayer1(a3FacePresentation.PawnFaceTypeLayer1.None);
 						// Falling under 20% switches to Overworked on the next tick; this branch
 						// itself never clamps at 0.
-						if (CurrentSt < MaxSt * 0.2f)
+						if (CurrentSt < MaxSt * OverworkThreshold)
 						{
 							_CurrentStState = StState.Overworked;
 						}
@@ -657,7 +657,7 @@ public class garterexPawn : MonoBehaviour
 						{
 							CurrentSt = 0f;
 						}
-						else if (CurrentSt > MaxSt * 0.2f)
+						else if (CurrentSt > MaxSt * OverworkThreshold)
 						{
 							_CurrentStState = StState.Normal;
 							Presentation.FacePresentation.SetLayer1(a3FacePresentation.PawnFaceTypeLayer1.None);
@@ -887,7 +887,7 @@ public class garterexPawn : MonoBehaviour
 			if (_Team != other.Team)
 			{
 				// Continuous contact deals 15 per second, split across fixed steps.
-				float damage = 15f * TimeScaleTree.GeneralFixedDeltaTime;
+				float damage = HitStayAttackPerSecond * TimeScaleTree.GeneralFixedDeltaTime;
 				other.GetDamage(damage, HurtType.Loop, normal, point);
 				Presentation.FacePresentation.SetLayer0(a3FacePresentation.PawnFaceTypeLayer0.Angry, 0.1f);
 			}
