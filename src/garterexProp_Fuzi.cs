@@ -109,10 +109,10 @@ public class garterexProp_Fuzi : garterexProp
         {
             if (layer == SRLayers.PawnCollider)
             {
-                var component = gameObject.GetComponent<a3Collider>();
-                var component2 = component.Root.GetComponent<garterexPawn>();
-                if (component2)
-                    component2.GetDamage(Damage, garterexPawn.HurtType.OneShotSmall, normal, position);
+                var pawnCollider = gameObject.GetComponent<a3Collider>();
+                var pawn = pawnCollider.Root.GetComponent<garterexPawn>();
+                if (pawn)
+                    pawn.GetDamage(Damage, garterexPawn.HurtType.OneShotSmall, normal, position);
             }
             else
             {
@@ -127,14 +127,14 @@ public class garterexProp_Fuzi : garterexProp
         }
         else if (_state == State.Idle && layer == SRLayers.PawnCollider)
         {
-            var component3 = gameObject.GetComponent<a3Collider>();
-            var component4 = component3.Root.GetComponent<garterexPawn>();
+            var pawnCollider = gameObject.GetComponent<a3Collider>();
+            var pawn = pawnCollider.Root.GetComponent<garterexPawn>();
             // A lying weapon hurts a pawn by closing speed: its own velocity plus the pawn's,
             // scaled by 0.99, and only above the pawn's hit threshold.
-            var lhs = _velocity + component4.LastVelocity;
-            var magnitude = lhs.magnitude;
+            var closingVelocity = _velocity + pawn.LastVelocity;
+            var magnitude = closingVelocity.magnitude;
             if (magnitude > garterexPawn.HitVelocityThreshold)
-                component4.GetDamage(0.99f * magnitude, garterexPawn.HurtType.OneShotSmall, normal, position);
+                pawn.GetDamage(garterexPawn.HitEnterAttackMultiplier * magnitude, garterexPawn.HurtType.OneShotSmall, normal, position);
         }
 
         garterexWeapon.CommonAudio(SRLayers.WeaponCollider, collision.collider.gameObject.layer, _speed);
@@ -150,11 +150,11 @@ public class garterexProp_Fuzi : garterexProp
             return;
         if (_state == State.Idle && layer == SRLayers.PawnCollider && collision.contacts.Length > 0)
         {
-            var component = gameObject.GetComponent<a3Collider>();
-            var component2 = component.Root.GetComponent<garterexPawn>();
+            var pawnCollider = gameObject.GetComponent<a3Collider>();
+            var pawn = pawnCollider.Root.GetComponent<garterexPawn>();
             // Touching a lying weapon deals 15 per second of scaled time, e.g. 0.3 per 0.02 s
             // fixed step.
-            component2.GetDamage(15f * TimeScaleTree.GeneralFixedDeltaTime, garterexPawn.HurtType.Loop,
+            pawn.GetDamage(garterexPawn.HitStayAttackPerSecond * TimeScaleTree.GeneralFixedDeltaTime, garterexPawn.HurtType.Loop,
                     collision.contacts[0].normal, collision.contacts[0].point);
         }
     }
@@ -232,19 +232,18 @@ public class garterexProp_Fuzi : garterexProp
     {
         if (_state != State.Return)
             return;
-        var collider = other;
-        var layer = collider.gameObject.layer;
+        var layer = other.gameObject.layer;
         if (layer != SRLayers.PawnCollider)
             return;
-        var component = collider.GetComponent<a3Collider>();
-        var component2 = component.Root.GetComponent<garterexPawn>();
-        if (component2)
+        var pawnCollider = other.GetComponent<a3Collider>();
+        var pawn = pawnCollider.Root.GetComponent<garterexPawn>();
+        if (pawn)
         {
             // A teammate hit on the way back takes half damage, e.g. 5 of the default 10.
-            var num = Damage * (component2.Team == Owner.Team ? 0.5f : 1f);
-            component2.GetDamage(num, garterexPawn.HurtType.OneShotSmall,
-                    transform.position - component2.transform.position,
-                    component2.Presentation.BodyRenderer.bounds.center);
+            var damage = Damage * (pawn.Team == Owner.Team ? 0.5f : 1f);
+            pawn.GetDamage(damage, garterexPawn.HurtType.OneShotSmall,
+                    transform.position - pawn.transform.position,
+                    pawn.Presentation.BodyRenderer.bounds.center);
             a3EffectPool.Spawn(OverEffectName, transform.position, Quaternion.identity);
         }
     }
