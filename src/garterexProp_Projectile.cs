@@ -60,11 +60,11 @@ public class garterexProp_Projectile : garterexProp
     {
         if (TimeScaleTree.GeneralFixedDeltaTime <= 0.0) return;
         _deltaPosition = (Vector2) transform.position - (Vector2) _lastPosition;
-        var vector = _deltaPosition / TimeScaleTree.GeneralFixedDeltaTime;
+        var velocity = _deltaPosition / TimeScaleTree.GeneralFixedDeltaTime;
         // Acceleration comes from the change in measured velocity, so it spikes on the first step
         // after the position jumps.
-        _acceleration = (vector - _velocity) / TimeScaleTree.GeneralFixedDeltaTime;
-        _velocity = vector;
+        _acceleration = (velocity - _velocity) / TimeScaleTree.GeneralFixedDeltaTime;
+        _velocity = velocity;
         _speed = _velocity.magnitude;
         _lastPosition = transform.position;
     }
@@ -79,9 +79,8 @@ public class garterexProp_Projectile : garterexProp
 
     private void OnTriggerEnter2D(Collider2D other)
     {
-        var collider = other;
-        var layer = collider.gameObject.layer;
-        HandleHit(layer, collider);
+        var layer = other.gameObject.layer;
+        HandleHit(layer, other);
     }
 
     private void OnCollisionEnter2D(Collision2D collision)
@@ -97,24 +96,24 @@ public class garterexProp_Projectile : garterexProp
         if (!enabled) return;
         if (layer == SRLayers.PawnCollider)
         {
-            var component = other.GetComponent<a3Collider>();
-            var component2 = component.Root.GetComponent<garterexPawn>();
-            if (component2)
+            var pawnCollider = other.GetComponent<a3Collider>();
+            var pawn = pawnCollider.Root.GetComponent<garterexPawn>();
+            if (pawn)
             {
                 if (Damage > 0f)
-                    component2.GetDamage(Damage, garterexPawn.HurtType.OneShotSmall,
-                            transform.position - component2.transform.position,
-                            component2.Presentation.BodyRenderer.bounds.center);
+                    pawn.GetDamage(Damage, garterexPawn.HurtType.OneShotSmall,
+                            transform.position - pawn.transform.position,
+                            pawn.Presentation.BodyRenderer.bounds.center);
                 if (LightningBuff)
                 {
-                    var buff = garterexBuffManager.GetBuff<garterexBuff_Shock>(0.5f);
-                    component2.GetBuff(buff);
-                    var buff2 = garterexBuffManager.GetBuff<garterexBuff_IgnoreInput>(0.5f);
-                    component2.GetBuff(buff2);
-                    var buff3 = garterexBuffManager.GetBuff<garterexBuff_FixSpeed>(0.5f);
-                    buff3.FixSpeed = 0f;
-                    buff3.FixWeapon = true;
-                    component2.GetBuff(buff3);
+                    var shock = garterexBuffManager.GetBuff<garterexBuff_Shock>(0.5f);
+                    pawn.GetBuff(shock);
+                    var ignoreInput = garterexBuffManager.GetBuff<garterexBuff_IgnoreInput>(0.5f);
+                    pawn.GetBuff(ignoreInput);
+                    var fixSpeed = garterexBuffManager.GetBuff<garterexBuff_FixSpeed>(0.5f);
+                    fixSpeed.FixSpeed = 0f;
+                    fixSpeed.FixWeapon = true;
+                    pawn.GetBuff(fixSpeed);
                 }
 
                 // With HitPawnOver off the projectile passes through and can hit again on each new
