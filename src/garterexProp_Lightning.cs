@@ -44,26 +44,26 @@ public class garterexProp_Lightning : garterexProp
             return;
         if (other.gameObject.layer == SRLayers.PawnCollider)
         {
-            var component = other.GetComponent<a3Collider>();
-            var component2 = component.Root.GetComponent<garterexPawn>();
-            if (component2)
+            var pawnCollider = other.GetComponent<a3Collider>();
+            var pawn = pawnCollider.Root.GetComponent<garterexPawn>();
+            if (pawn)
             {
                 // Damage per fixed step, e.g. 10 × 0.02 = 0.2; teammates take half.
-                var num = DamagePerSecond * TimeScaleTree.GeneralFixedDeltaTime;
-                if (Owner.Team == component2.Team) num *= 0.5f;
-                component2.GetDamage(num, garterexPawn.HurtType.Loop,
-                        Vector3.right * Mathf.Sign((transform.position - component2.transform.position).x),
-                        component2.Presentation.BodyRenderer.bounds.center);
+                var damage = DamagePerSecond * TimeScaleTree.GeneralFixedDeltaTime;
+                if (Owner.Team == pawn.Team) damage *= 0.5f;
+                pawn.GetDamage(damage, garterexPawn.HurtType.Loop,
+                        Vector3.right * Mathf.Sign((transform.position - pawn.transform.position).x),
+                        pawn.Presentation.BodyRenderer.bounds.center);
                 // The three 0.5 s buffs are reapplied every step of contact, so the pawn stays
                 // locked until 0.5 s after it leaves.
-                var buff = garterexBuffManager.GetBuff<garterexBuff_Shock>(0.5f);
-                component2.GetBuff(buff);
-                var buff2 = garterexBuffManager.GetBuff<garterexBuff_IgnoreInput>(0.5f);
-                component2.GetBuff(buff2);
-                var buff3 = garterexBuffManager.GetBuff<garterexBuff_FixSpeed>(0.5f);
-                buff3.FixSpeed = 0f;
-                buff3.FixWeapon = true;
-                component2.GetBuff(buff3);
+                var shock = garterexBuffManager.GetBuff<garterexBuff_Shock>(0.5f);
+                pawn.GetBuff(shock);
+                var ignoreInput = garterexBuffManager.GetBuff<garterexBuff_IgnoreInput>(0.5f);
+                pawn.GetBuff(ignoreInput);
+                var fixSpeed = garterexBuffManager.GetBuff<garterexBuff_FixSpeed>(0.5f);
+                fixSpeed.FixSpeed = 0f;
+                fixSpeed.FixWeapon = true;
+                pawn.GetBuff(fixSpeed);
             }
         }
     }
