@@ -24,15 +24,15 @@ public class garterexProp_MinoBoom : garterexProp
         {
             // Assumes every collider reaching the particle trigger carries an a3Collider with a
             // pawn root.
-            var component = other.GetComponent<a3Collider>().Root.GetComponent<garterexPawn>();
-            if (component == Owner) return;
+            var pawn = other.GetComponent<a3Collider>().Root.GetComponent<garterexPawn>();
+            if (pawn == Owner) return;
             var buff = garterexBuffManager.GetBuff<garterexBuff_Damage>(Duration);
             buff.DamagePerSecond = 0.0f;
             buff.AwakeDamage = Damage;
-            component.GetBuff(buff);
-            var buff2 = garterexBuffManager.GetBuff<garterexBuff_PoisonRed>(Duration);
-            component.GetBuff(buff2);
-            component.GetStDamage(9999f);
+            pawn.GetBuff(buff);
+            var poison = garterexBuffManager.GetBuff<garterexBuff_PoisonRed>(Duration);
+            pawn.GetBuff(poison);
+            pawn.GetStDamage(9999f);
         };
     }
 
