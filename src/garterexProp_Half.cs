@@ -73,11 +73,11 @@ public class garterexProp_Half : garterexProp
     private void UpdateAttack(float deltaTime)
     {
         var rivalPawn = Owner.RivalPawn;
-        var num = Vector2.Distance(rivalPawn.Presentation.BodyRenderer.bounds.center, transform.position);
-        var flag = num <= Radius;
+        var distance = Vector2.Distance(rivalPawn.Presentation.BodyRenderer.bounds.center, transform.position);
+        var inRange = distance <= Radius;
         // While out of range the timer keeps counting down, so the first pulse fires as soon as
         // the target enters the radius.
-        if (_attackTimer <= 0.0 && flag)
+        if (_attackTimer <= 0.0 && inRange)
         {
             _attackTimer = _interval;
             AttackChain.Follow0 = transform;
@@ -96,9 +96,9 @@ public class garterexProp_Half : garterexProp
     private void UpdateHeal(float deltaTime)
     {
         var owner = Owner;
-        var num = Vector2.Distance(owner.Presentation.BodyRenderer.bounds.center, transform.position);
-        var flag = num <= Radius;
-        if (_healTimer <= 0.0 && flag)
+        var distance = Vector2.Distance(owner.Presentation.BodyRenderer.bounds.center, transform.position);
+        var inRange = distance <= Radius;
+        if (_healTimer <= 0.0 && inRange)
         {
             _healTimer = _interval;
             HealChain.Follow0 = transform;
