@@ -48,9 +48,8 @@ public class garterexProp_TongQian : garterexProp
         // Bounce direction blends the incoming direction towards the inward normal by
         // BounceDirectionDampK01 before reflecting; the speed is scaled by BounceStrengthDampK01,
         // e.g. speed 6 gives 3.33.
-        var lhs = Vector2.Lerp(_velocity.normalized, -contactPoint2D.normal, BounceDirectionDampK01);
-        var rhs = Vector2.Reflect(lhs, contactPoint2D.normal) * (_speed * BounceStrengthDampK01);
-        _rigidbody.velocity = rhs;
+        var bounceDir = Vector2.Lerp(_velocity.normalized, -contactPoint2D.normal, BounceDirectionDampK01);
+        _rigidbody.velocity = Vector2.Reflect(bounceDir, contactPoint2D.normal) * (_speed * BounceStrengthDampK01);
     }
 
     protected override void Setup(Vector2 velocity)
@@ -66,11 +65,11 @@ public class garterexProp_TongQian : garterexProp
         a3EffectPool.Spawn("ExplosionTongQian", transform.position, Quaternion.identity);
         if (AddTongQian > 0)
         {
-            var component = other.GetComponentInParent<garterexWeapon>();
-            var connectPawn = component.ConnectPawn;
+            var weapon = other.GetComponentInParent<garterexWeapon>();
+            var connectPawn = weapon.ConnectPawn;
             // Only a weapon whose name contains "_Dice" collects the coin; any other weapon just
             // breaks it.
-            if (component.name.Contains("_Dice"))
+            if (weapon.name.Contains("_Dice"))
             {
                 connectPawn.GetTongQian(AddTongQian);
                 a3EffectPool.Spawn("AddTongQianEffect", other.bounds.center, Quaternion.identity, other.transform);
