@@ -18,7 +18,7 @@ public class garterexProp_Arrow:garterexProp
 
     Vector3 lockLocalPosition;
 
-    Vector3 lockLodalRight;
+    Vector3 lockLocalRight;
 
     Vector2 initPosition;
 
@@ -35,24 +35,22 @@ public class garterexProp_Arrow:garterexProp
         {
             transform.position = lockParent.TransformPoint(lockLocalPosition);
 
-            var dir = lockParent.TransformDirection(lockLodalRight);
+            var dir = lockParent.TransformDirection(lockLocalRight);
             transform.rotation = a.Utility.XLookRotation2D(dir);
         }
     }
 
     void OnTriggerEnter2D(Collider2D other)
     {
-        var col = other;
-
         // Ignores other triggers so arrows only react to solid colliders.
-        if (col.isTrigger)
+        if (other.isTrigger)
         {
             return;
         }
 
-        var layer = col.gameObject.layer;
+        var layer = other.gameObject.layer;
 
-        OnCollide(layer, col);
+        OnCollide(layer, other);
 
         garterexWeapon.CommonAudio((int)SRLayers.WeaponCollider, other.gameObject.layer, rigi.velocity.magnitude);
     }
@@ -77,9 +75,9 @@ public class garterexProp_Arrow:garterexProp
         if (layer == (int)SRLayers.PawnCollider)
         {
             var aCollider = c.GetComponent<a3Collider>();
-            var col = aCollider.Root.GetComponent<garterexPawn>();
+            var pawn = aCollider.Root.GetComponent<garterexPawn>();
 
-            if (col)
+            if (pawn)
             {
                 if (Damage > 0)
                 {
@@ -97,9 +95,9 @@ public class garterexProp_Arrow:garterexProp
                         damage *= k;
                     }
 
-                    col.GetDamage(damage, garterexPawn.HurtType.OneShotSmall,
-                                  (Vector2)(transform.position - col.transform.position),
-                                  col.Presentation.BodyRenderer.bounds.center);
+                    pawn.GetDamage(damage, garterexPawn.HurtType.OneShotSmall,
+                                  (Vector2)(transform.position - pawn.transform.position),
+                                  pawn.Presentation.BodyRenderer.bounds.center);
                 }
 
                 if (LightningBuff)
@@ -107,15 +105,15 @@ public class garterexProp_Arrow:garterexProp
                     // Lightning stuns for half a second: shock, ignored input and zero speed with
                     // the weapon frozen.
                     var shock = garterexBuffManager.GetBuff<garterexBuff_Shock>(.5f);
-                    col.GetBuff(shock);
+                    pawn.GetBuff(shock);
 
                     var input = garterexBuffManager.GetBuff<garterexBuff_IgnoreInput>(.5f);
-                    col.GetBuff(input);
+                    pawn.GetBuff(input);
 
                     var fix = garterexBuffManager.GetBuff<garterexBuff_FixSpeed>(.5f);
                     fix.FixSpeed = 0;
                     fix.FixWeapon = true;
-                    col.GetBuff(fix);
+                    pawn.GetBuff(fix);
                 }
             }
             else
@@ -129,8 +127,8 @@ public class garterexProp_Arrow:garterexProp
             // head renderers.
             var pos = (Vector2)this.col.transform.position;
 
-            var body = col.Presentation.BodyRenderer.transform;
-            var head = col.Presentation.HeadRenderer.transform;
+            var body = pawn.Presentation.BodyRenderer.transform;
+            var head = pawn.Presentation.HeadRenderer.transform;
 
             var localPosInBody = (Vector2)body.InverseTransformPoint(pos);
             var localPosInHead = (Vector2)head.InverseTransformPoint(pos);
@@ -139,19 +137,19 @@ public class garterexProp_Arrow:garterexProp
             // otherwise to whichever origin is closer vertically.
             if(localPosInBody.y < 0)
             {
-                Lock(col.Presentation.BodyRenderer.transform);
+                Lock(pawn.Presentation.BodyRenderer.transform);
             }
             else if(localPosInHead.y > 0)
             {
-                Lock(col.Presentation.HeadRenderer.transform);
+                Lock(pawn.Presentation.HeadRenderer.transform);
             }
             else if(Mathf.Abs(localPosInBody.y) < Mathf.Abs(localPosInHead.y))
             {
-                Lock(col.Presentation.BodyRenderer.transform);
+                Lock(pawn.Presentation.BodyRenderer.transform);
             }
             else
             {
-                Lock(col.Presentation.HeadRenderer.transform);
+                Lock(pawn.Presentation.HeadRenderer.transform);
             }
         }
         else
@@ -166,7 +164,7 @@ public class garterexProp_Arrow:garterexProp
         // Stores the pose in the target's local space so Update can follow it as it moves and
         // rotates.
         this.lockLocalPosition = this.lockParent.InverseTransformPoint(transform.position);
-        this.lockLodalRight = this.lockParent.InverseTransformDirection(transform.right);
+        this.lockLocalRight = this.lockParent.InverseTransformDirection(transform.right);
 
         // Stops physics and collisions so a stuck arrow never hits again.
         rigi.simulated = false;
