@@ -316,11 +316,11 @@ public class garterexWeapon:MonoBehaviour
     {
         // Layer mask 1 checks the Default layer only, and a hit only counts if its collider is
         // named exactly "Ground".
-        RaycastHit2D[] ht = Physics2D.LinecastAll(transform.position, mHeadSocket.position, 1);
+        RaycastHit2D[] hits = Physics2D.LinecastAll(transform.position, mHeadSocket.position, 1);
 
         Debug.DrawLine(transform.position, mHeadSocket.position, Color.yellow, 3f);
 
-        foreach (var t in ht)
+        foreach (var t in hits)
         {
             if (t.collider.name == "Ground")
             {
@@ -334,24 +334,24 @@ public class garterexWeapon:MonoBehaviour
 
 
 
-    public void SetFace(bool a)
+    public void SetFace(bool faceRight)
     {
         // The flip uses Y because the weapon's local axis points along its length; scaling from
         // the stored initial scale makes repeat calls idempotent.
-        mAnimatedPart.localScale = new Vector3(mAnimatedPartInitScale.x, mAnimatedPartInitScale.y*(a ? 1 : -1),
+        mAnimatedPart.localScale = new Vector3(mAnimatedPartInitScale.x, mAnimatedPartInitScale.y*(faceRight ? 1 : -1),
             mAnimatedPartInitScale.z);
 
         // The collider copy flips together with the visuals so hits match what is drawn.
-        mColliderPart.localScale = new Vector3(mColliderPartInitScale.x,mColliderPartInitScale.y*(a ? 1 : -1) , mColliderPartInitScale.z);
+        mColliderPart.localScale = new Vector3(mColliderPartInitScale.x,mColliderPartInitScale.y*(faceRight ? 1 : -1) , mColliderPartInitScale.z);
     }
 
 
 
 
-    public void SetColor(bool a)
+    public void SetColor(bool p1OrP2)
     {
         // True picks the player one colour, false the player two colour.
-        Color color = a ? a3GlobalSetting.Instance.P1Color : a3GlobalSetting.Instance.P2Color;
+        Color color = p1OrP2 ? a3GlobalSetting.Instance.P1Color : a3GlobalSetting.Instance.P2Color;
 
         var inkSpriterColorSetter = mGripRootRenderer.GetComponent<a3InkSpriterMkIIIRenderer>();
 
