@@ -116,9 +116,7 @@ public class garterexPawnManager:MonoBehaviour
 
             {
                 // The capture point sits 0.375 units above the head.
-                var x = (Vector2)(p.Presentation.Head.position + .375f * Vector3.up);
-
-                return x;
+                return (Vector2)(p.Presentation.Head.position + .375f * Vector3.up);
             };
 
             var item = garterexLiveTextureSystem.Instanze.StartLive(p.Presentation.Head.name, getHidePos,
