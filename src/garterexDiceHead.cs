@@ -69,24 +69,24 @@ public class garterexDiceHead : MonoBehaviour
                         // The y and z spin rates swing with sin and cos of game time, so the
                         // tumble axis drifts. At time 0, y adds nothing and z spins at its full
                         // rate.
-                        var A = Mathf.Sin(TimeScaleTree.GeneralTimeSinceLoad);
-                        var B = Mathf.Cos(TimeScaleTree.GeneralTimeSinceLoad);
+                        var sin = Mathf.Sin(TimeScaleTree.GeneralTimeSinceLoad);
+                        var cos = Mathf.Cos(TimeScaleTree.GeneralTimeSinceLoad);
                         eulerWithoutFire = new Vector3(
                             RotateSpeed.x,
-                            RotateSpeed.y * A,
-                            RotateSpeed.z * B);
+                            RotateSpeed.y * sin,
+                            RotateSpeed.z * cos);
                         Cube.transform.Rotate(eulerWithoutFire * TimeScaleTree.GeneralDeltaTime, Space.Self);
                     }
                 }
                 break;
             case State.Crazy:
                 {
-                    var A = Mathf.Sin(TimeScaleTree.GeneralTimeSinceLoad);
-                    var B = Mathf.Cos(TimeScaleTree.GeneralTimeSinceLoad);
+                    var sin = Mathf.Sin(TimeScaleTree.GeneralTimeSinceLoad);
+                    var cos = Mathf.Cos(TimeScaleTree.GeneralTimeSinceLoad);
                     eulerWithoutFire = new Vector3(
                         RotateSpeed.x,
-                        RotateSpeed.y * A,
-                        RotateSpeed.z * B);
+                        RotateSpeed.y * sin,
+                        RotateSpeed.z * cos);
                     // Crazy is the Rotating tumble at six times the speed.
                     Cube.transform.Rotate(eulerWithoutFire * TimeScaleTree.GeneralDeltaTime * 6, Space.Self);
                 }
