@@ -30,9 +30,9 @@ public class WeaponRotateDirCalculator
                 // 90 of the weapon, reverses direction; a flip across 180 keeps the old one.
                 if (thisAngle * anglePlayerAndStick < 0)
                 {
-                    bool c1 = thisAngle > 0 && thisAngle < 90 && anglePlayerAndStick <= 0 && anglePlayerAndStick > -90;
-                    c1 |= anglePlayerAndStick > 0 && anglePlayerAndStick < 90 && thisAngle <= 0 && thisAngle > -90 ;
-                    if (c1)
+                    bool flipThroughZero = thisAngle > 0 && thisAngle < 90 && anglePlayerAndStick <= 0 && anglePlayerAndStick > -90;
+                    flipThroughZero |= anglePlayerAndStick > 0 && anglePlayerAndStick < 90 && thisAngle <= 0 && thisAngle > -90 ;
+                    if (flipThroughZero)
                     {
                         newRotateDir = (int)Mathf.Sign(thisAngle);
                     }
