@@ -1157,7 +1157,6 @@ public class garterexPawn : MonoBehaviour
 
 	private void GetDamage_Step(Vector2 hitPos)
 	{
-		Vector2 hitPos2 = hitPos;
 		// The effects run later through the battle event queue, so the knockdown lands when that
 		// event is released.
 		Action action = delegate
@@ -1165,7 +1164,7 @@ public class garterexPawn : MonoBehaviour
 			_CurrentStState = StState.Down;
 			CurrentSt = 0f;
 			Presentation.Animator.SetTrigger("QBounceHead");
-			a3EffectPool.Spawn("ToDownStep", hitPos2, Quaternion.identity, base.transform);
+			a3EffectPool.Spawn("ToDownStep", hitPos, Quaternion.identity, base.transform);
 			AudioController.Play("Down");
 			garterexMomentEffectController.Instance.PlayDown(this);
 		};
@@ -1174,39 +1173,35 @@ public class garterexPawn : MonoBehaviour
 
 	private void GetDamage_Down(float damage, HurtType hurtType, Vector2 hitPos, Vector3 hitNormal)
 	{
-		float finalDamage = damage;
-		Vector2 hitPos2 = hitPos;
-		HurtType hurtType2 = hurtType;
-		Vector3 hitNormal2 = hitNormal;
 		Action action = delegate
 		{
 			_CurrentStState = StState.Down;
 			CurrentSt = 0f;
 			float currentHp = CurrentHp;
-			CurrentHp -= finalDamage;
+			CurrentHp -= damage;
 			CurrentHp = Mathf.Clamp(CurrentHp, 0f, MaxHp);
 			if (OnHpChanged != null)
 			{
 				OnHpChanged(currentHp, CurrentHp);
 			}
 			// Taking damage also fills the victim's special gauge by the same amount.
-			ChangeUlt(finalDamage);
+			ChangeUlt(damage);
 			Presentation.Animator.SetTrigger("QBounceHead");
-			a3EffectPool.Spawn("ToDownAttack", hitPos2, Quaternion.identity, base.transform);
+			a3EffectPool.Spawn("ToDownAttack", hitPos, Quaternion.identity, base.transform);
 			AudioController.Play("Down");
-			switch (hurtType2)
+			switch (hurtType)
 			{
 			case HurtType.OneShotBig:
-				a3EffectPool.Spawn("HurtEffectOneShot", hitPos2, Quaternion.LookRotation(hitNormal2), base.transform);
+				a3EffectPool.Spawn("HurtEffectOneShot", hitPos, Quaternion.LookRotation(hitNormal), base.transform);
 				AudioController.Play("Hit");
 				AudioController.Play("OneShotBig");
 				break;
 			case HurtType.OneShotSmall:
-				a3EffectPool.Spawn("HurtEffectOneShotSmall", hitPos2, Quaternion.LookRotation(hitNormal2), base.transform);
+				a3EffectPool.Spawn("HurtEffectOneShotSmall", hitPos, Quaternion.LookRotation(hitNormal), base.transform);
 				AudioController.Play("OneShotBig");
 				break;
 			case HurtType.OneShotSilent:
-				a3EffectPool.Spawn("HurtEffectOneShotSmall", hitPos2, Quaternion.LookRotation(hitNormal2), base.transform);
+				a3EffectPool.Spawn("HurtEffectOneShotSmall", hitPos, Quaternion.LookRotation(hitNormal), base.transform);
 				break;
 			}
 			garterexMomentEffectController.Instance.PlayDown(this);
@@ -1216,14 +1211,10 @@ public class garterexPawn : MonoBehaviour
 
 	private void GetDamage_Die(float damage, HurtType hurtType, Vector2 hitPos, Vector3 hitNormal, bool npcDirect)
 	{
-		float finalDamage = damage;
-		HurtType hurtType2 = hurtType;
-		Vector2 hitPos2 = hitPos;
-		Vector3 hitNormal2 = hitNormal;
 		Action dieEvent = delegate
 		{
 			float currentHp = CurrentHp;
-			CurrentHp -= finalDamage;
+			CurrentHp -= damage;
 			CurrentHp = Mathf.Clamp(CurrentHp, 0f, MaxHp);
 			if (OnHpChanged != null)
 			{
@@ -1231,17 +1222,17 @@ public class garterexPawn : MonoBehaviour
 			}
 			a3EffectPool.Spawn("HurtEffectDie", Presentation.HeadRenderer.transform.position, Quaternion.LookRotation(Vector2.up), base.transform);
 			AudioController.Play("OneShotBig");
-			switch (hurtType2)
+			switch (hurtType)
 			{
 			case HurtType.OneShotBig:
-				a3EffectPool.Spawn("HurtEffectOneShot", hitPos2, Quaternion.LookRotation(hitNormal2), base.transform);
+				a3EffectPool.Spawn("HurtEffectOneShot", hitPos, Quaternion.LookRotation(hitNormal), base.transform);
 				AudioController.Play("Hit");
 				break;
 			case HurtType.OneShotSmall:
-				a3EffectPool.Spawn("HurtEffectOneShotSmall", hitPos2, Quaternion.LookRotation(hitNormal2), base.transform);
+				a3EffectPool.Spawn("HurtEffectOneShotSmall", hitPos, Quaternion.LookRotation(hitNormal), base.transform);
 				break;
 			case HurtType.OneShotSilent:
-				a3EffectPool.Spawn("HurtEffectOneShotSmall", hitPos2, Quaternion.LookRotation(hitNormal2), base.transform);
+				a3EffectPool.Spawn("HurtEffectOneShotSmall", hitPos, Quaternion.LookRotation(hitNormal), base.transform);
 				break;
 			}
 			Die();
@@ -1262,27 +1253,24 @@ public class garterexPawn : MonoBehaviour
 
 	private void GetDamage_Big(float damage, Vector2 hitPos, Vector3 hitNormal)
 	{
-		float finalDamage = damage;
-		Vector2 hitPos2 = hitPos;
-		Vector3 hitNormal2 = hitNormal;
 		Action action = delegate
 		{
 			float currentHp = CurrentHp;
-			CurrentHp -= finalDamage;
+			CurrentHp -= damage;
 			CurrentHp = Mathf.Clamp(CurrentHp, 0f, MaxHp);
 			if (OnHpChanged != null)
 			{
 				OnHpChanged(currentHp, CurrentHp);
 			}
-			ChangeUlt(finalDamage);
+			ChangeUlt(damage);
 			// A short 0.25 s buff follows each big hit; its effect lies in that buff type.
 			garterexBuff_IgnoreBigHurt buff = garterexBuffManager.GetBuff<garterexBuff_IgnoreBigHurt>(0.25f);
 			GetBuff(buff);
 			Presentation.Animator.SetTrigger("QBounceHead");
-			a3EffectPool.Spawn("HurtEffectOneShot", hitPos2, Quaternion.LookRotation(hitNormal2), base.transform);
+			a3EffectPool.Spawn("HurtEffectOneShot", hitPos, Quaternion.LookRotation(hitNormal), base.transform);
 			AudioController.Play("Hit");
 			AudioController.Play("OneShotBig");
-			float value = Utility.Remap(finalDamage, 10f, 25f, 0f, 1f);
+			float value = Utility.Remap(damage, 10f, 25f, 0f, 1f);
 			value = Mathf.Clamp01(value);
 			garterexMomentEffectController.Instance.PlayBigHurt(this, value);
 		};
@@ -1291,41 +1279,37 @@ public class garterexPawn : MonoBehaviour
 
 	private void GetDamage_NotDie(float damage, HurtType hurtType, Vector2 hitPos, Vector3 hitNormal)
 	{
-		float finalDamage = damage;
-		HurtType hurtType2 = hurtType;
-		Vector2 hitPos2 = hitPos;
-		Vector3 hitNormal2 = hitNormal;
 		Action action = delegate
 		{
 			float currentHp = CurrentHp;
-			CurrentHp -= finalDamage;
+			CurrentHp -= damage;
 			CurrentHp = Mathf.Clamp(CurrentHp, 0f, MaxHp);
 			if (OnHpChanged != null)
 			{
 				OnHpChanged(currentHp, CurrentHp);
 			}
-			ChangeUlt(finalDamage);
-			switch (hurtType2)
+			ChangeUlt(damage);
+			switch (hurtType)
 			{
 			case HurtType.OneShotBig:
-				a3EffectPool.Spawn("HurtEffectOneShot", hitPos2, Quaternion.LookRotation(hitNormal2), base.transform);
+				a3EffectPool.Spawn("HurtEffectOneShot", hitPos, Quaternion.LookRotation(hitNormal), base.transform);
 				AudioController.Play("Hit");
 				AudioController.Play("OneShotBig");
 				Presentation.Animator.SetTrigger("QBounceHead");
 				break;
 			case HurtType.OneShotSmall:
-				a3EffectPool.Spawn("HurtEffectOneShotSmall", hitPos2, Quaternion.LookRotation(hitNormal2), base.transform);
+				a3EffectPool.Spawn("HurtEffectOneShotSmall", hitPos, Quaternion.LookRotation(hitNormal), base.transform);
 				AudioController.Play("OneShotBig");
 				Presentation.Animator.SetTrigger("QBounceHead");
 				break;
 			case HurtType.OneShotSilent:
-				a3EffectPool.Spawn("HurtEffectOneShotSmall", hitPos2, Quaternion.LookRotation(hitNormal2), base.transform);
+				a3EffectPool.Spawn("HurtEffectOneShotSmall", hitPos, Quaternion.LookRotation(hitNormal), base.transform);
 				break;
 			// Loop hits only store where to show the looping effect; FixedUpdate clears the flag
 			// each tick, so continuous contact keeps it alive.
 			case HurtType.Loop:
-				_ParticleHurtEffectLoopObject_Point = hitPos2;
-				_ParticleHurtEffectLoopObject_Normal = hitNormal2;
+				_ParticleHurtEffectLoopObject_Point = hitPos;
+				_ParticleHurtEffectLoopObject_Normal = hitNormal;
 				_ParticleHurtEffectLoopObject_IsPlaying = true;
 				break;
 			default:
