@@ -99,7 +99,7 @@ public class garterexPawn : MonoBehaviour
 
 	public float CurrentSt;
 
-	private float _TimeSinceStateNotUpdatableChange;
+	private float _LastStLossTime;
 
 	public Action OnStDownToNormal;
 
@@ -611,14 +611,14 @@ public class garterexPawn : MonoBehaviour
 							_Weapon.Rigidbody.angularVelocity *= Utility.Remap(StOverworkedRatio, 0f, 1f, 0.9f, 0.7f);
 						}
 						// Marks the last swing, so stamina recovery waits until 0.333 s after it.
-						_TimeSinceStateNotUpdatableChange = TimeScaleTree.GeneralTimeSinceLoad;
+						_LastStLossTime = TimeScaleTree.GeneralTimeSinceLoad;
 					}
 					else
 					{
 						_Weapon.Rigidbody.angularVelocity *= WeaponInertiaK01;
 						// Recovery runs at 125% of MaxSt per second normally and 33% while down,
 						// so getting up from 0 takes about 3 s.
-						if (TimeScaleTree.GeneralTimeSinceLoad - _TimeSinceStateNotUpdatableChange > 0.333333f)
+						if (TimeScaleTree.GeneralTimeSinceLoad - _LastStLossTime > 0.333333f)
 						{
 							stDelta = ((_CurrentStState == StState.Down) ? (0.333333f * MaxSt) : (1.25f * MaxSt));
 							stDelta *= TimeScaleTree.GeneralFixedDeltaTime;
@@ -1106,7 +1106,7 @@ public class garterexPawn : MonoBehaviour
 		{
 			CurrentSt -= damage;
 			CurrentSt = Mathf.Clamp(CurrentSt, 0f, MaxSt);
-			_TimeSinceStateNotUpdatableChange = TimeScaleTree.GeneralTimeSinceLoad;
+			_LastStLossTime = TimeScaleTree.GeneralTimeSinceLoad;
 		}
 	}
 
