@@ -6,14 +6,14 @@ public class garterexBuffManager : MonoBehaviour
     public List<string> DebugLogList = new List<string>();
     public bool ShowDebugLog;
 
-    private static garterexBuffManager g;
+    private static garterexBuffManager instance;
     private readonly List<garterexBuff> _buffsForReuse = new List<garterexBuff>();
 
-    public static garterexBuffManager Instance { get { return g; } }
+    public static garterexBuffManager Instance { get { return instance; } }
 
     private void Awake()
     {
-        g = this;
+        instance = this;
     }
 
     /// <summary>
@@ -24,15 +24,15 @@ public class garterexBuffManager : MonoBehaviour
     public static TBuff GetBuff<TBuff>(float lifetime) where TBuff : garterexBuff, new()
     {
         TBuff tBuff = null;
-        for (var i = 0; i < g._buffsForReuse.Count; i++)
+        for (var i = 0; i < instance._buffsForReuse.Count; i++)
         {
-            tBuff = g._buffsForReuse[i] as TBuff;
+            tBuff = instance._buffsForReuse[i] as TBuff;
             if (tBuff != null) break;
         }
 
         if (tBuff != null)
         {
-            g._buffsForReuse.Remove(tBuff);
+            instance._buffsForReuse.Remove(tBuff);
         }
         else
         {
@@ -47,9 +47,9 @@ public class garterexBuffManager : MonoBehaviour
     /// <summary>
     /// Duplicates are not checked, so returning the same buff twice lets two callers take it.
     /// </summary>
-    public static void ReturnBuff(garterexBuff instance)
+    public static void ReturnBuff(garterexBuff buff)
     {
-        g._buffsForReuse.Add(instance);
+        instance._buffsForReuse.Add(buff);
     }
 
     void Update()
