@@ -69,9 +69,7 @@ public abstract class garterexBuff
         }
         else
         {
-            bool r = OnUpdateBuff(deltaTime);
-
-            return r;
+            return OnUpdateBuff(deltaTime);
         }
     }
 

@@ -40,8 +40,7 @@ public class garterexBuff_FixSpeed : garterexBuff {
     /// It cannot start while a hitback is in effect, so knockback wins over fixed movement.
     /// </summary>
     public override bool CanJoinIn(garterexPawn pawn) {
-        var hitBack = pawn.HasBuff<garterexBuff_Hitback>();
-        return !hitBack;
+        return !pawn.HasBuff<garterexBuff_Hitback>();
     }
 
     public override BuffType GetBuffType() {

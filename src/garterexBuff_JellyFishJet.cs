@@ -24,8 +24,7 @@ public class garterexBuff_JellyFishJet : garterexBuff {
 	protected override void OnAwakeBuff() {
 		// The starting speed is the part of the head's last velocity along the jet direction, so
 		// the jet keeps existing momentum.
-		var dot = Vector2.Dot (Owner.Weapon.LastWeaponHeadVelocity, -Owner.Weapon.transform.right);
-		_startVelocityMagnitude = dot;
+		_startVelocityMagnitude = Vector2.Dot (Owner.Weapon.LastWeaponHeadVelocity, -Owner.Weapon.transform.right);
 
 		_effect = a3EffectPool.Spawn ("JellyFishJet", Owner.Weapon.WeaponCollider.bounds.center, Quaternion.LookRotation (Owner.Weapon.transform.right), Owner.Weapon.transform);
 		_collision = _effect.GetComponent<garterexParticleCollision> ();
