@@ -24,10 +24,10 @@ public class garterexBuff_Bow : garterexBuff {
         _bowAo = AudioController.Play("Bow");
     }
 
-    protected override bool OnUpdateBuff(float a) {
+    protected override bool OnUpdateBuff(float deltaTime) {
         // Ratio01 grows by BowRatioSpeed per second, so at 1.0 a full draw takes one second and
         // further charge is clamped away.
-        _bow.Ratio01 += BowRatioSpeed * a;
+        _bow.Ratio01 += BowRatioSpeed * deltaTime;
         _bow.Ratio01 = Mathf.Clamp01(_bow.Ratio01);
 
         // Running out of mana ends the charge, which fires the arrow through OnDestroyBuff.

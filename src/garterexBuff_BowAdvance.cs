@@ -12,7 +12,7 @@ public class garterexBuff_BowAdvance : garterexBuff {
         _bow.ShowAdvance(true);
     }
 
-    protected override bool OnUpdateBuff(float a) {
+    protected override bool OnUpdateBuff(float deltaTime) {
         return false;
     }
 

@@ -19,8 +19,8 @@ public class garterexBuff_BoyHelp : garterexBuff {
         _timer = 0;
     }
 
-    protected override bool OnUpdateBuff(float a) {
-        _timer -= a;
+    protected override bool OnUpdateBuff(float deltaTime) {
+        _timer -= deltaTime;
 
         if (_timer <= 0) {
             _timer = ShootInterval;

@@ -15,10 +15,10 @@ public class garterexBuff_Damage : garterexBuff {
         }
     }
 
-    protected override bool OnUpdateBuff(float a) {
+    protected override bool OnUpdateBuff(float deltaTime) {
         if (DamagePerSecond > 0) {
             // Scaling by the frame time keeps the total at DamagePerSecond for each second active.
-            Owner.GetDamage(DamagePerSecond*a, garterexPawn.HurtType.Loop, Vector2.up, (Vector2)Owner.Presentation.HeadRenderer.bounds.center);
+            Owner.GetDamage(DamagePerSecond*deltaTime, garterexPawn.HurtType.Loop, Vector2.up, (Vector2)Owner.Presentation.HeadRenderer.bounds.center);
         }
 
         return false;

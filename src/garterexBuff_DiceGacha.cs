@@ -35,7 +35,7 @@ public class garterexBuff_DiceGacha : garterexBuff {
         Owner.StartCoroutine(InternalProcess());
     }
 
-    protected override bool OnUpdateBuff(float a) {
+    protected override bool OnUpdateBuff(float deltaTime) {
         if (_over) {
             return true;
         }

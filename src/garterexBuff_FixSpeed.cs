@@ -18,7 +18,7 @@ public class garterexBuff_FixSpeed : garterexBuff {
         OnUpdateBuff(0f);
     }
 
-    protected override bool OnUpdateBuff(float a) {
+    protected override bool OnUpdateBuff(float deltaTime) {
         if (UseWeaponForward) {
             Owner.Rigidbody.velocity = (Vector2)(Owner.Weapon.transform.right * FixSpeed);
         }

@@ -13,7 +13,7 @@ public class garterexBuff_Hitback : garterexBuff {
         Owner.Weapon.Rigidbody.angularVelocity = 0;
     }
 
-    protected override bool OnUpdateBuff(float a) {
+    protected override bool OnUpdateBuff(float deltaTime) {
 
         return false;
     }

@@ -9,7 +9,7 @@ public class garterexBuff_IgnoreBigHurt : garterexBuff {
         Owner.NoHurt = true;
     }
 
-    protected override bool OnUpdateBuff(float a) {
+    protected override bool OnUpdateBuff(float deltaTime) {
         return false;
     }
 

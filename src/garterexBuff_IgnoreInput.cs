@@ -9,7 +9,7 @@ public class garterexBuff_IgnoreInput : garterexBuff {
         Owner.ReceiveInput = false;
     }
 
-    protected override bool OnUpdateBuff(float a) {
+    protected override bool OnUpdateBuff(float deltaTime) {
         return false;
     }
 

@@ -38,7 +38,7 @@ public class garterexBuff_JellyFishAura : garterexBuff {
 		}
 	}
 
-	protected override bool OnUpdateBuff(float a) {
+	protected override bool OnUpdateBuff(float deltaTime) {
 		return false;
 	}
 

@@ -51,14 +51,14 @@ public class garterexBuff_JellyFishJet : garterexBuff {
 		}
 	}
 
-	protected override bool OnUpdateBuff(float a) {
+	protected override bool OnUpdateBuff(float deltaTime) {
 		var c = Vector2.Angle (Owner.Weapon.LastWeaponHeadVelocity, -(Vector2)Owner.Weapon.transform.right);
 		// When the head moves against the jet by more than 90 degrees, or slower than 1,
 		// acceleration is doubled to recover faster.
 		if (c > 90 || Owner.Weapon.LastWeaponHeadVelocityMagnitude < 1) {
-			_startVelocityMagnitude += Acc * 2 * a;
+			_startVelocityMagnitude += Acc * 2 * deltaTime;
 		} else {
-			_startVelocityMagnitude += Acc * a;
+			_startVelocityMagnitude += Acc * deltaTime;
 		}
 
 		// Example: with Acc 6 and MaxVel 6 the speed rises from 0 to its cap in one second, or in
@@ -67,7 +67,7 @@ public class garterexBuff_JellyFishJet : garterexBuff {
 		Owner.Weapon.Rigidbody.velocity = -(Vector2)Owner.Weapon.transform.right * _startVelocityMagnitude;
 
 		// Costs 20 mana per second by default; the jet ends once mana reaches zero.
-		Owner.ChangeMp (-MpCostPerSecond * a, -1);
+		Owner.ChangeMp (-MpCostPerSecond * deltaTime, -1);
 
 		if (Owner.CurrentMp <= 0) {
 			return true;

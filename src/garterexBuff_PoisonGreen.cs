@@ -11,7 +11,7 @@ public class garterexBuff_PoisonGreen : garterexBuff {
 		_effect = a3EffectPool.Spawn ("PoisonGreen", Owner.Presentation.BodyRenderer.bounds.center, Quaternion.identity, Owner.transform);
 	}
 
-	protected override bool OnUpdateBuff(float a) {
+	protected override bool OnUpdateBuff(float deltaTime) {
 		return false;
 	}
 

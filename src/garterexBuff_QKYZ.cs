@@ -40,7 +40,7 @@ public class garterexBuff_QKYZ : garterexBuff {
         _shootInterval = 1f / ShootCountPerSecond;
     }
 
-    protected override bool OnUpdateBuff(float a) {
+    protected override bool OnUpdateBuff(float deltaTime) {
         if (_over) {
             return true;
         }

@@ -38,14 +38,14 @@ public class garterexBuff_Rising : garterexBuff {
         }
     }
 
-    protected override bool OnUpdateBuff(float a) {
+    protected override bool OnUpdateBuff(float deltaTime) {
         // The wing sound repeats about every 0.16 seconds instead of every frame.
         if (_audioTimer <= 0f) {
             AudioController.Play("Wing");
             _audioTimer = AudioInterval;
         }
         else {
-            _audioTimer -= a;
+            _audioTimer -= deltaTime;
         }
 
         var velocity = (Vector3)Owner.Rigidbody.velocity;
@@ -58,7 +58,7 @@ public class garterexBuff_Rising : garterexBuff {
         velocity.x *= 0.95f;
         Owner.Rigidbody.velocity = velocity;
 		
-		Owner.ChangeMp (-MpCostPerSecond * a, -1);
+		Owner.ChangeMp (-MpCostPerSecond * deltaTime, -1);
 
 		if (Owner.CurrentMp <= 0) {
 			return true;

@@ -19,7 +19,7 @@ public class garterexBuff_Shock : garterexBuff {
 		}
     }
 
-    protected override bool OnUpdateBuff(float a) {
+    protected override bool OnUpdateBuff(float deltaTime) {
         return false;
     }
 
