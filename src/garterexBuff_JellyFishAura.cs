@@ -15,8 +15,8 @@ public class garterexBuff_JellyFishAura : garterexBuff {
 	protected override void OnAwakeBuff() {
 		_effect = a3EffectPool.Spawn ("JellyFishAura", Owner.Presentation.HeadRenderer.bounds.center, Quaternion.identity, Owner.Presentation.HeadRenderer.transform);
 		_collision = _effect.GetComponent<garterexParticleCollision> ();
-		_collision.OnTriggerEnter = (a) => {
-			var otherPawn = a.GetComponent<a3Collider>().Root.GetComponent<garterexPawn>();
+		_collision.OnTriggerEnter = (other) => {
+			var otherPawn = other.GetComponent<a3Collider>().Root.GetComponent<garterexPawn>();
 			// The owner's own collider also triggers the aura, so it is skipped here.
 			if(otherPawn == Owner) {
 				return;

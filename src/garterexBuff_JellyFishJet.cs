@@ -28,8 +28,8 @@ public class garterexBuff_JellyFishJet : garterexBuff {
 
 		_effect = a3EffectPool.Spawn ("JellyFishJet", Owner.Weapon.WeaponCollider.bounds.center, Quaternion.LookRotation (Owner.Weapon.transform.right), Owner.Weapon.transform);
 		_collision = _effect.GetComponent<garterexParticleCollision> ();
-		_collision.OnTriggerEnter = (a) => {
-			var otherPawn = a.GetComponent<a3Collider>().Root.GetComponent<garterexPawn>();
+		_collision.OnTriggerEnter = (other) => {
+			var otherPawn = other.GetComponent<a3Collider>().Root.GetComponent<garterexPawn>();
 			if(otherPawn == Owner) {
 				return;
 			}
@@ -52,10 +52,10 @@ public class garterexBuff_JellyFishJet : garterexBuff {
 	}
 
 	protected override bool OnUpdateBuff(float deltaTime) {
-		var c = Vector2.Angle (Owner.Weapon.LastWeaponHeadVelocity, -(Vector2)Owner.Weapon.transform.right);
+		var angle = Vector2.Angle (Owner.Weapon.LastWeaponHeadVelocity, -(Vector2)Owner.Weapon.transform.right);
 		// When the head moves against the jet by more than 90 degrees, or slower than 1,
 		// acceleration is doubled to recover faster.
-		if (c > 90 || Owner.Weapon.LastWeaponHeadVelocityMagnitude < 1) {
+		if (angle > 90 || Owner.Weapon.LastWeaponHeadVelocityMagnitude < 1) {
 			_startVelocityMagnitude += Acc * 2 * deltaTime;
 		} else {
 			_startVelocityMagnitude += Acc * deltaTime;
