@@ -39,11 +39,11 @@ public class garterexBuff_BoyHelp : garterexBuff {
         var socketPos = (Vector2)garterexGame.Instance.BattleView.GetAssistSocket(Owner.Team).position;
         // The spawn point is jittered by up to one unit sideways, and the aim point by up to 2.5
         // units, so volleys do not stack.
-        var spawnPosOffset = UnityEngine.Random.Range(-1f, 1f) * (Vector2)Vector2.right;
+        var spawnPosOffset = UnityEngine.Random.Range(-1f, 1f) * Vector2.right;
         var spawnPos = socketPos + spawnPosOffset;
 
-        var arrowTargetPosOffset3 = (Vector2)rivalPawn.Presentation.BodyRenderer.bounds.center+ (Vector2)Vector2.right*UnityEngine.Random.Range(-2.5f,2.5f);
-        var dirPosOffset = arrowTargetPosOffset3 - spawnPos;
+        var arrowTargetPos = (Vector2)rivalPawn.Presentation.BodyRenderer.bounds.center+ Vector2.right*UnityEngine.Random.Range(-2.5f,2.5f);
+        var dirPosOffset = arrowTargetPos - spawnPos;
         var dirTemp = (Vector3)(dirPosOffset.normalized);
         // LookRotation turns the arrow's forward toward the target; the extra -90 degree turn
         // about up lines the arrow model up with that direction.
