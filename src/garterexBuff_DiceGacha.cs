@@ -74,7 +74,7 @@ public class garterexBuff_DiceGacha : garterexBuff {
         _over = true;
     }
 
-    void DropOneTongQian(int indix) {
+    void DropOneTongQian(int index) {
         AudioController.Play("TongQianBorn");
 
         var socketPos = (Vector2)garterexGame.Instance.BattleView.GetAssistSocket(Owner.Team).position;
@@ -85,7 +85,7 @@ public class garterexBuff_DiceGacha : garterexBuff {
         var distance = UnityEngine.Random.Range(DistanceIntervalMinMax.x, DistanceIntervalMinMax.y);
         // Coin i lands about i times 0.9 to 1.2 units from the socket, so the first coin sits on
         // the socket itself.
-        socketPos += sideDir * distance * indix;
+        socketPos += sideDir * distance * index;
 
         a3EffectPool.Spawn("ExplosionTongQian", socketPos, Quaternion.identity);
         a3EffectPool.Spawn("ExplosionTongQian", Owner.Weapon.WeaponRenderer.bounds.center, Quaternion.identity);
