@@ -24,7 +24,7 @@ public class CheckGround : Conditional
     {
         // Casts straight down from the pawn origin. Only colliders on layer 10 count.
         bool b = Physics2D.Raycast(_inputer.Pawn.transform.position, Vector3.down, _weaponLength
-            , 1 << 10);
+            , SRLayerMask.Ground);
 
         return b ? TaskStatus.Success : TaskStatus.Failure;
     }

@@ -45,7 +45,7 @@ public partial class garterexBuff_Stab : garterexBuff
                 var center = Owner.Weapon.WeaponCollider.bounds.center;
                 // Layer mask 256 is bit 8, so only colliders on layer 8 are tested. The circle is
                 // centred on the weapon collider, not the pawn.
-                var colliders = Physics2D.OverlapCircleAll(center, Radius, 256);
+                var colliders = Physics2D.OverlapCircleAll(center, Radius, SRLayerMask.PawnCollider);
                 Debug.DrawLine(center + Owner.Weapon.transform.up * Radius, center - Owner.Weapon.transform.up * Radius, Color.yellow, 2);
                 Debug.DrawLine(center + Owner.Weapon.transform.right * Radius, center - Owner.Weapon.transform.right * Radius, Color.yellow, 2);
                 if(colliders.Length > 0)
