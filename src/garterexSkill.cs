@@ -21,31 +21,31 @@ public abstract class garterexSkill : ScriptableObject
 
     public bool Check()
     {
-        var flag = _cdTimer <= 0.0;
+        var cdReady = _cdTimer <= 0.0;
         // A knocked-down owner can never use a skill.
-        var flag2 = Owner.CurrentStState != garterexPawn.StState.Down;
+        var notDown = Owner.CurrentStState != garterexPawn.StState.Down;
         switch (CurrentCostType)
         {
             case CostType.Once:
             {
                 // Once and KeepWithThreshold need the first MP tier; Keep needs only 5 MP.
-                var flag3 = Owner.CurrentMp >= Owner.MpTiers[0];
-                return flag && flag3 && flag2;
+                var enoughMp = Owner.CurrentMp >= Owner.MpTiers[0];
+                return cdReady && enoughMp && notDown;
             }
             case CostType.Keep:
             {
-                var flag4 = Owner.CurrentMp >= 5f;
-                return flag && flag4 && flag2;
+                var enoughMp = Owner.CurrentMp >= 5f;
+                return cdReady && enoughMp && notDown;
             }
             case CostType.KeepWithThreshold:
             {
-                var flag5 = Owner.CurrentMp >= Owner.MpTiers[0];
-                return flag && flag5 && flag2;
+                var enoughMp = Owner.CurrentMp >= Owner.MpTiers[0];
+                return cdReady && enoughMp && notDown;
             }
             case CostType.Ult:
             {
-                var flag6 = Owner.CurrentUlt >= UltCost;
-                return flag && flag6 && flag2;
+                var enoughUlt = Owner.CurrentUlt >= UltCost;
+                return cdReady && enoughUlt && notDown;
             }
             default:
                 throw new ArgumentOutOfRangeException();
