@@ -64,10 +64,10 @@ public class garterexSkill_CreateAiPawn : garterexSkill
     }
 
     /// <summary>
-    /// The launch speed is 1 + StartSpeed * urMom. With StartSpeed 4 and urMom 2 that is 9 units
-    /// per second away from the owner's side.
+    /// The launch speed is 1 + StartSpeed * speedFactor. With StartSpeed 4 and speedFactor 2 that is
+    /// 9 units per second away from the owner's side.
     /// </summary>
-    void __CreateAiPawn(int urMom)
+    void __CreateAiPawn(int speedFactor)
     {
         bool left = Owner.Team == garterexPawn.TeamType.P1;
         garterexPawn newPawn = garterexPawnManager.Instance.CreateNpcPawn(NpcIndex, Owner.Presentation.CurrentSkinIndex);
@@ -75,7 +75,7 @@ public class garterexSkill_CreateAiPawn : garterexSkill
         Vector2 spawnDirection = Owner.Team == garterexPawn.TeamType.P1 ? Vector2.right : Vector2.left;
 
         newPawn.transform.position = spawnPos;
-        newPawn.Rigidbody.velocity = spawnDirection * (1f + StartSpeed * urMom);
+        newPawn.Rigidbody.velocity = spawnDirection * (1f + StartSpeed * speedFactor);
 
         // MpTiers shares the AiMpTiers array instance; it is not copied.
         newPawn.MaxHp = AiHp;
@@ -118,11 +118,11 @@ public class garterexSkill_CreateAiPawn : garterexSkill
 
     void __LastPlayerControl(garterexPawn ai)
     {
-        var ltr = garterexPawnInputer_LagAi.Create();
-        ltr.SetPawn(ai);
-        ltr.SetPlayerPawn(Owner);
+        var lagAi = garterexPawnInputer_LagAi.Create();
+        lagAi.SetPawn(ai);
+        lagAi.SetPlayerPawn(Owner);
 
-        __createdInputer.Add(ltr);
+        __createdInputer.Add(lagAi);
     }
 
     void __AfterLastPlayerControl(garterexPawn ai)
