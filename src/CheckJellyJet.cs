@@ -17,15 +17,15 @@ public class CheckJellyJet : Conditional
 
     public override TaskStatus OnUpdate()
     {
-        Vector3 riverV3 = _inputer.Pawn.RivalPawn.transform.position;
+        Vector3 rivalV3 = _inputer.Pawn.RivalPawn.transform.position;
         Vector3 headV3 = _inputer.Pawn.Weapon.HeadSocket.transform.position;
         // Vector2.Distance drops z.
-        float distanceTemp = Vector2.Distance(riverV3, headV3);
-        Vector2 vRiverAndHead = riverV3 - headV3;
-        Vector2 headUpV3 = _inputer.Pawn.Weapon.transform.right;
+        float distanceTemp = Vector2.Distance(rivalV3, headV3);
+        Vector2 vRivalAndHead = rivalV3 - headV3;
+        Vector2 headRightV2 = _inputer.Pawn.Weapon.transform.right;
 
         //武器头部指向对方的夹角
-        float angleRead = Vector2.Angle(vRiverAndHead, headUpV3);
+        float angleRead = Vector2.Angle(vRivalAndHead, headRightV2);
 
         // Both tests are strict and both must hold. With the defaults, a rival 0.8 from the head
         // at 10 degrees off the weapon's right axis passes.

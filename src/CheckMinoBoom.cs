@@ -16,13 +16,13 @@ public class CheckMinoBoom : Conditional
 
     public override TaskStatus OnUpdate()
     {
-        Vector3 riverV3 = _inputer.Pawn.RivalPawn.transform.position;
+        Vector3 rivalV3 = _inputer.Pawn.RivalPawn.transform.position;
         Vector3 selfPawnV3 = _inputer.Pawn.transform.position;
         // The reference is the pawn's own down direction. Success means the rival lies within
         // Angle degrees below the pawn in its frame; the default is 10.
-        Vector2 upV2 = -_inputer.Pawn.transform.up;
-        Vector2 vRiverAndPawn = riverV3 - selfPawnV3;
-        float angleRead = Vector2.Angle(vRiverAndPawn, upV2);
+        Vector2 downV2 = -_inputer.Pawn.transform.up;
+        Vector2 vRivalAndPawn = rivalV3 - selfPawnV3;
+        float angleRead = Vector2.Angle(vRivalAndPawn, downV2);
 
         bool angleBool = angleRead < Angle;
 
