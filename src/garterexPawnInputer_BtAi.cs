@@ -30,9 +30,7 @@ public class garterexPawnInputer_BtAi:MonoBehaviour
     {
         var go = new GameObject("PawnInputer BtAi");
 
-        var com = go.AddComponent<garterexPawnInputer_BtAi>();
-
-        return com;
+        return go.AddComponent<garterexPawnInputer_BtAi>();
     }
 
     public void Destroy()

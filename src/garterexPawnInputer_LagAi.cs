@@ -29,9 +29,7 @@ public class garterexPawnInputer_LagAi:MonoBehaviour
     {
         var go = new GameObject("PawnInputer LagAi");
 
-        var com = go.AddComponent<garterexPawnInputer_LagAi>();
-
-        return com;
+        return go.AddComponent<garterexPawnInputer_LagAi>();
     }
 
     public void Destroy()
