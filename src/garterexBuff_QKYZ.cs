@@ -84,14 +84,13 @@ public class garterexBuff_QKYZ : garterexBuff {
         var spawnPos = Owner.Weapon.WeaponCollider.bounds.center;
 		var velocity = 0f;
 		var scatter = 0f;
-		var multiplier = VelocityInheritMultiplier;
 
 	 	velocity = UnityEngine.Random.Range(MinStartSpeed, MaxStartSpeed);
 		scatter = UnityEngine.Random.Range(-Scatter, Scatter);
          
         // The shot speed is 14.3 to 14.5 along the weapon, plus up to 0.2 of sideways scatter and
         // a tenth of the head's velocity.
-        var crazyVelocity =(Vector3)(Owner.Weapon.LastWeaponHeadVelocity* multiplier + (Vector2)Owner.Weapon.transform.right * velocity+ (Vector2)Owner.Weapon.transform.up * scatter);
+        var crazyVelocity =(Vector3)(Owner.Weapon.LastWeaponHeadVelocity* VelocityInheritMultiplier + (Vector2)Owner.Weapon.transform.right * velocity+ (Vector2)Owner.Weapon.transform.up * scatter);
 
         var tongQian = UnityEngine.Object.Instantiate(TongQianPrefab, spawnPos, Quaternion.identity);
         var prop = tongQian.GetComponent<garterexProp>();
