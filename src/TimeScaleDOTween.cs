@@ -10,7 +10,7 @@ using System.Collections.Generic;
 /// </summary>
 public class TimeScaleDOTween : MonoBehaviour
 {
-    private static TimeScaleDOTween g;
+    private static TimeScaleDOTween instance;
 
     private struct SData
     {
@@ -26,7 +26,7 @@ public class TimeScaleDOTween : MonoBehaviour
     #region Public Properties
     public static TimeScaleDOTween Instance
     {
-        get { return g; }
+        get { return instance; }
     }
     #endregion
 
@@ -37,7 +37,7 @@ public class TimeScaleDOTween : MonoBehaviour
     void Awake()
     {
         // The last instance to wake becomes the one that all registrations use.
-        g = this;
+        instance = this;
     }
 
     // Update is called once per frame
@@ -216,7 +216,7 @@ public class TimeScaleDOTween : MonoBehaviour
 
         // Throws if no instance has woken yet, and never removes duplicates, so each tween should
         // be registered once.
-        g.mSDatas.Add(sData);
+        instance.mSDatas.Add(sData);
     }
     #endregion
 }

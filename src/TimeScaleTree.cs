@@ -22,10 +22,10 @@ public class TimeScaleTree : MonoBehaviour
     /// Set in Awake; scale getters dereference it unguarded, while delta and load-time getters
     /// return 0 when no instance exists.
     /// </summary>
-    static TimeScaleTree g;
+    static TimeScaleTree instance;
     public static TimeScaleTree Instance
     {
-        get { return g; }
+        get { return instance; }
     }
 
     public TimeScaleTreeInterNode Root;
@@ -38,7 +38,7 @@ public class TimeScaleTree : MonoBehaviour
 
     private void Awake()
     {
-        g = this;
+        instance = this;
     }
     private void Update()
     {
@@ -88,72 +88,72 @@ public class TimeScaleTree : MonoBehaviour
     /// </summary>
     public static float GeneralScale
     {
-        get { return g.General.TimeScale; }
+        get { return instance.General.TimeScale; }
     }
     public static float MomentScale
     {
-        get { return g.Moment.TimeScale; }
+        get { return instance.Moment.TimeScale; }
     }
     public static float SlowMotionScale
     {
-        get { return g.SlowMotion.TimeScale; }
+        get { return instance.SlowMotion.TimeScale; }
     }
     public static float PauseScale
     {
-        get { return g.Pause.TimeScale; }
+        get { return instance.Pause.TimeScale; }
     }
 
     
     public static float GeneralDeltaTime
     {
-        get { return g ? g.General.DeltaTime : 0f; }
+        get { return instance ? instance.General.DeltaTime : 0f; }
     }
     public static float MomentDeltaTime
     {
-        get { return g ? g.Moment.DeltaTime : 0f; }
+        get { return instance ? instance.Moment.DeltaTime : 0f; }
     }
     public static float SlowMotionDeltaTime
     {
-        get { return g ? g.SlowMotion.DeltaTime : 0f; }
+        get { return instance ? instance.SlowMotion.DeltaTime : 0f; }
     }
     public static float PauseDeltaTime
     {
-        get { return g ? g.Pause.DeltaTime : 0f; }
+        get { return instance ? instance.Pause.DeltaTime : 0f; }
     }
     
     public static float GeneralFixedDeltaTime
     {
-        get { return g ? g.General.FixedDeltaTime : 0f; }
+        get { return instance ? instance.General.FixedDeltaTime : 0f; }
     }
     public static float MomentFixedDeltaTime
     {
-        get { return g ? g.Moment.FixedDeltaTime : 0f; }
+        get { return instance ? instance.Moment.FixedDeltaTime : 0f; }
     }
     public static float SlowMotionFixedDeltaTime
     {
-        get { return g ? g.SlowMotion.FixedDeltaTime : 0f; }
+        get { return instance ? instance.SlowMotion.FixedDeltaTime : 0f; }
     }
     public static float PauseFixedDeltaTime
     {
-        get { return g ? g.Pause.FixedDeltaTime : 0f; }
+        get { return instance ? instance.Pause.FixedDeltaTime : 0f; }
     }
 
 
     public static float GeneralTimeSinceLoad
     {
-        get { return g ? g.General.TimeSinceLoad : 0f; }
+        get { return instance ? instance.General.TimeSinceLoad : 0f; }
     }
     public static float MomentTimeSinceLoad
     {
-        get { return g ? g.Moment.TimeSinceLoad : 0f; }
+        get { return instance ? instance.Moment.TimeSinceLoad : 0f; }
     }
     public static float SlowMotionTimeSinceLoad
     {
-        get { return g ? g.SlowMotion.TimeSinceLoad : 0f; }
+        get { return instance ? instance.SlowMotion.TimeSinceLoad : 0f; }
     }
     public static float PauseTimeSinceLoad
     {
-        get { return g ? g.Pause.TimeSinceLoad : 0f; }
+        get { return instance ? instance.Pause.TimeSinceLoad : 0f; }
     }
 
 
@@ -163,7 +163,7 @@ public class TimeScaleTree : MonoBehaviour
     /// </summary>
     public static Coroutine WaitForSeconds(float seconds, ScaleType type)
     {
-        return g.StartCoroutine(WaitForSecondsRoutine(seconds, type));
+        return instance.StartCoroutine(WaitForSecondsRoutine(seconds, type));
     }
     static IEnumerator WaitForSecondsRoutine(float seconds, ScaleType type)
     {

@@ -6,16 +6,16 @@ public class garterexFixResolutionCanvas : MonoBehaviour
     //分辨率，推荐720P
     public int ResolutionX = 1280;
     public int ResolutionY = 720;
-    static garterexFixResolutionCanvas g;
+    static garterexFixResolutionCanvas instance;
     public CanvasScaler HudCanvasScaler;
-    public static garterexFixResolutionCanvas Instance { get { return g; } }
+    public static garterexFixResolutionCanvas Instance { get { return instance; } }
     public Camera[] AllCamera;
     public RenderTexture Rt;
     public Image BlackImage;
     public RawImage ScreenImage;
     void Awake()
         {
-        g = this;
+        instance = this;
     }
 
 

@@ -7,11 +7,11 @@ public class garterexHUDManager : MonoBehaviour
     public garterexDeviceSetupPanel DeviceSetupPanel;
     public garterexPausePanel PausePanel;
     public GameObject CursorPrefab;
-    public static garterexHUDManager Instance { get { return g; } }
-    private static garterexHUDManager g;
+    public static garterexHUDManager Instance { get { return instance; } }
+    private static garterexHUDManager instance;
     private void Awake()
     {
-        g = this;
+        instance = this;
     }
 
     private void Start()

@@ -14,16 +14,16 @@ public class garterexHudSpikeController : MonoBehaviour
     public float TriggerDistance = 2.75f;
 
 
-    private static garterexHudSpikeController g;
+    private static garterexHudSpikeController instance;
 
     public static garterexHudSpikeController Instance
     {
-        get { return g; }
+        get { return instance; }
     }
 
     void Awake()
     {
-        g = this;
+        instance = this;
     }
 
     void Start()

@@ -23,18 +23,18 @@ public partial class garterexHudTimer : MonoBehaviour
     [NonSerialized]
     public float StartTime = 40f;
 
-    private static garterexHudTimer g;
+    private static garterexHudTimer instance;
 
     private float current;
 
     public static garterexHudTimer Instance
     {
-        get { return g; }
+        get { return instance; }
     }
 
     void Awake()
     {
-        g = this;
+        instance = this;
     }
 
     void Start()

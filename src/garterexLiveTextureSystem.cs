@@ -9,16 +9,16 @@ public class garterexLiveTextureSystem : MonoBehaviour
 {
     public List<Item> AllItem;
 
-    private static garterexLiveTextureSystem cameraList;
+    private static garterexLiveTextureSystem instance;
 
     public static garterexLiveTextureSystem Instanze
     {
-        get { return cameraList; }
+        get { return instance; }
     }
 
     void Awake()
     {
-        cameraList = this;
+        instance = this;
     }
 
     public Item StartLive(
@@ -135,7 +135,7 @@ public class garterexLiveTextureSystem : MonoBehaviour
                 UnityEngine.Object.Destroy(Rt);
             }
             Rt = null;
-            cameraList.AllItem.Remove(this);
+            instance.AllItem.Remove(this);
             GetFollowPos = null;
             GetFollowForward = null;
         }
