@@ -28,9 +28,6 @@ public class garterexMomentEffectController : MonoBehaviour
     [NonSerialized]
     public Vector2 RadialBlurMinMax = new Vector2(0.12f / 2, 0.24f / 2);
 
-    // static callback
-    static TweenCallback _cb1, _cb2, _cb3, _cb4;
-
     public static garterexMomentEffectController Instance { get { return _inst; } }
 
     void Awake()
@@ -82,11 +79,8 @@ public class garterexMomentEffectController : MonoBehaviour
     /// Ultimate charge moment. The game freezes for 0.3333 + 0.5 + 0.5 + 0.3333 ≈ 1.67 s on the
     /// Moment clock, after which onComplete runs.
     /// </summary>
-    public void PlayUlt(garterexPawn a, Action b)
+    public void PlayUlt(garterexPawn pawn, Action onComplete)
     {
-        garterexPawn pawn = a;
-        Action onComplete = b;
-
         // Focus is the midpoint between body and head bounds centres, so zoom, mask and effects
         // centre on the upper torso.
         Vector3 focusPointInWorld = (pawn.Presentation.BodyRenderer.bounds.center + pawn.Presentation.HeadRenderer.bounds.center) * 0.5f;
@@ -170,19 +164,14 @@ public class garterexMomentEffectController : MonoBehaviour
             // Cleared last so a later Clear does not kill a sequence that has already finished.
             _momentAliveFollowBarAction = null;
         });
-
-        return;
     }
 
     /// <summary>
     /// Knockdown moment, about 0.48 s of freeze: zoom to 0.85 and mask in over 0.16 s, hold 0.16 s,
     /// then restore over 0.16 s.
     /// </summary>
-    public void PlayDown(garterexPawn a, Action b = null)
+    public void PlayDown(garterexPawn pawn, Action onComplete = null)
     {
-        garterexPawn pawn = a;
-        Action onComplete = b;
-
         Vector3 focusPointInWorld = (pawn.Presentation.BodyRenderer.bounds.center + pawn.Presentation.HeadRenderer.bounds.center) * 0.5f;
         Vector3 focusPointInView = garterexBattleCamera.Instance.WorldToViewportPoint(focusPointInWorld);
 
@@ -231,19 +220,14 @@ public class garterexMomentEffectController : MonoBehaviour
             }
             _momentMePawnDeadCameraAction = null;
         });
-
-        return;
     }
 
     /// <summary>
     /// Heavy-hit freeze scaled by hurtLevel, expected in 0..1; Mathf.Lerp clamps it. Hold grows
     /// from 0.02 to 0.12 s, e.g. 0.5 gives 0.07 s, for a total of 0.125 + 0.07 + 0.125 = 0.32 s.
     /// </summary>
-    public void PlayBigHurt(garterexPawn a, float b)
+    public void PlayBigHurt(garterexPawn pawn, float hurtLevel)
     {
-        garterexPawn pawn = a;
-        float hurtLevel = b;
-
         // ZoomInDeltaMinMax runs from 0.98 to 0.95, so stronger hits zoom in slightly more.
         float stayDuration = Mathf.Lerp(0.02f, 0.12f, hurtLevel);
         float zoomInFactor = Mathf.Lerp(ZoomInDeltaMinMax.x, ZoomInDeltaMinMax.y, hurtLevel);
@@ -294,19 +278,14 @@ public class garterexMomentEffectController : MonoBehaviour
 
             _momentMePawnDeadCameraAction = null;
         });
-
-        return;
     }
 
     /// <summary>
     /// Death moment in slow motion rather than freeze: the valve is set to 0.1 and the sequence
     /// runs on the SlowMotion clock. The pawn's animator is not switched, so it plays slowed too.
     /// </summary>
-    public void PlayDie(garterexPawn a, Action b = null)
+    public void PlayDie(garterexPawn pawn, Action onComplete = null)
     {
-        garterexPawn pawn = a;
-        Action onComplete = b;
-
         Vector3 focusPointInWorld = (pawn.Presentation.BodyRenderer.bounds.center + pawn.Presentation.HeadRenderer.bounds.center) * 0.5f;
         Vector3 focusPointInView = garterexBattleCamera.Instance.WorldToViewportPoint(focusPointInWorld);
 
@@ -360,8 +339,6 @@ public class garterexMomentEffectController : MonoBehaviour
             }
             _slowMotionMePawnDeadCameraAction = null;
         });
-
-        return;
     }
 
     /// <summary>
