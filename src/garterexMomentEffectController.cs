@@ -11,9 +11,9 @@ public class garterexMomentEffectController : MonoBehaviour
 {
     static garterexMomentEffectController _inst;
 
-    Sequence _momentMePawnDeadCameraAction;
+    Sequence _momentHurtCameraAction;
     Sequence _slowMotionMePawnDeadCameraAction;
-    Sequence _momentAliveFollowBarAction;
+    Sequence _momentUltCameraAction;
 
     public GameObject TextGo;
     public garterexMomentDieText DieText;
@@ -53,20 +53,20 @@ public class garterexMomentEffectController : MonoBehaviour
         ExplosionEffect.Stop(true);
         ExplosionEffect.Clear(true);
 
-        if (_momentMePawnDeadCameraAction != null)
+        if (_momentHurtCameraAction != null)
         {
-            _momentMePawnDeadCameraAction.Kill(false);
-            _momentMePawnDeadCameraAction = null;
+            _momentHurtCameraAction.Kill(false);
+            _momentHurtCameraAction = null;
         }
         if (_slowMotionMePawnDeadCameraAction != null)
         {
             _slowMotionMePawnDeadCameraAction.Kill(false);
             _slowMotionMePawnDeadCameraAction = null;
         }
-        if (_momentAliveFollowBarAction != null)
+        if (_momentUltCameraAction != null)
         {
-            _momentAliveFollowBarAction.Kill(false);
-            _momentAliveFollowBarAction = null;
+            _momentUltCameraAction.Kill(false);
+            _momentUltCameraAction = null;
         }
 
         DieText.Clear();
@@ -92,8 +92,8 @@ public class garterexMomentEffectController : MonoBehaviour
 
         // Only one sequence per field is kept; starting another ult while one runs overwrites this
         // reference and Clear can then kill only the newer one.
-        _momentAliveFollowBarAction = TimeScaleDOTween.Sequence(TimeScaleTree.ScaleType.Moment);
-        _momentAliveFollowBarAction.AppendCallback(() =>
+        _momentUltCameraAction = TimeScaleDOTween.Sequence(TimeScaleTree.ScaleType.Moment);
+        _momentUltCameraAction.AppendCallback(() =>
         {
             // Switches this pawn's animator off the Moment clock so it keeps animating while
             // everything else is frozen; it is restored in the last callback.
@@ -122,9 +122,9 @@ public class garterexMomentEffectController : MonoBehaviour
         });
         // Two intervals give 0.3333 s for the zoom and mask fade plus 0.5 s of hold before the
         // burst.
-        _momentAliveFollowBarAction.AppendInterval(0.3333f);
-        _momentAliveFollowBarAction.AppendInterval(0.5f);
-        _momentAliveFollowBarAction.AppendCallback(() =>
+        _momentUltCameraAction.AppendInterval(0.3333f);
+        _momentUltCameraAction.AppendInterval(0.5f);
+        _momentUltCameraAction.AppendCallback(() =>
         {
             ChargingEffect.Stop(true);
             ExplosionEffect.Play(true);
@@ -141,16 +141,16 @@ public class garterexMomentEffectController : MonoBehaviour
 
             pawn.Presentation.Animator.SetBool("Ult", false);
         });
-        _momentAliveFollowBarAction.AppendInterval(0.5f);
-        _momentAliveFollowBarAction.AppendCallback(() =>
+        _momentUltCameraAction.AppendInterval(0.5f);
+        _momentUltCameraAction.AppendCallback(() =>
         {
             garterexBattleCamera.Instance.ZoomTo(TimeScaleTree.ScaleType.Moment, 1, 0.3333f).SetEase(Ease.OutCubic);
             garterexBattleCamera.Instance.MaskFadeTo(TimeScaleTree.ScaleType.Moment, 0, 0.3333f);
 
             garterexGame.Instance.BattleView.ShowHideFollowBar(true);
         });
-        _momentAliveFollowBarAction.AppendInterval(0.3333f);
-        _momentAliveFollowBarAction.AppendCallback(() =>
+        _momentUltCameraAction.AppendInterval(0.3333f);
+        _momentUltCameraAction.AppendCallback(() =>
         {
             TimeScaleTree.Instance.General.ValveScale01 = 1;
             pawn.Presentation.TimeScaleAnimator.RealOrMoment = true;
@@ -162,7 +162,7 @@ public class garterexMomentEffectController : MonoBehaviour
                 onComplete();
             }
             // Cleared last so a later Clear does not kill a sequence that has already finished.
-            _momentAliveFollowBarAction = null;
+            _momentUltCameraAction = null;
         });
     }
 
@@ -179,8 +179,8 @@ public class garterexMomentEffectController : MonoBehaviour
 
         // Shares its field with PlayBigHurt, so a knockdown and a big hurt cannot both be tracked
         // at once; the later one replaces the reference.
-        _momentMePawnDeadCameraAction = TimeScaleDOTween.Sequence(TimeScaleTree.ScaleType.Moment);
-        _momentMePawnDeadCameraAction.AppendCallback(() =>
+        _momentHurtCameraAction = TimeScaleDOTween.Sequence(TimeScaleTree.ScaleType.Moment);
+        _momentHurtCameraAction.AppendCallback(() =>
         {
             pawn.Presentation.TimeScaleAnimator.RealOrMoment = false;
 
@@ -190,7 +190,7 @@ public class garterexMomentEffectController : MonoBehaviour
 
             garterexGame.Instance.BattleView.ShowHideFollowBar(false);
         });
-        _momentMePawnDeadCameraAction.AppendCallback(() =>
+        _momentHurtCameraAction.AppendCallback(() =>
         {
             garterexBattleCamera.Instance.SetZoomCenter(focusPointInView);
             garterexBattleCamera.Instance.ZoomTo(TimeScaleTree.ScaleType.Moment, 0.85f, 0.16f);
@@ -199,17 +199,17 @@ public class garterexMomentEffectController : MonoBehaviour
             garterexBattleCamera.Instance.SetMaskCenterInWorld(focusPointInWorld);
             garterexBattleCamera.Instance.MaskFadeTo(TimeScaleTree.ScaleType.Moment, 0.4f, 0.16f);
         });
-        _momentMePawnDeadCameraAction.AppendInterval(0.16f);
-        _momentMePawnDeadCameraAction.AppendInterval(0.16f);
-        _momentMePawnDeadCameraAction.AppendCallback(() =>
+        _momentHurtCameraAction.AppendInterval(0.16f);
+        _momentHurtCameraAction.AppendInterval(0.16f);
+        _momentHurtCameraAction.AppendCallback(() =>
         {
             garterexBattleCamera.Instance.MaskFadeTo(TimeScaleTree.ScaleType.Moment, 0, 0.16f);
             garterexBattleCamera.Instance.ZoomTo(TimeScaleTree.ScaleType.Moment, 1, 0.16f);
 
             garterexGame.Instance.BattleView.ShowHideFollowBar(true);
         });
-        _momentMePawnDeadCameraAction.AppendInterval(0.16f);
-        _momentMePawnDeadCameraAction.AppendCallback(() =>
+        _momentHurtCameraAction.AppendInterval(0.16f);
+        _momentHurtCameraAction.AppendCallback(() =>
         {
             TimeScaleTree.Instance.General.ValveScale01 = 1;
             pawn.Presentation.TimeScaleAnimator.RealOrMoment = true;
@@ -218,7 +218,7 @@ public class garterexMomentEffectController : MonoBehaviour
             {
                 onComplete();
             }
-            _momentMePawnDeadCameraAction = null;
+            _momentHurtCameraAction = null;
         });
     }
 
@@ -239,8 +239,8 @@ public class garterexMomentEffectController : MonoBehaviour
 
         TimeScaleTree.Instance.General.ValveScale01 = 0;
 
-        _momentMePawnDeadCameraAction = TimeScaleDOTween.Sequence(TimeScaleTree.ScaleType.Moment);
-        _momentMePawnDeadCameraAction.AppendCallback(() =>
+        _momentHurtCameraAction = TimeScaleDOTween.Sequence(TimeScaleTree.ScaleType.Moment);
+        _momentHurtCameraAction.AppendCallback(() =>
         {
             pawn.Presentation.TimeScaleAnimator.RealOrMoment = false;
 
@@ -261,22 +261,22 @@ public class garterexMomentEffectController : MonoBehaviour
             garterexBattleCamera.Instance.SetRadialBlurBlendK(0);
             garterexBattleCamera.Instance.RadialBlurTo(TimeScaleTree.ScaleType.Moment, 1, 1.0f / 8.0f + stayDuration + 1.0f / 8.0f);
         });
-        _momentMePawnDeadCameraAction.AppendInterval(1.0f / 8.0f);
-        _momentMePawnDeadCameraAction.AppendInterval(stayDuration);
-        _momentMePawnDeadCameraAction.AppendCallback(() =>
+        _momentHurtCameraAction.AppendInterval(1.0f / 8.0f);
+        _momentHurtCameraAction.AppendInterval(stayDuration);
+        _momentHurtCameraAction.AppendCallback(() =>
         {
             garterexBattleCamera.Instance.MaskFadeTo(TimeScaleTree.ScaleType.Moment, 0, 1.0f / 8.0f);
             garterexBattleCamera.Instance.ZoomTo(TimeScaleTree.ScaleType.Moment, 1, 1.0f / 8.0f);
         });
-        _momentMePawnDeadCameraAction.AppendInterval(1.0f / 8.0f);
+        _momentHurtCameraAction.AppendInterval(1.0f / 8.0f);
         // Unlike PlayUlt and PlayDown, no follow bar is hidden here and there is no onComplete
         // callback.
-        _momentMePawnDeadCameraAction.AppendCallback(() =>
+        _momentHurtCameraAction.AppendCallback(() =>
         {
             TimeScaleTree.Instance.General.ValveScale01 = 1;
             pawn.Presentation.TimeScaleAnimator.RealOrMoment = true;
 
-            _momentMePawnDeadCameraAction = null;
+            _momentHurtCameraAction = null;
         });
     }
 
