@@ -38,7 +38,7 @@ public class garterexLiveTextureSystem : MonoBehaviour
         item.Camera.farClipPlane = 1f;
         // Layer 31 only; RefreshLiveTexture moves the targets onto SRLayers.LiveTextureSystem
         // while it renders.
-        item.Camera.cullingMask = 1 << 31;
+        item.Camera.cullingMask = SRLayerMask.LiveTextureSystem;
         // Disabled so it renders only when Camera.Render is called by hand.
         item.Camera.enabled = false;
         item.Camera.transform.parent = transform;

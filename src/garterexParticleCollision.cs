@@ -78,10 +78,10 @@ public class garterexParticleCollision : MonoBehaviour
                 continue;
             }
 
-            // Layer mask 256 is bit 8, so only colliders on layer 8 are hit. OverlapCircle returns
+            // Only colliders on the PawnCollider layer are hit. OverlapCircle returns
             // one collider, so a collider can be reported again by other particles and later
             // checks.
-            Collider2D c2d = Physics2D.OverlapCircle(pos, r, 256);
+            Collider2D c2d = Physics2D.OverlapCircle(pos, r, SRLayerMask.PawnCollider);
 
             Debug.DrawLine(pos - Vector3.right * r, pos + Vector3.right * r, Color.yellow, 0.1f);
             Debug.DrawLine(pos - Vector3.up * r, pos + Vector3.up * r, Color.yellow, 0.01f);
