@@ -16,7 +16,7 @@ public class garterexHudSpike : MonoBehaviour
     private a3InkSpriterMkIIIRenderer spriterRenderer;
 
     private float basetime;
-    private const float year = 0.6f;
+    private const float showDuration = 0.6f;
 
     void Awake()
     {
@@ -34,9 +34,9 @@ public class garterexHudSpike : MonoBehaviour
     {
         if (show)
         {
-            // Shows last year seconds past basetime, which ShowOrHide(true) moves each call, so a
+            // Shows last showDuration seconds past basetime, which ShowOrHide(true) moves each call, so a
             // fighter standing close keeps the spike out.
-            if (TimeScaleTree.GeneralTimeSinceLoad > basetime + year)
+            if (TimeScaleTree.GeneralTimeSinceLoad > basetime + showDuration)
             {
                 ShowOrHide(false);
             }

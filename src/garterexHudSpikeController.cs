@@ -58,12 +58,12 @@ public class garterexHudSpikeController : MonoBehaviour
     [ContextMenu("Refresh Spikes")]
     public void ContextMenu_RefreshSpikes()
     {
-        foreach (var forEach in AllSpikeGroup)
+        foreach (var group in AllSpikeGroup)
         {
-            if (forEach)
+            if (group)
             {
-                forEach.DestroyAll();
-                DestroyImmediate(forEach.gameObject);
+                group.DestroyAll();
+                DestroyImmediate(group.gameObject);
             }
         }
         AllSpikeGroup.Clear();

@@ -10,19 +10,19 @@ public class garterexHudSpikeGroup : MonoBehaviour
 
     public void DestroyAll()
     {
-        foreach (var forEach in AllSpikes)
+        foreach (var spike in AllSpikes)
         {
-            if (forEach)
+            if (spike)
             {
                 // Destroy is deferred and only valid in play mode; the editor context menu needs
                 // DestroyImmediate.
                 if (Application.isPlaying)
                 {
-                    Destroy(forEach.gameObject);
+                    Destroy(spike.gameObject);
                 }
                 else
                 {
-                    DestroyImmediate(forEach.gameObject);
+                    DestroyImmediate(spike.gameObject);
                 }
             }
         }
@@ -32,12 +32,12 @@ public class garterexHudSpikeGroup : MonoBehaviour
     public void UpdateSpikes(List<garterexPawn> all, float distancesSqr)
     {
         // A spike is only ever told to show here; hiding comes from its own timeout.
-        foreach (var forEach in all)
+        foreach (var pawn in all)
         {
             for (int i = 0; i < AllSpikes.Count; i++)
             {
                 var spike = AllSpikes[i];
-                float sqMag = (spike.transform.position - forEach.transform.position).sqrMagnitude;
+                float sqMag = (spike.transform.position - pawn.transform.position).sqrMagnitude;
                 if (sqMag <= distancesSqr)
                 {
                     spike.ShowOrHide(true);
@@ -52,9 +52,9 @@ public class garterexHudSpikeGroup : MonoBehaviour
         transform.localPosition = Vector3.zero;
         // Corners clockwise: top-left, top-right, bottom-right, bottom-left. Edge i runs from
         // corner i to corner i+1, so 0 is top, 1 right, 2 bottom, 3 left.
-        var min = new Vector2(box.bounds.min.x, box.bounds.max.y);
-        var max = new Vector2(box.bounds.max.x, box.bounds.min.y);
-        Vector2[] point = new Vector2[] { min, box.bounds.max, max, box.bounds.min };
+        var topLeft = new Vector2(box.bounds.min.x, box.bounds.max.y);
+        var bottomRight = new Vector2(box.bounds.max.x, box.bounds.min.y);
+        Vector2[] point = new Vector2[] { topLeft, box.bounds.max, bottomRight, box.bounds.min };
         for (int i = 0; i < 4; i++)
         {
             if (showDirection[i])
@@ -113,9 +113,9 @@ public class garterexHudSpikeGroup : MonoBehaviour
             if (pawn && pawn.LastVelocityMagnitude >= garterexPawn.HitVelocityThreshold * 0.1f)
             {
                 var last = pawn.LastVelocity;
-                float dot = last.magnitude;
+                float speed = last.magnitude;
                 // Damage is about twice the impact speed, capped at 5: speed 1.5 gives 2.97.
-                float dmg = 0.99f * dot * 2f;
+                float dmg = 0.99f * speed * 2f;
                 dmg = Mathf.Clamp(dmg, 0f, 5f);
                 pawn.GetDamage(dmg, garterexPawn.HurtType.OneShotSmall, col.contacts[0].normal, col.contacts[0].point);
             }
