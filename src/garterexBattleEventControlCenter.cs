@@ -45,11 +45,11 @@ public class garterexBattleEventControlCenter : MonoBehaviour
     /// Events queue into per-type lists tagged with the current battle frame; any other type value
     /// throws.
     /// </summary>
-    public void HoldPendingEvent(BattleEventType type, Action a)
+    public void HoldPendingEvent(BattleEventType type, Action action)
     {
         BattleEvent be;
         be.FrameCount = _battleFrame;
-        be.Action = a;
+        be.Action = action;
 
         switch (type)
         {

@@ -67,8 +67,8 @@ public class garterexHUDCursor : MonoBehaviour
         TrailTransform.localScale = new Vector3(1.5f, scaleY, 1);
     }
 
-    public void SetPawn(garterexPawn a)
+    public void SetPawn(garterexPawn pawn)
     {
-        _garteRexPawn = a;
+        _garteRexPawn = pawn;
     }
 }

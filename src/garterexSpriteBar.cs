@@ -212,9 +212,9 @@ public class garterexSpriteBar : MonoBehaviour
     /// BlinkEffect must be assigned. Its height and emission rate scale with the fill width; at
     /// width 2 that is 7.7 and 200 per second.
     /// </summary>
-    public void SetBlink(bool a)
+    public void SetBlink(bool blink)
     {
-        if (a)
+        if (blink)
         {
             if (!BlinkEffect.isPlaying)
             {

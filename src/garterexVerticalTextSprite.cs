@@ -5,26 +5,26 @@ using UnityEngine;
 /// </summary>
 public class garterexVerticalTextSprite : MonoBehaviour
 {
-    private SpriteRenderer[] fx;
+    private SpriteRenderer[] renderers;
 
     // Use this for initialization
 
     void Awake()
     {
-        fx = GetComponentsInChildren<SpriteRenderer>();
+        renderers = GetComponentsInChildren<SpriteRenderer>();
     }
 
-    public void SetDir(bool a)
+    public void SetDir(bool isFace)
     {
         // The root flips to face the side given by the flag.
-        transform.localScale = new Vector3(a ? 1 : -1, 1, 1);
+        transform.localScale = new Vector3(isFace ? 1 : -1, 1, 1);
 
-        foreach (var t in fx)
+        foreach (var t in renderers)
         {
             Vector3 scaleTemp = t.transform.localScale;
             // Abs keeps this idempotent: calling it repeatedly with the same flag never toggles
             // the child back.
-            scaleTemp.x = Mathf.Abs(scaleTemp.x) * (a ? 1 : -1);
+            scaleTemp.x = Mathf.Abs(scaleTemp.x) * (isFace ? 1 : -1);
             t.transform.localScale = scaleTemp;
         }
     }
