@@ -30,15 +30,15 @@ public class a3PawnShadow : MonoBehaviour
     private void Update()
     {
         // Counts only half the head size, so the head widens the shadow less than the body.
-        var a = new Bounds(this.head.bounds.center, this.head.bounds.size * 0.5f);
-        var b = this.body.bounds;
-        b.Encapsulate(a);
+        var halfHead = new Bounds(this.head.bounds.center, this.head.bounds.size * 0.5f);
+        var bounds = this.body.bounds;
+        bounds.Encapsulate(halfHead);
         var pos = this.transform.position;
-        pos.x = b.center.x;
+        pos.x = bounds.center.x;
         this.transform.position = pos;
         var scale = this.transform.localScale;
         // Shadow width is 88% of the combined width: a 2-unit span gives a scale of 1.76.
-        scale.x = b.size.x * 0.88f;
+        scale.x = bounds.size.x * 0.88f;
         this.transform.localScale = scale;
         // Copies the body's tint and shake so the shadow fades and shivers along with the pawn.
         this.render.SetColorMultiplier(this.BodyInkRenderer.Multiplier);
