@@ -105,17 +105,17 @@ public class garterexBattleCamera : MonoBehaviour {
                 bound.Encapsulate(pawn.transform.position + (Vector3)pawn.LastVelocity * SpeedModify);
             }
 
-            float max = bound.size.x;
+            float spread = bound.size.x;
             // A 25-unit spread maps to MaxSize and zero to MinSize; with defaults a 12.5 spread
             // gives size 8.
-            _targetSize = a.Utility.Remap(max, 0, 25, MinSize, MaxSize);
+            _targetSize = a.Utility.Remap(spread, 0, 25, MinSize, MaxSize);
 
             // The box centre over -12.5..12.5 is squeezed into ±CenterLimit, e.g. centre 5 gives x
             // 1.8.
             _targetPosition.x = a.Utility.Remap(bound.center.x, -12.5f, 12.5f, -CenterLimit, CenterLimit);
             // Close fighters drop the camera by VerticalModify; at full 25-unit spread the offset
             // reaches 0.
-            _targetPosition.y = a.Utility.Remap(max, 0, 25, VerticalModify, 0);
+            _targetPosition.y = a.Utility.Remap(spread, 0, 25, VerticalModify, 0);
 
             lerpParam = 2;
         }
@@ -196,14 +196,14 @@ public class garterexBattleCamera : MonoBehaviour {
 
     //------------------Zoom--------------Start-----------//
 
-    public void SetZoomCenter(Vector2 radialBlurCenter)
+    public void SetZoomCenter(Vector2 zoomCenter)
     {
-        _zoomIn.ZoomInCenter = radialBlurCenter;
+        _zoomIn.ZoomInCenter = zoomCenter;
     }
 
-    public void SetZoomFactor(float expand)
+    public void SetZoomFactor(float factor)
     {
-        _zoomIn.ZoomInFactor = expand;
+        _zoomIn.ZoomInFactor = factor;
     }
 
     public float GetZoomFactor()
