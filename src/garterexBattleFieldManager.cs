@@ -59,7 +59,6 @@ public class garterexBattleFieldManager : MonoBehaviour
     /// </summary>
     public garterexBattleField GetCurrentField()
     {
-        var result = AllBattleField[_index].GetComponent<garterexBattleField>();
-        return result;
+        return AllBattleField[_index].GetComponent<garterexBattleField>();
     }
 }

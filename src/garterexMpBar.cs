@@ -59,7 +59,7 @@ public class garterexMpBar : MonoBehaviour
 
             for (int i = 0; i < WidthArr.Length; i++)
             {
-                GameObject go = Instantiate(SpriteBarPrefab) as GameObject;
+                GameObject go = Instantiate(SpriteBarPrefab);
                 go.transform.parent = this.transform;
                 go.transform.localPosition = Vector3.zero;
                 go.transform.localRotation = Quaternion.identity;

@@ -72,8 +72,7 @@ public class garterexParticleCollision : MonoBehaviour
                 pos += _ps.transform.position;
             }
 
-            bool isCloseToOthers = IsCloseToOthers(pos, r);
-            if (isCloseToOthers)
+            if (IsCloseToOthers(pos, r))
             {
                 continue;
             }

@@ -240,7 +240,6 @@ public class garterexSpriteBar : MonoBehaviour
     public Vector2 GetHeadPos()
     {
         // This is the fill's left edge, corrected for the bar's own X scale.
-        var size = (Vector2)Foreground.bounds.center - Foreground.bounds.extents.x * Vector2.right * transform.localScale.x;
-        return size;
+        return (Vector2)Foreground.bounds.center - Foreground.bounds.extents.x * Vector2.right * transform.localScale.x;
     }
 }
