@@ -63,11 +63,11 @@ public class garterexDynamicHudCommander : MonoBehaviour
 
     private void OnTimeOut()
     {
-        Vector2 modeCurrPos = garterexBattleCamera.Instance.WorldToViewportPoint(transform.position);
+        Vector2 nodeCurrPos = garterexBattleCamera.Instance.WorldToViewportPoint(transform.position);
 
         // When the camera has moved, the node snaps back to its screen spot. Each child then
         // follows after its own random delay, which makes the HUD lag and drift.
-        if (modeCurrPos != this._nodeTargetNormalPos)
+        if (nodeCurrPos != this._nodeTargetNormalPos)
         {
             var pos = garterexBattleCamera.Instance.ViewportToWorldPoint(this._nodeTargetNormalPos);
             pos.z = transform.position.z;
@@ -75,7 +75,7 @@ public class garterexDynamicHudCommander : MonoBehaviour
 
             // Pending delayed moves from the last check are cancelled so older targets cannot
             // overwrite newer ones.
-            foreach (var tween in move)
+            foreach (var tween in _delayedMoves)
             {
                 tween.Kill();
             }
@@ -88,7 +88,7 @@ public class garterexDynamicHudCommander : MonoBehaviour
                 {
                     _hudTargetPos[i1] = transform.position - _hudStandPos[i1].y * Vector3.up - _hudStandPos[i1].x * Vector3.right;
                 });
-                move.Add(tween);
+                _delayedMoves.Add(tween);
             }
         }
 
@@ -97,5 +97,5 @@ public class garterexDynamicHudCommander : MonoBehaviour
 
     }
 
-    readonly System.Collections.Generic.List<DG.Tweening.Tween> move = new System.Collections.Generic.List<DG.Tweening.Tween>();
+    readonly System.Collections.Generic.List<DG.Tweening.Tween> _delayedMoves = new System.Collections.Generic.List<DG.Tweening.Tween>();
 }

@@ -66,7 +66,7 @@ public class garterexFixResolutionCanvas : MonoBehaviour
         ScreenImage.gameObject.SetActive(false);
     }
 
-    public void RefreshRt(FilterMode flag = FilterMode.Bilinear)
+    public void RefreshRt(FilterMode filterMode = FilterMode.Bilinear)
     {
         int width;
         int height;
@@ -99,7 +99,7 @@ public class garterexFixResolutionCanvas : MonoBehaviour
         }
 
         Rt = new RenderTexture(width, height, 24, RenderTextureFormat.Default);
-        Rt.filterMode = flag;
+        Rt.filterMode = filterMode;
         Rt.useMipMap = false;
         ScreenImage.texture = Rt;
         foreach (var cam in AllCamera)

@@ -27,9 +27,9 @@ public class garterexHUDManager : MonoBehaviour
     public garterexHUDCursor CreateCursor(garterexPawn pawn)
     {
         // The cursor is parented to the HUD after it is created. Its Start resets the scale to 1.
-        var hub = Instantiate(CursorPrefab).GetComponent<garterexHUDCursor>();
-        hub.SetPawn(pawn);
-        hub.transform.SetParent(transform);
-        return hub;
+        var cursor = Instantiate(CursorPrefab).GetComponent<garterexHUDCursor>();
+        cursor.SetPawn(pawn);
+        cursor.transform.SetParent(transform);
+        return cursor;
     }
 }
