@@ -16,7 +16,7 @@ public class TimeScaleTreeChildNode : MonoBehaviour
     /// </summary>
     public List<TimeScaleTreeInterNode> ParentNodeList ;
 
-    private float tss;
+    private float timeSinceLoad;
 
     float calculate()
     {
@@ -42,12 +42,12 @@ public class TimeScaleTreeChildNode : MonoBehaviour
         FlowScale01ReadOnly = tCalculate;
         // Accumulates scaled time only while this component updates, so TimeSinceLoad freezes if
         // it is disabled.
-        tss += tCalculate * Time.deltaTime;
+        timeSinceLoad += tCalculate * Time.deltaTime;
     }
 
     public float TimeScale { get { return calculate(); } }
     public float DeltaTime { get { return calculate() * Time.deltaTime; } }
     public float FixedDeltaTime { get { return calculate() * Time.fixedDeltaTime; } }
 
-    public float TimeSinceLoad { get { return tss; } }
+    public float TimeSinceLoad { get { return timeSinceLoad; } }
 }

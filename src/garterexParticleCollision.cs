@@ -15,7 +15,7 @@ public class garterexParticleCollision : MonoBehaviour
     
     int _frameCount;
 
-    List<Vector3> _detectedPairList = new List<Vector3>();
+    List<Vector3> _detectedPosList = new List<Vector3>();
     List<float> _detectedRadiusList = new List<float>();
 
     void Awake()
@@ -43,7 +43,7 @@ public class garterexParticleCollision : MonoBehaviour
     void DetectTrigger()
     {
         int num = _ps.GetParticles(_particleArr);
-        _detectedPairList.Clear();
+        _detectedPosList.Clear();
         _detectedRadiusList.Clear();
 
         for (int i = 0; i < num; i++)
@@ -90,7 +90,7 @@ public class garterexParticleCollision : MonoBehaviour
                 OnTriggerEnter(c2d);
             }
 
-            _detectedPairList.Add(pos);
+            _detectedPosList.Add(pos);
             _detectedRadiusList.Add(r);
         }
     }
@@ -101,9 +101,9 @@ public class garterexParticleCollision : MonoBehaviour
     /// </summary>
     bool IsCloseToOthers(Vector3 pos, float r)
     {
-        for (int i = 0; i < _detectedPairList.Count; i++)
+        for (int i = 0; i < _detectedPosList.Count; i++)
         {
-            Vector3 delta = _detectedPairList[i] - pos;
+            Vector3 delta = _detectedPosList[i] - pos;
             float r2 = Mathf.Abs(_detectedRadiusList[i] - r);
             if (delta.sqrMagnitude < r2 * r2)
             {

@@ -41,7 +41,7 @@ public class garterexSpriteBar : MonoBehaviour
     public Color32 ForegroundDisableColor = new Color32(0, 0, 0, 128);
     public Color ForegroundDefaultColor = new Color32(0, 62, 73, 187);
 
-    private Tweener __Tweener = null;
+    private Tweener __alertTweener = null;
 
     public Rigidbody2D Rigidbody
     {
@@ -74,17 +74,17 @@ public class garterexSpriteBar : MonoBehaviour
         {
             // Only one looping alert tween runs at a time. It is killed and the color reset once
             // the alert clears.
-            if (__Tweener == null)
+            if (__alertTweener == null)
             {
-                __Tweener = TimeScaleDOTween.DOColor(TimeScaleTree.ScaleType.General, Background, BackgroundAlertColor, 0.1f).SetLoops(-1, LoopType.Yoyo);
+                __alertTweener = TimeScaleDOTween.DOColor(TimeScaleTree.ScaleType.General, Background, BackgroundAlertColor, 0.1f).SetLoops(-1, LoopType.Yoyo);
             }
         }
         else
         {
-            if (__Tweener != null)
+            if (__alertTweener != null)
             {
-                __Tweener.Kill(false);
-                __Tweener = null;
+                __alertTweener.Kill(false);
+                __alertTweener = null;
             }
 
             Background.color = BackgroundDefaultColor;

@@ -18,15 +18,15 @@ public class garterexTakePhoto : MonoBehaviour
             AllModel[i].transform.localPosition = Vector3.forward * 5f;
             AllModel[i].transform.localRotation = Quaternion.identity;
 
-            var anima = AllModel[i].GetComponentInChildren<a3PawnPresentation>();
+            var presentation = AllModel[i].GetComponentInChildren<a3PawnPresentation>();
 
-            if (anima)
+            if (presentation)
             {
-                anima.SwitchSkin(0);
+                presentation.SwitchSkin(0);
 
                 Ph.Printscreen(AllModel[i].name + "_0.png", Ph.Width, Ph.Height);
 
-                anima.SwitchSkin(1);
+                presentation.SwitchSkin(1);
 
                 Ph.Printscreen(AllModel[i].name + "_1.png", Ph.Width, Ph.Height);
             }
