@@ -47,8 +47,8 @@ public class garterexHudSpikeController : MonoBehaviour
         // Only one group is checked per frame, in turn; with 4 groups each one sees the fighters
         // every 4th frame. Throws when AllSpikeGroup is empty.
         int index = Time.frameCount % AllSpikeGroup.Count;
-        var target = AllSpikeGroup[index];
-        target.UpdateSpikes(Target, distancsSqr);
+        var group = AllSpikeGroup[index];
+        group.UpdateSpikes(Target, distancsSqr);
 
     }
 
