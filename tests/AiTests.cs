@@ -1,4 +1,4 @@
-// Job 1.22: the fighters' behaviour trees, each task's result and the AI inputers' hand-off, through the built game.
+// The fighters' behaviour trees, each task's result and the AI inputers' hand-off, through the built game.
 // A task is shown on P1's fighter by giving its inputer a tree of that task (a check followed by a press).
 using System.Linq;
 using BehaviorDesigner.Runtime;

@@ -1,4 +1,4 @@
-// Jobs 1.10-1.18 and 1.26-1.30: the battle through the built game (Two mode, P1 fighters 0 and 1, P2 fighters 2 and 1),
+// The battle through the built game (Two mode, P1 fighters 0 and 1, P2 fighters 2 and 1),
 // with the rules they rest on: damage branches, stamina states, MP tiers and the event queue's priority.
 using System.Linq;
 using Play;
@@ -40,7 +40,7 @@ namespace Tests
                 Object.FindObjectsOfType<garterexPawnInputer_Player>().Select(i => i.name).OrderBy(n => n));
             Assert.Equal(2, garterexBattleCamera.Instance.Target.Count);
             Assert.Equal(2, Object.FindObjectsOfType<garterexHUDCursor>().Length);
-            // Job 1.30: each fighter's head is rendered live into its icon.
+            // Each fighter's head is rendered live into its icon.
             GameHost.Run(0.1f);
             var items = garterexLiveTextureSystem.Instanze.AllItem;
             Assert.Equal(4, items.Count);
@@ -106,7 +106,8 @@ namespace Tests
             return (View.P1HpBar.transform.position, View.P2HpBar.transform.position);
         }
 
-        // Job 1.12, with the loading cover (1.30) and the arena switched on the menu's entry (1.29).
+        // Death, the next fighter, the win and the way back to the menu, with the loading cover and the arena switched on the
+        // menu's entry.
         [Fact]
         public void LastFighterDownShowsTheWinnerAndReturnsToACleanMenuForTheNextBattle()
         {
@@ -153,7 +154,7 @@ namespace Tests
             Assert.Equal(hud, Picks());
         }
 
-        // Job 1.13, with the arena's colour scheme at time-up (1.29).
+        // The round clock and its time-up strike, with the arena's colour scheme at time-up.
         [Fact]
         public void RoundClockStrikesTheLowerFighterAtNightAndStartsAgainByDay()
         {

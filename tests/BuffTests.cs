@@ -1,4 +1,4 @@
-// Job 1.20: buffs taken from the pool (garterexBuffManager.GetBuff) and given to a fighter in battle (garterexPawn.GetBuff):
+// Buffs taken from the pool (garterexBuffManager.GetBuff) and given to a fighter in battle (garterexPawn.GetBuff):
 // the merge rules, each buff's effect while it lasts, its clean-up and its return to the pool. The skills' own buffs are
 // shown with their skills.
 using System.Linq;

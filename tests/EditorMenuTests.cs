@@ -1,4 +1,4 @@
-// Job 1.32, the editor helpers: each [ContextMenu] item run through Kit.Menu as the editor runs it, on the built
+// The editor helpers: each [ContextMenu] item run through Kit.Menu as the editor runs it, on the built
 // scene's objects or on objects placed as the editor user would; the set-up helpers the builder ran, checked in the scene.
 using System;
 using System.IO;

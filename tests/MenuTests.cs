@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Tests
 {
-    // Jobs 1.1-1.4: start-up, splash, mode choice and control hints, run from boot through the built game.
+    // Start-up, splash, mode choice and control hints, run from boot through the built game.
     public class MenuTests
     {
         const float SplashEnd = 6f;

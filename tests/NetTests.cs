@@ -1,4 +1,4 @@
-// Job 1.31: network play, a server and a client on this machine, and the session's rules the net inputers rest on.
+// Network play, a server and a client on this machine, and the session's rules the net inputers rest on.
 // One peer runs here, the other as a second process (Play.dll, a project reference) on its README input script.
 using System;
 using System.Diagnostics;

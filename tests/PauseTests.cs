@@ -1,4 +1,4 @@
-// Jobs 1.23 (pause panel and its handlers) and 1.24 (localization), run through the built game.
+// The pause panel and its handlers, and localization, run through the built game.
 using System.IO;
 using System.Linq;
 using Play;

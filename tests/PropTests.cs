@@ -1,4 +1,4 @@
-// Job 1.21: the props the skills send, in battle: their flight, a hit on the rival (and on a teammate), their end and
+// The props the skills send, in battle: their flight, a hit on the rival (and on a teammate), their end and
 // clean-up. The Taiji orbs, the coins, the bow's draw and arrows and the MinoBoom are shown with their skills.
 using System.Linq;
 using Play;

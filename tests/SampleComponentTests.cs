@@ -6,7 +6,7 @@ using static Tests.GameFlow;
 
 namespace Tests
 {
-    // Job 1.32, the sample components: each added to an object of the running game, as a demo scene holds them.
+    // The sample components: each added to an object of the running game, as a demo scene holds them.
     public class SampleComponentTests
     {
         [Fact]

@@ -1,4 +1,4 @@
-// Jobs 1.5-1.9: character select through the built game, from the menu to Battle, and the rules they rest on.
+// Character select through the built game, from the menu to Battle, and the rules they rest on.
 using System.Linq;
 using Play;
 using UnityEngine;

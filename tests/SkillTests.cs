@@ -1,5 +1,5 @@
-// Job 1.19: each fighter's skills from its buttons in a Two-mode battle (device 0 plays P1, device 1 P2; Confirm is
-// Skill0, Cancel Skill1), with the cost types, the cooldown and the Ult event they pass through, and the props (1.21)
+// Each fighter's skills from its buttons in a Two-mode battle (device 0 plays P1, device 1 P2; Confirm is
+// Skill0, Cancel Skill1), with the cost types, the cooldown and the Ult event they pass through, and the props
 // and weapon parts some of them use.
 using System.Collections.Generic;
 using System.Linq;

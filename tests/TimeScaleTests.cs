@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-    // Job 1.25: the time-scale tree the scene builds with the game's own SetupAllNode.
+    // The time-scale tree the scene builds with the game's own SetupAllNode.
     public class TimeScaleTests
     {
         [Fact]
