@@ -21,7 +21,7 @@ namespace Play
         public static GameObject ConfirmMark { get; private set; }
         public static GameObject SpawnEffect { get; private set; }
 
-        // The AI work fills config.Bt here (by config name); until then each stays null.
+        // Bt.cs fills config.Bt here (by config name); the NPC's stays null.
         static partial void BuildBt(garterexPawnConfig config);
 
         static readonly Color[] Palette =
