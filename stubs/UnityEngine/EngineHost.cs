@@ -271,7 +271,7 @@ namespace UnityEngine
             return (Action)Delegate.CreateDelegate(typeof(Action), mb, mi);
         }
 
-        static Messages M(MonoBehaviour mb)
+        static Messages MessagesOf(MonoBehaviour mb)
         {
             if (mb.m_Messages == null)
             {
@@ -367,7 +367,7 @@ namespace UnityEngine
             if (!mb.m_Awoken)
             {
                 mb.m_Awoken = true;
-                Call(M(mb).Awake);
+                Call(MessagesOf(mb).Awake);
             }
             SendEnable(mb);
         }
@@ -379,7 +379,7 @@ namespace UnityEngine
                 mb.m_EnableSent = true;
                 mb.m_LiveOrder = NextId();
                 s_Live.Add(mb);
-                Call(M(mb).OnEnable);
+                Call(MessagesOf(mb).OnEnable);
             }
         }
 
@@ -389,7 +389,7 @@ namespace UnityEngine
             {
                 mb.m_EnableSent = false;
                 s_Live.Remove(mb);
-                Call(M(mb).OnDisable);
+                Call(MessagesOf(mb).OnDisable);
             }
         }
 
@@ -556,7 +556,7 @@ namespace UnityEngine
                     SendDisable(mb);
                     StopCoroutines(mb);
                     if (mb.m_Awoken)
-                        Call(M(mb).OnDestroy);
+                        Call(MessagesOf(mb).OnDestroy);
                 }
                 else if (c.m_GameObject.m_ActiveCached)
                     c.HostDisable();
@@ -573,7 +573,7 @@ namespace UnityEngine
                 if (c is MonoBehaviour mb && mb.m_Awoken && !mb.m_Destroyed)
                 {
                     StopCoroutines(mb);
-                    Call(M(mb).OnDestroy);
+                    Call(MessagesOf(mb).OnDestroy);
                 }
             foreach (var child in go.m_Transform.m_Children.ToArray())
                 SendDestroy(child.m_GameObject);
@@ -637,13 +637,13 @@ namespace UnityEngine
             RunStarts();
             foreach (var mb in s_Live.ToArray())
                 if (mb.m_EnableSent && mb.m_Started)
-                    Call(M(mb).Update);
+                    Call(MessagesOf(mb).Update);
             ResumeCoroutines(false);
             ParticleSystem.Tick(deltaTime);
             DG.Tweening.Core.TweenManager.Update(DG.Tweening.UpdateType.Normal, deltaTime);
             foreach (var mb in s_Live.ToArray())
                 if (mb.m_EnableSent && mb.m_Started)
-                    Call(M(mb).LateUpdate);
+                    Call(MessagesOf(mb).LateUpdate);
             ResumeCoroutines(true);
             ProcessDestroys();
             if (s_PendingScene.HasValue)
@@ -666,7 +666,7 @@ namespace UnityEngine
                 RunStarts();
                 foreach (var mb in s_Live.ToArray())
                     if (mb.m_EnableSent && mb.m_Started)
-                        Call(M(mb).FixedUpdate);
+                        Call(MessagesOf(mb).FixedUpdate);
                 DG.Tweening.Core.TweenManager.Update(DG.Tweening.UpdateType.Fixed, Time.fixedDeltaTime);
                 if (Physics2D.autoSimulation)
                     Physics2D.Simulate(Time.fixedDeltaTime);
@@ -684,7 +684,7 @@ namespace UnityEngine
                 if (!mb.m_Started && mb.m_EnableSent)
                 {
                     mb.m_Started = true;
-                    Call(M(mb).Start);
+                    Call(MessagesOf(mb).Start);
                 }
             }
         }
