@@ -95,9 +95,9 @@ namespace UnityEngine
             }
             foreach (var child in src.m_Transform.m_Children)
             {
-                var cc = CloneTree(child.m_GameObject, map);
-                cc.m_Transform.m_Parent = go.m_Transform;
-                go.m_Transform.m_Children.Add(cc.m_Transform);
+                var childCopy = CloneTree(child.m_GameObject, map);
+                childCopy.m_Transform.m_Parent = go.m_Transform;
+                go.m_Transform.m_Children.Add(childCopy.m_Transform);
             }
             return go;
         }
