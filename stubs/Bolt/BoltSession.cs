@@ -149,11 +149,11 @@ namespace Bolt
             e.m_IsOwner = owner;
             e.m_HasControl = control;
             var behaviours = Behaviours(e);
-            var face = behaviours.Select(b => b.GetType()).Select(StateOf).FirstOrDefault(t => t != null);
-            if (face != null)
+            var stateInterface = behaviours.Select(b => b.GetType()).Select(StateOf).FirstOrDefault(t => t != null);
+            if (stateInterface != null)
             {
                 var state = (State)Activator.CreateInstance(typeof(State).Assembly.GetTypes()
-                    .First(t => !t.IsAbstract && typeof(State).IsAssignableFrom(t) && face.IsAssignableFrom(t)), true);
+                    .First(t => !t.IsAbstract && typeof(State).IsAssignableFrom(t) && stateInterface.IsAssignableFrom(t)), true);
                 state.m_Entity = e;
                 e.m_State = state;
             }
