@@ -25,8 +25,8 @@ namespace Tests
         }
 
         // Rounded to 0.01, without negative zeros.
-        static Vector3 R(Vector3 v) => new Vector3(F(v.x), F(v.y), F(v.z));
-        static float F(float f) => (float)Math.Round(f, 2) + 0f;
+        static Vector3 Rounded(Vector3 v) => new Vector3(Rounded(v.x), Rounded(v.y), Rounded(v.z));
+        static float Rounded(float f) => (float)Math.Round(f, 2) + 0f;
 
         [Fact]
         public void LogStateLogsTheActiveStateTree()
@@ -74,7 +74,7 @@ namespace Tests
             Assert.Null(weapon.Find("AnimatedPart/Grip").GetComponent<Collider2D>());
             Assert.NotNull(weapon.Find("AnimatedPart/Grip/GripRoot").GetComponent<SpriteRenderer>());
             var blade = part.Find("WeaponCollider").GetComponent<Collider2D>().bounds.center;
-            Assert.Equal(R(blade + new Vector3(0.2f, 0, 0)), R(weapon.Find("HeadSocket").position));
+            Assert.Equal(Rounded(blade + new Vector3(0.2f, 0, 0)), Rounded(weapon.Find("HeadSocket").position));
         }
 
         [Fact]
@@ -143,7 +143,7 @@ namespace Tests
             bar.FirstDisableTierValue01 = 0.4f;
             Menu(bar, "Refresh");
             var tiers = bar.GetComponentsInChildren<garterexSpriteBar>();
-            Assert.Equal(new[] { -0.05f, -0.25f, -0.45f }, tiers.Select(t => F(t.transform.localPosition.x)));
+            Assert.Equal(new[] { -0.05f, -0.25f, -0.45f }, tiers.Select(t => Rounded(t.transform.localPosition.x)));
             Assert.Equal(new[] { 1f, 0.4f, 0f }, tiers.Select(t => t.Value01));
             Assert.Equal(new[] { 0.12f, 0.12f, 0.1f }, tiers.Select(t => t.Size.y));
             Assert.Equal(new[] { 1f, 0.5f, 0.5f }, tiers.Select(t => t.Size.x));
@@ -161,8 +161,8 @@ namespace Tests
             Assert.False(bar.Template.activeSelf);
             Assert.Equal(30, coins.Count(c => c.activeSelf));
             var origin = bar.Template.transform.position;
-            Assert.Equal(R(origin + new Vector3(-0.325f, 0, 0)), R(coins[1].transform.position));
-            Assert.Equal(R(origin + new Vector3(-0.325f, -0.325f, 0)), R(coins[13].transform.position));
+            Assert.Equal(Rounded(origin + new Vector3(-0.325f, 0, 0)), Rounded(coins[1].transform.position));
+            Assert.Equal(Rounded(origin + new Vector3(-0.325f, -0.325f, 0)), Rounded(coins[13].transform.position));
             Assert.Equal(2f, coins[29].transform.localScale.x, 2);
             GameHost.Run(0.6f);
             Assert.Equal(1f, coins[29].transform.localScale.x, 2);
@@ -179,11 +179,11 @@ namespace Tests
             Started();
             var dice = Object.Instantiate(Assets.PlayerPawns[1].Config.WeaponPrefab).GetComponentInChildren<garterexDiceHead>();
             Menu(dice, "Hex");
-            Assert.Equal(Enumerable.Range(0, 6).Select(i => R(new Vector3(0, 0.5f * MathF.Sin(i * MathF.PI / 3), -0.5f * MathF.Cos(i * MathF.PI / 3)))),
-                dice.Number.Select(n => R(n.localPosition)));
+            Assert.Equal(Enumerable.Range(0, 6).Select(i => Rounded(new Vector3(0, 0.5f * MathF.Sin(i * MathF.PI / 3), -0.5f * MathF.Cos(i * MathF.PI / 3)))),
+                dice.Number.Select(n => Rounded(n.localPosition)));
             Menu(dice, "Cube");
-            Assert.Equal(new[] { Vector3.back, Vector3.up, Vector3.left, Vector3.right, Vector3.down, Vector3.forward }.Select(v => R(v * 0.5f)),
-                dice.Number.Select(n => R(n.localPosition)));
+            Assert.Equal(new[] { Vector3.back, Vector3.up, Vector3.left, Vector3.right, Vector3.down, Vector3.forward }.Select(v => Rounded(v * 0.5f)),
+                dice.Number.Select(n => Rounded(n.localPosition)));
         }
 
         [Fact]
