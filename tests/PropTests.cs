@@ -39,8 +39,8 @@ namespace Tests
             Assert.Contains("ExplosionIce(Clone)", All<a3EffectObject>().Select(e => e.name));
             // Called back, it passes through P2, now a teammate, on its way to the weapon.
             P2.Team = P1.Team;
-            var a = (fuzi.Fuzi.transform.position + P1.Weapon.transform.position) / 2;
-            Put(P2, a.x, a.y - 0.5f);
+            var midway = (fuzi.Fuzi.transform.position + P1.Weapon.transform.position) / 2;
+            Put(P2, midway.x, midway.y - 0.5f);
             hits.Clear();
             Fill(P1, 50);
             Hold(0, "Confirm");
