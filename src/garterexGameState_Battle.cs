@@ -727,7 +727,7 @@ public class garterexGameState_Battle : BaseFSMState
       IconRenderer = iconRenderer;
       PawnId = pawnId;
 
-      LiveTextureItem = garterexLiveTextureSystem.Instanze.StartLive(pawn.Presentation.Head.name,
+      LiveTextureItem = garterexLiveTextureSystem.Instance.StartLive(pawn.Presentation.Head.name,
           () =>
           {
             // Capture point sits 0.375 above the head transform.

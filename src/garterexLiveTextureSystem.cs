@@ -11,7 +11,7 @@ public class garterexLiveTextureSystem : MonoBehaviour
 
     private static garterexLiveTextureSystem instance;
 
-    public static garterexLiveTextureSystem Instanze
+    public static garterexLiveTextureSystem Instance
     {
         get { return instance; }
     }

@@ -119,7 +119,7 @@ public class garterexPawnManager:MonoBehaviour
                 return (Vector2)(p.Presentation.Head.position + .375f * Vector3.up);
             };
 
-            var item = garterexLiveTextureSystem.Instanze.StartLive(p.Presentation.Head.name, getHidePos,
+            var item = garterexLiveTextureSystem.Instance.StartLive(p.Presentation.Head.name, getHidePos,
                                                                  delegate { return p.Presentation.Head.forward; },
                                                                  true, p.GetComponentsInChildren<SpriteRenderer>(true),
                                                                  50, 50, .5f);

@@ -42,7 +42,7 @@ namespace Tests
             Assert.Equal(2, Object.FindObjectsOfType<garterexHUDCursor>().Length);
             // Each fighter's head is rendered live into its icon.
             GameHost.Run(0.1f);
-            var items = garterexLiveTextureSystem.Instanze.AllItem;
+            var items = garterexLiveTextureSystem.Instance.AllItem;
             Assert.Equal(4, items.Count);
             Assert.Contains(View.P1Icon.GetPawnIcon(1).IconRenderer.material.mainTexture, items.Select(i => (Texture)i.Rt));
             Assert.Empty(EngineHost.Errors);
@@ -139,7 +139,7 @@ namespace Tests
             Assert.Equal(-0.08f, cover.DissolveAmount, 3);
             Assert.Equal(1, garterexGame.Instance.CompleteBattleCount);
             Assert.Empty(Object.FindObjectsOfType<garterexPawn>());
-            Assert.Empty(garterexLiveTextureSystem.Instanze.AllItem);
+            Assert.Empty(garterexLiveTextureSystem.Instance.AllItem);
             Assert.False(garterexGame.Instance.Battle.gameObject.activeSelf);
             Assert.NotSame(arena, garterexBattleFieldManager.Instance.GetCurrentField());
             Assert.False(arena.gameObject.activeSelf);

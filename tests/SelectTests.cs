@@ -24,7 +24,7 @@ namespace Tests
         {
             ToSelect(1);
             int n = Assets.PlayerPawns.Length;
-            var items = garterexLiveTextureSystem.Instanze.AllItem;
+            var items = garterexLiveTextureSystem.Instance.AllItem;
             Assert.All(Enumerable.Range(0, n), i => Assert.NotNull(Icon(i)));
             Assert.Equal(new[] { "On", "Off", "Off", "On" }, Enumerable.Range(0, 4).Select(i => Icon(i).CurrentState.ToString()));
             Assert.Equal(garterexPawnIcon.State.Lock, Icon(Locked).CurrentState);
@@ -148,7 +148,7 @@ namespace Tests
             Press(1, "Left", "Confirm", "Left", "Confirm");
             var pawns = Object.FindObjectsOfType<garterexPawn>();
             var icons = Object.FindObjectsOfType<garterexPawnIcon>();
-            var items = garterexLiveTextureSystem.Instanze.AllItem.ToArray();
+            var items = garterexLiveTextureSystem.Instance.AllItem.ToArray();
             Assert.Empty(EngineHost.Errors);
             Assert.True(GameHost.Run(5f, () => garterexGame.Instance.IsInBattleState()));
             Assert.Equal(new[] { 0, 1 }, Manager.P1SelectPawnIndexList);
@@ -159,7 +159,7 @@ namespace Tests
             Assert.All(pawns, p => Assert.False(p));
             Assert.All(icons, i => Assert.False(i));
             Assert.All(items, i => Assert.False(i.Camera));
-            Assert.Empty(items.Intersect(garterexLiveTextureSystem.Instanze.AllItem));
+            Assert.Empty(items.Intersect(garterexLiveTextureSystem.Instance.AllItem));
             Assert.False(View.gameObject.activeSelf);
         }
     }
