@@ -1027,8 +1027,8 @@ public class garterexPawn : MonoBehaviour
 
 	public void Destroy()
 	{
-		a3EffectObject[] componentsInChildren = GetComponentsInChildren<a3EffectObject>(includeInactive: true);
-		foreach (a3EffectObject a3EffectObject in componentsInChildren)
+		a3EffectObject[] effects = GetComponentsInChildren<a3EffectObject>(includeInactive: true);
+		foreach (a3EffectObject a3EffectObject in effects)
 		{
 			a3EffectObject.Despawn();
 		}
@@ -1038,10 +1038,10 @@ public class garterexPawn : MonoBehaviour
 		}
 		if ((bool)_Weapon)
 		{
-			a3EffectObject[] componentsInChildren2 = _Weapon.GetComponentsInChildren<a3EffectObject>(includeInactive: true);
-			foreach (a3EffectObject a3EffectObject2 in componentsInChildren2)
+			a3EffectObject[] weaponEffects = _Weapon.GetComponentsInChildren<a3EffectObject>(includeInactive: true);
+			foreach (a3EffectObject a3EffectObject in weaponEffects)
 			{
-				a3EffectObject2.Despawn();
+				a3EffectObject.Despawn();
 			}
 			UnityEngine.Object.Destroy(_Weapon.gameObject);
 		}
