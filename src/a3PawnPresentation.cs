@@ -82,13 +82,13 @@ public class a3PawnPresentation : MonoBehaviour
             a.BodyRenderer.sprite = this.BodySprite;
             a.BodyRenderer.color = this.BodyColor;
             a.BodyRenderer.GetComponent<a3InkSpriterMkIIIRenderer>().RefreshCacheSpriteColor();
-            if ((bool)a.MaskRenderer0)
+            if (a.MaskRenderer0)
             {
                 a.MaskRenderer0.sprite = this.MaskSprite0;
                 a.MaskRenderer0.color = this.MaskColor0;
                 a.MaskRenderer0.GetComponent<a3InkSpriterMkIIIRenderer>().RefreshCacheSpriteColor();
             }
-            if ((bool)a.MaskRenderer1)
+            if (a.MaskRenderer1)
             {
                 a.MaskRenderer1.sprite = this.MaskSprite1;
                 a.MaskRenderer1.color = this.MaskColor1;
@@ -107,12 +107,12 @@ public class a3PawnPresentation : MonoBehaviour
             this.HeadColor = a.HeadRenderer.color;
             this.BodySprite = a.BodyRenderer.sprite;
             this.BodyColor = a.BodyRenderer.color;
-            if ((bool)a.MaskRenderer0)
+            if (a.MaskRenderer0)
             {
                 this.MaskSprite0 = a.MaskRenderer0.sprite;
                 this.MaskColor0 = a.MaskRenderer0.color;
             }
-            if ((bool)a.MaskRenderer1)
+            if (a.MaskRenderer1)
             {
                 this.MaskSprite1 = a.MaskRenderer1.sprite;
                 this.MaskColor1 = a.MaskRenderer1.color;
@@ -318,7 +318,7 @@ public class a3PawnPresentation : MonoBehaviour
     /// </summary>
     public void AllDiePartDisappear()
     {
-        if ((bool)this.hatDeadPart)
+        if (this.hatDeadPart)
             this.hatDeadPart.Disppear();
         this.headDeadPart.Disppear();
         this.bodyDeadPart.Disppear();

@@ -550,7 +550,7 @@ public class garterexPawn : MonoBehaviour
 			_LastVelocityMagnitude = _LastVelocity.magnitude;
 			_Position_LastFrame = base.transform.position;
 			_WeaponRotating = false;
-			if ((bool)_Weapon)
+			if (_Weapon)
 			{
 				if (_Alive)
 				{
@@ -688,7 +688,7 @@ public class garterexPawn : MonoBehaviour
 						}
 					}
 					}
-					if ((bool)Skill1)
+					if (Skill1)
 					{
 						_ParticleUltParticle = CurrentUlt >= Skill1.UltCost;
 					}
@@ -722,7 +722,7 @@ public class garterexPawn : MonoBehaviour
 			}
 			if (_Alive)
 			{
-				if ((bool)Skill0)
+				if (Skill0)
 				{
 					// Cost type 0 fires on the press frame; any other type fires every frame the
 					// button is held.
@@ -740,7 +740,7 @@ public class garterexPawn : MonoBehaviour
 						}
 					}
 				}
-				if ((bool)Skill1 && _PendingAction1Down && ReceiveInput)
+				if (Skill1 && _PendingAction1Down && ReceiveInput)
 				{
 					if (Skill1.Check())
 					{
@@ -763,11 +763,11 @@ public class garterexPawn : MonoBehaviour
 					}
 				}
 			}
-			if ((bool)Skill0)
+			if (Skill0)
 			{
 				Skill0.UpdateCd(TimeScaleTree.GeneralFixedDeltaTime);
 			}
-			if ((bool)Skill1)
+			if (Skill1)
 			{
 				Skill1.UpdateCd(TimeScaleTree.GeneralFixedDeltaTime);
 			}
@@ -776,12 +776,12 @@ public class garterexPawn : MonoBehaviour
 
 	private void Update()
 	{
-		if (_Alive && _CurrentStState != StState.Down && (bool)RivalPawn)
+		if (_Alive && _CurrentStState != StState.Down && RivalPawn)
 		{
 			Transform transform = RivalPawn.Presentation.HeadRenderer.transform;
 			Vector3 toRival = transform.position - base.transform.position;
 			Presentation.SetFaceDirection(toRival.x < 0f, false);
-			if ((bool)_Weapon)
+			if (_Weapon)
 			{
 				_Weapon.SetFace(toRival.x < 0f);
 			}
@@ -795,7 +795,7 @@ public class garterexPawn : MonoBehaviour
 		}
 		// Update applies the particle flags set in FixedUpdate, so the loop hurt effect only plays
 		// while damage arrived in the most recent tick.
-		if ((bool)_ParticleHurtEffectLoopObject)
+		if (_ParticleHurtEffectLoopObject)
 		{
 			if (_ParticleHurtEffectLoopObject_IsPlaying)
 			{
@@ -804,11 +804,11 @@ public class garterexPawn : MonoBehaviour
 			}
 			ParticleToggle(_ParticleHurtEffectLoopObject.ParticleSystem, _ParticleHurtEffectLoopObject_IsPlaying);
 		}
-		if ((bool)_ParticleOverworked_SweatEffect)
+		if (_ParticleOverworked_SweatEffect)
 		{
 			ParticleToggle(_ParticleOverworked_SweatEffect.ParticleSystem, _ParticleOverworked);
 		}
-		if ((bool)_ParticleUltFireEffect)
+		if (_ParticleUltFireEffect)
 		{
 			ParticleToggle(_ParticleUltFireEffect.ParticleSystem, _ParticleUltParticle);
 		}
@@ -931,15 +931,15 @@ public class garterexPawn : MonoBehaviour
 			if (surfaceAngle <= 89f)
 			{
 				a3Collider hitCollider = other.collider.GetComponent<a3Collider>();
-				if ((bool)hitCollider)
+				if (hitCollider)
 				{
 					garterexPawn hitPawn = hitCollider.Root.GetComponent<garterexPawn>();
 					// A living pawn does not stomp its teammates.
-					if ((bool)hitPawn && _Alive && _Team == hitPawn.Team)
+					if (hitPawn && _Alive && _Team == hitPawn.Team)
 					{
 						return;
 					}
-					if ((bool)hitPawn)
+					if (hitPawn)
 					{
 						hitPawn.GetDamage(0f, HurtType.StepDown, Vector2.up, contactPoint2D.point);
 					}
@@ -992,11 +992,11 @@ public class garterexPawn : MonoBehaviour
 
 	public void SetupSkill()
 	{
-		if ((bool)Skill0)
+		if (Skill0)
 		{
 			Skill0.Setup(this);
 		}
-		if ((bool)Skill1)
+		if (Skill1)
 		{
 			Skill1.Setup(this);
 		}
@@ -1032,11 +1032,11 @@ public class garterexPawn : MonoBehaviour
 		{
 			a3EffectObject.Despawn();
 		}
-		if ((bool)this)
+		if (this)
 		{
 			UnityEngine.Object.Destroy(base.gameObject);
 		}
-		if ((bool)_Weapon)
+		if (_Weapon)
 		{
 			a3EffectObject[] weaponEffects = _Weapon.GetComponentsInChildren<a3EffectObject>(includeInactive: true);
 			foreach (a3EffectObject a3EffectObject in weaponEffects)
@@ -1052,17 +1052,17 @@ public class garterexPawn : MonoBehaviour
 		}
 		foreach (garterexProp cachedProp in _CachedPropList)
 		{
-			if ((bool)cachedProp)
+			if (cachedProp)
 			{
 				UnityEngine.Object.Destroy(cachedProp.gameObject);
 			}
 		}
 		_CachedPropList.Clear();
-		if ((bool)Skill0)
+		if (Skill0)
 		{
 			UnityEngine.Object.Destroy(Skill0);
 		}
-		if ((bool)Skill1)
+		if (Skill1)
 		{
 			UnityEngine.Object.Destroy(Skill1);
 		}
@@ -1397,7 +1397,7 @@ public class garterexPawn : MonoBehaviour
 		{
 			a3Collider.Collider.enabled = false;
 		}
-		if ((bool)_Weapon)
+		if (_Weapon)
 		{
 			_Weapon.Joint.enabled = false;
 			_Weapon.SetShiver(false);
